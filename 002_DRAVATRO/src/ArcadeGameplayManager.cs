@@ -442,7 +442,7 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
     /// </summary>
     void MenuIdleUpdate()
     {
-        if (OperatorMenu.Instance.m_IsOperatorActive || ArcadeManager.Instance.ArcadeError != ArcadeError.None)
+        if (OperatorMenu.Instance.m_IsOperatorActive || ArcadeManager.Instance.ArcadeError != ArcadeManager.ErrorType.NONE)
         {
             return;
         }
@@ -452,7 +452,7 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
         if (!OperatorMenu.Instance.m_IsOperatorActive &&
             WindowManager.Instance.GetWindow(WindowID.ID.LevelSelectorWindow) == null &&
             ArcadeManager.Instance.IsCoinFeederEmpty() &&
-            ArcadeManager.Instance.ArcadeError == ArcadeError.None)
+            ArcadeManager.Instance.ArcadeError == ArcadeManager.ErrorType.NONE)
         {
             m_AttractTimer -= Time.deltaTime;
             // m_QuitMenuToDemo keeps the fade from being requested again on each frame after the
@@ -498,7 +498,7 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
     /// </summary>
     void MenuPlayerReadyUpdate()
     {
-        if (ArcadeManager.Instance.ArcadeError != ArcadeError.None)
+        if (ArcadeManager.Instance.ArcadeError != ArcadeManager.ErrorType.NONE)
         {
             return;
         }
@@ -742,7 +742,7 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
     /// </summary>
     void OnDemoStateUpdate()
     {
-        if(ArcadeManager.Instance.ArcadeError != ArcadeError.None)
+        if(ArcadeManager.Instance.ArcadeError != ArcadeManager.ErrorType.NONE)
         {
             LoadingWindow.m_NextScene = SceneID.ID.Navigation;
             WindowManager.Instance.AddWindow(WindowID.ID.LoadingWindow);

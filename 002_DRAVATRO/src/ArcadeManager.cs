@@ -862,7 +862,7 @@ public class ArcadeManager : Singleton<ArcadeManager>
 	/// </summary>
 	public void CheckNewJerseySetting()
 	{
-		if (OperatorMenu.Instance.IsNewJersey && GetTotalCoinCount() >= 40 && WindowManager.Instance.GetWindow(WindowID.ID.ErrorPopup) == null && (ArcadeGameplayManager.Instance.CurrentState == ArcadeGameplayManager.State.AttractLoop || ArcadeGameplayManager.Instance.CurrentState == ArcadeGameplayManager.State.DemoState))
+		if (OperatorMenu.Instance.IsNewJersey && GetTotalCoinCount() >= 40 && WindowManager.Instance.GetWindow(WindowID.ID.ErrorPopup) == null && (ArcadeGameplayManager.Instance.CurrentState == ArcadeGameplayManager.State.MenuState || ArcadeGameplayManager.Instance.CurrentState == ArcadeGameplayManager.State.DemoState))
 		{
 			NotifyTooManyCredits();
 		}

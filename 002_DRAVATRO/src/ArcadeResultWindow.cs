@@ -115,8 +115,8 @@ public class ArcadeResultWindow : BaseWindow
     {
         // Skips the close when a fade-out is current or already queued, so HideResult is not
         // broadcast twice.
-        if (m_WindowSM.CurrentState != (int)WindowStateMachine.State.FadingOut &&
-            m_WindowSM.NextState != (int)WindowStateMachine.State.FadingOut)
+        if (m_WindowSM.CurrentState != (int)WindowState.Outro &&
+            m_WindowSM.NextState != (int)WindowState.Outro)
         {
             EventManager.TriggerEvent(ArcadeResultWindow.BaseMessage.HideResult.ToString());
 

@@ -107,7 +107,7 @@ public class AttractModeWindow : BaseWindow
         SetupText();
         // Covers an operator menu or error that was already active before the open handlers above
         // were registered.
-        if (Singleton<OperatorMenu>.Instance.m_IsOperatorActive || Singleton<ArcadeManager>.Instance.ArcadeError != ArcadeManager.ErrorIDs.NO_ERROR)
+        if (Singleton<OperatorMenu>.Instance.m_IsOperatorActive || Singleton<ArcadeManager>.Instance.ArcadeError != ArcadeManager.ErrorType.NONE)
         {
             m_CanisterObj.SetActive(false);
         }

@@ -88,9 +88,9 @@ public class BaseAICharacter : Destructible
         
         EventManager.StartListening(EnemyManager.BaseMessage.EnemySetting.ToString(), SetEnemyData);
 
-        // Fixed-step work reaches the state machine through UpdateManager's TIME_MANAGER
+        // Fixed-step work reaches the state machine through UpdateManager's FixedUpdate
         // dispatcher, not through Unity's own FixedUpdate.
-        UpdateManager.Instance.RegisterListener(OnFixedUpdate, UpdateManager.DispatcherId.TIME_MANAGER);
+        UpdateManager.Instance.RegisterListener(OnFixedUpdate, UpdateManager.DispatcherId.FixedUpdate);
 	}
 
     protected override void OnDestroy ()
@@ -99,7 +99,7 @@ public class BaseAICharacter : Destructible
         // already gone.
         if (UpdateManager.Exists())
         {
-            UpdateManager.Instance.UnregisterListener(OnFixedUpdate, UpdateManager.DispatcherId.TIME_MANAGER);
+            UpdateManager.Instance.UnregisterListener(OnFixedUpdate, UpdateManager.DispatcherId.FixedUpdate);
         }
 
         EventManager.StopListening(EnemyManager.BaseMessage.EnemySetting.ToString(), SetEnemyData);

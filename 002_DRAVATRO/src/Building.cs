@@ -284,7 +284,7 @@ public class Building : Destructible
 
     public Building GetBuildingJumpTarget(bool i_IsLeftEdge)
     {
-        return GetBuildingJumpTarget((i_IsLeftEdge ? MonsterStateMachine.ClimbSide.Left : MonsterStateMachine.ClimbSide.Right));
+        return GetBuildingJumpTarget((i_IsLeftEdge ? MonsterStateMachine.ClimbSide.left : MonsterStateMachine.ClimbSide.right));
     }
 
     public Building GetBuildingJumpTarget(MonsterStateMachine.ClimbSide i_Side)

@@ -95,7 +95,7 @@ public class BuildingBlock : Destructible
 
         // Paired with the unregister in RemovedFromBuilding; without this registration
         // OnFixedUpdate never runs.
-        UpdateManager.Instance.RegisterListener(OnFixedUpdate, UpdateManager.DispatcherId.eFixedUpdate);
+        UpdateManager.Instance.RegisterListener(OnFixedUpdate, UpdateManager.DispatcherId.FixedUpdate);
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ public class BuildingBlock : Destructible
         // again.
         if (UpdateManager.Exists())
         {
-            UpdateManager.Instance.UnregisterListener(OnFixedUpdate, UpdateManager.DispatcherId.eFixedUpdate);
+            UpdateManager.Instance.UnregisterListener(OnFixedUpdate, UpdateManager.DispatcherId.FixedUpdate);
         }
         m_StateMaterial = null;
         m_DecalRenderer = null;

@@ -10,6 +10,7 @@
 using System;
 using UnityEngine;
 using DRAVATRO;
+using GarleRex;
 
 /// <summary>
 /// Base class for all destructible monster attackable objects in the game.

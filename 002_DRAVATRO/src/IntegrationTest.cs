@@ -77,7 +77,7 @@ public class IntegrationTest : MonoBehaviour
         // states.
         if (i_Activate)
         {
-            if (Singleton<ArcadeGameplayManager>.Instance.CurrentState == ArcadeGameplayManager.State.IdleState)
+            if (Singleton<ArcadeGameplayManager>.Instance.CurrentState == ArcadeGameplayManager.State.MenuState)
             {
                 m_SM.SetState((int)States.Menu);
             }
@@ -190,7 +190,7 @@ public class IntegrationTest : MonoBehaviour
 
     private void OnResultStateUpdate()
     {
-        if (Singleton<ArcadeGameplayManager>.Instance.CurrentState == ArcadeGameplayManager.State.IdleState)
+        if (Singleton<ArcadeGameplayManager>.Instance.CurrentState == ArcadeGameplayManager.State.MenuState)
         {
             m_SM.SetState((int)States.Menu);
         }

@@ -12,6 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using GarleRex;
 
 public class LevelManager : DRAVATRO.Singleton<LevelManager>
 {
@@ -241,7 +242,7 @@ public class LevelManager : DRAVATRO.Singleton<LevelManager>
 
     public void StartShake()
     {
-        DRAVATRO.Singleton<DRAVATRO.CameraShake>.Instance.StartShake(Vector3.up * 40, range: 0.2f, intensity: 20);
+        DRAVATRO.Singleton<DRAVATRO.CameraShake>.Instance.StartShake(Vector3.up * 40, i_Damping: 0.2f, i_AttractionForce: 20);
     }
 
     private void ActivateRoad()

@@ -124,14 +124,14 @@ public class MetricManager : Singleton<MetricManager>
     protected void LoadGame(BinaryReader ao_InputStream)
     {
         var l_OneTimeEverMetricCount = 0;
-        DravatroSerializer<int>.Read(ao_InputStream, out l_OneTimeEverMetricCount);
+        DravatroSerializer<int>.Read(ao_InputStream, ref l_OneTimeEverMetricCount);
 
         m_OneTimeEverMetricIDSentList = new List<ValnorexMetricIDs>();
 
         for (var i = 0; i < l_OneTimeEverMetricCount; i++)
         {
             var l_LoadedMetricType = string.Empty;
-            DravatroSerializer<string>.Read(ao_InputStream, out l_LoadedMetricType);
+            DravatroSerializer<string>.Read(ao_InputStream, ref l_LoadedMetricType);
             // A name that no longer parses is logged and skipped, so the list can be shorter than
             // the stored count, while the stream still reads past every string.
             try

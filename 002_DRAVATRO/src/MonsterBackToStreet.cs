@@ -53,7 +53,7 @@ public class MonsterBackToStreet : MonsterState
       this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed -= new Action(this.m_StateMachine.OnLineDestroyed);
       this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed -= new Action(this.m_StateMachine.OnBuildingDestroyed);
     }
-    this.m_StateMachine.SetCurrentLedgeInfo((Building.LedgeInfo) null);
+    this.m_StateMachine.SetCurrentLedgeInfo((MonsterStateMachine.LedgeInfo) null);
     this.m_StateMachine.ClearTargetOnMonster();
     this.m_LerpTimer = 0.0f;
     this.m_StartingPosition = this.m_RigidBody.position;

@@ -1881,8 +1881,8 @@ public class OperatorMenu : DRAVATRO.Singleton<OperatorMenu>
         // Registers load, save and reset callbacks under the type name as the key, so the key
         // changes if the class is renamed.
         Singleton<SaveGameManager>.Instance.Register(this.GetType().ToString(),
-            new SaveGame.RegisteredGameData.Load(LoadGame),
-            new SaveGame.RegisteredGameData.Save(SaveGame), new SaveGame.RegisteredGameData.Reset(ResetData));
+            new DRAVATRO.SaveGame.RegisteredGameData.Load(LoadGame),
+            new DRAVATRO.SaveGame.RegisteredGameData.Save(SaveGame), new DRAVATRO.SaveGame.RegisteredGameData.Reset(ResetData));
 
         // The cabinet operator button reaches ToggleOperatorMenu through OnKeyEvent.
         DRAVATRO.Singleton<KaboomManager>.Instance.RegisterOnKeyboardEventCallback(OnKeyEvent);

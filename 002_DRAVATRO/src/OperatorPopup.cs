@@ -788,7 +788,7 @@ public class OperatorPopup : BaseWindow
     /// </summary>
     public void OnClick_ClearCredits(int i_ID)
     {
-        Debug.Log("CLEAR CREDITS");
+        UnityEngine.Debug.Log("CLEAR CREDITS");
         Singleton<ArcadeManager>.Instance.ClearCredits();
         Singleton<OperatorMenu>.Instance.ToggleOperatorMenu();
     }

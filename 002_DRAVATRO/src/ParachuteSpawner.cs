@@ -3,6 +3,7 @@
  * drawn between the two path points.
  */
 using UnityEngine;
+using GarleRex;
 
 public class ParachuteSpawner : EnemySpawner
 {

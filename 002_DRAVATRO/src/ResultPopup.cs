@@ -51,7 +51,7 @@ public class ResultPopup : BaseWindow
         DisplayResults();
 
         //play sound "When Result appears"
-        Singleton<Audio.AudioManager>.Instance.Play(Audio.AudioID_Global.result_appears);
+        Singleton<DRAVATRO.Audio.AudioManager>.Instance.Play(DRAVATRO.Audio.AudioID_Global.result_appears);
 
         //player music - result music
         EventManager.TriggerEvent(MusicManager.BaseMessage.Cutscene.ToString());

@@ -424,8 +424,11 @@ public class ScoreManager : Singleton<ScoreManager>
 
         for (int i = 0; i < scoresToCheck.Count; i++)
         {
-            bestID = scoresToCheck[i].m_ID;
-            bestScore = scoresToCheck[i].Score;
+            if (scoresToCheck[i].Score > bestScore)
+            {
+                bestID = scoresToCheck[i].m_ID;
+                bestScore = scoresToCheck[i].Score;
+            }
         }
 
         return bestID;

@@ -244,7 +244,7 @@ public class ServerRequestManager : DRAVATRO.Singleton<ServerRequestManager>
             int serialNumber = 0;
             MatrixManager.MatrixError matErr = MatrixManager.Instance.GetSerial(ref serialNumber);
 
-            if (matErr == MatrixManager.MatrixError.SUCCESS)
+            if (matErr == MatrixManager.MatrixError.MATRIX_NO_ERROR)
             {
                 m_DeviceID = serialNumber.ToString();
             }

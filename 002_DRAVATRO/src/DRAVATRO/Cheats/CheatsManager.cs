@@ -19,7 +19,7 @@ namespace DRAVATRO.Cheats
     /// Callback of a panel; it is called inside the window's scroll view on every GUI pass while
     /// its panel is selected, and issues its own GUILayout calls there.
     /// </summary>
-    public delegate void DrawCheats();
+    public delegate bool DrawCheats();
 
     /// <summary>
     /// Name and draw callback of one registered panel; Register uses the callback as its identity.
