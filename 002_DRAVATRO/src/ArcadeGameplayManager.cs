@@ -257,8 +257,8 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
     }
 
     /// <summary>
-    /// The only path that keeps CurrentState in step with the state machine; the machine's exit and
-    /// enter callbacks run inside SetState before the mirror field is updated.
+    /// The only path that keeps CurrentState in step with the state machine; the mirror changes at
+    /// once, the machine's exit and enter callbacks run on its next Update.
     /// </summary>
     public void ChangeState(State newState)
     {

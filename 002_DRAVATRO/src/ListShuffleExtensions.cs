@@ -1,0 +1,19 @@
+/*
+ * In-place random reordering of a list (Fisher-Yates), drawn with UnityEngine.Random so it follows
+ * the game's random state.
+ */
+using System.Collections.Generic;
+
+public static class ListShuffleExtensions
+{
+	public static void Shuffle<T>(this List<T> io_List)
+	{
+		for (int i = io_List.Count - 1; i > 0; i--)
+		{
+			int j = UnityEngine.Random.Range(0, i + 1);
+			T item = io_List[i];
+			io_List[i] = io_List[j];
+			io_List[j] = item;
+		}
+	}
+}
