@@ -55,9 +55,6 @@ namespace UnityEngine.EventSystems
 
 	public abstract class AbstractEventData
 	{
-		protected bool m_Used;
-		public virtual void Use() { m_Used = true; }
-		public virtual bool used { get { return m_Used; } }
 	}
 
 	public class BaseEventData : AbstractEventData
@@ -88,12 +85,10 @@ namespace UnityEngine.EventSystems
 		private static readonly EventFunction<IPointerClickHandler> ms_PointerClickHandler = (i_Handler, i_Data) => i_Handler.OnPointerClick((PointerEventData)i_Data);
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get { return ms_PointerClickHandler; } }
 
-		// Calls functor on every component of target that implements T and is active and enabled;
-		// true when at least one handler was called.
+		// Calls functor on every component of target that implements T (a behaviour only while active
+		// and enabled); true when at least one handler was called.
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
 		{
-			if (target == null || !target.activeInHierarchy)
-				return false;
 			bool l_Handled = false;
 			foreach (T l_Handler in target.GetComponents<T>())
 			{
