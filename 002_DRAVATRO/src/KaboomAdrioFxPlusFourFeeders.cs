@@ -526,8 +526,8 @@ public class KaboomAdrioFxPlusFourFeeders : Threading
         {
             bool bReadyToRun = false;
 
-            // Need to wait for unity's end of loop
-            while (!bReadyToRun)
+            // Need to wait for unity's end of loop, or for CloseLib's stop, after which no frame comes
+            while (!bReadyToRun && !mb_EndThread)
             {
                 lock (_UpdateLock)
                 {

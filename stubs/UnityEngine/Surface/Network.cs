@@ -1,6 +1,8 @@
 // Part of the Unity engine stand-in: stands in for Unity's WWW, asset bundles, Hash128, Network, Profiler and CrashReporting.
-// WWW finishes in its constructor. It reads file:// URLs from disk and sends http:// requests to this machine (loopback
-// hosts) only; any other URL fails at once with an error, as when offline.
+// WWW finishes in its constructor. It reads file:// URLs from disk and sends http(s):// requests to this machine (loopback
+// hosts) directly. A non-loopback http:// URL goes through the proxy named by the http_proxy environment variable when it
+// is set (the run's setting that points the game's fixed server address at a stand-in on this machine); any other URL
+// fails at once with an error, as when offline.
 // Asset bundles are files in the stand-in's own text format. A manifest bundle holds one line per bundle:
 //   <bundle name> <32 hex digit hash> [<direct dependency> ...]
 // Other assets of a bundle are looked up by their path in the Resources registry.
@@ -55,10 +57,13 @@ namespace UnityEngine
 			try
 			{
 				Uri l_Uri;
+				string l_Proxy = Environment.GetEnvironmentVariable("http_proxy");
 				if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 					m_Bytes = File.ReadAllBytes(Uri.UnescapeDataString(url.Substring("file://".Length)));
-				else if (Uri.TryCreate(url, UriKind.Absolute, out l_Uri) && (l_Uri.Scheme == Uri.UriSchemeHttp || l_Uri.Scheme == Uri.UriSchemeHttps) && l_Uri.IsLoopback)
-					using (WebClient l_Client = new WebClient { Proxy = null })
+				else if (Uri.TryCreate(url, UriKind.Absolute, out l_Uri) && (l_Uri.Scheme == Uri.UriSchemeHttp || l_Uri.Scheme == Uri.UriSchemeHttps)
+					&& (l_Uri.IsLoopback || (l_Uri.Scheme == Uri.UriSchemeHttp && !string.IsNullOrEmpty(l_Proxy))))
+					// The proxy is chosen here, never by the runtime's own http_proxy handling: loopback direct, others through it.
+					using (WebClient l_Client = new WebClient { Proxy = l_Uri.IsLoopback ? null : new WebProxy(l_Proxy) })
 					{
 						if (postData == null)
 							m_Bytes = l_Client.DownloadData(l_Uri);
