@@ -178,9 +178,11 @@ public class LevelManager : DRAVATRO.Singleton<LevelManager>
         m_Roads[m_CurrentRoad - 1].UnactivateStreetDeco();
         foreach (var monster in DRAVATRO.Singleton<GameData>.Instance.Monsters)
         {
-            // Every monster gets one second of invulnerability, but only active, living ones are
-            // put into MonsterTransition.
+            // Every monster gets one second of invulnerability and its spawn point on the new road
+            // (a later join or continue jumps in there), but only active, living ones are put into
+            // MonsterTransition.
             monster.SetInvulnerability(1f);
+            monster.MoveSpawnPoint(CurrentRoadPosition());
             if(monster.IsActiveAndAlive)
             {
                 monster.MonsterStateMachine.ChangeState(new MonsterTransition());
