@@ -255,8 +255,8 @@ namespace DRAVATRO
         #region SaveGame
         /// <summary>
         /// Builds fresh progress from m_InitialMissions, giving each mission its list position as
-        /// m_Index, which keeps slot values valid as indices into m_SaveMissions. Each tier list
-        /// receives l_Mission, while m_SaveMissions receives a separate new instance built from it.
+        /// m_Index, which keeps slot values valid as indices into m_SaveMissions. The tier lists and
+        /// m_SaveMissions share each l_Mission, so the in-use flag a draw sets is the one saved.
         /// </summary>
         public void ResetData()
         {
@@ -271,7 +271,7 @@ namespace DRAVATRO
                 Missions.MissionInfo l_Mission = new Missions.MissionInfo(m_InitialMissions[i]);
                 l_Mission.m_Index = i;
 
-                m_SaveMissions.Add(new Missions.MissionInfo(l_Mission));
+                m_SaveMissions.Add(l_Mission);
 
                 // Store Per Tier
                 if (!m_TierMissions.ContainsKey((int)l_Mission.m_Tier))
