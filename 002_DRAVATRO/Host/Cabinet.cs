@@ -48,6 +48,8 @@ namespace DravatroHost
 			while (!Host.Quitting && (l_Line = Console.ReadLine()) != null)
 				if (!HandleLine(l_Line.Trim()))
 					Console.WriteLine("? " + l_Line);
+			// The player's teardown: every object is destroyed, which stops the board's and the LEDs' threads.
+			Host.Reset();
 			return 0;
 		}
 
