@@ -4,9 +4,11 @@
  * operator keypad), with the entry points, calling convention and struct layouts that
  * KaboomAdrioFxPlusFourFeedersDll.cs imports. It answers as one connected board of control version
  * 9 on the first serial port it is opened on and keeps the callbacks InitLib gets. A feeder feeds
- * towards the target count it is given, one ticket per counter read, and never runs empty. Coins,
- * keypad and player buttons come from the host through StandIn_InjectEvent, an extra entry point
- * of this stand-in only, which calls the stored callback as the real board does.
+ * towards the target count it is given, one ticket per counter read, unless it is out of tickets
+ * (then its empty bit reads set) or jammed. Coins, keypad and player buttons come from the host
+ * through StandIn_InjectEvent, an extra entry point of this stand-in only, which calls the stored
+ * callback as the real board does; it also empties/refills and jams/clears feeders, which the game
+ * learns by reading the feeder counts (it gives InitLib no ticket callback).
  */
 #include <stdint.h>
 #include <string.h>
@@ -53,6 +55,8 @@ typedef void (*FuncAdrioSpinnerStatusEvent)(AdrioSpinnerStatusTy);
 #define STANDIN_COIN 0			/* value: door 1..4; one coin on the door's input 1 */
 #define STANDIN_KEYPAD 1		/* value: the whole keypad word (bit 0 operator, 1 down, 2 select, 3 up) */
 #define STANDIN_PLAYER_BUTTONS 2	/* value: the whole player-button word (4 bits per player: down, up, left, right) */
+#define STANDIN_FEEDERS_EMPTY 3		/* value: the out-of-tickets word (bit n feeder n + 1; 0 all refilled) */
+#define STANDIN_FEEDERS_JAMMED 4	/* value: the jammed word (bit n feeder n + 1; 0 all cleared) */
 
 static pthread_mutex_t ms_Lock = PTHREAD_MUTEX_INITIALIZER;
 static int ms_Open;
@@ -64,6 +68,8 @@ static FuncAdrioSpinnerStatusEvent ms_SpinnerCb;
 
 static uint16_t ms_FeederCount[NB_FEEDERS];
 static uint16_t ms_FeederTarget[NB_FEEDERS];
+static uint16_t ms_FeederEmpty;		/* bit n: feeder n + 1 out of tickets */
+static uint16_t ms_FeederJammed;	/* bit n: feeder n + 1 jammed */
 static uint16_t ms_CoinCount[NB_COIN_INPUTS];
 static uint16_t ms_Keypad;
 static uint16_t ms_PlayerButtons;
@@ -145,7 +151,8 @@ EXPORT KABOOM_DLL_ERROR ResetTarget(void)
 	END(NO_ERROR);
 }
 
-/* The feeders: the target is an absolute counter value; each read feeds one more ticket towards it. */
+/* The feeders: the target is an absolute counter value; each read feeds one more ticket towards it
+ * on a feeder neither empty nor jammed. */
 EXPORT KABOOM_DLL_ERROR SetTicketFeederCountToFeedAdrio5(AdrioTicketToFeedTy i_ToFeed)
 {
 	BEGIN();
@@ -175,7 +182,7 @@ EXPORT KABOOM_DLL_ERROR GetTicketFeederCountAdrio5(AdrioFeededTicketTy *o_Fed)
 	BEGIN();
 	for (i = 0; i < NB_FEEDERS; i++)
 	{
-		if (ms_FeederCount[i] != ms_FeederTarget[i])
+		if (ms_FeederCount[i] != ms_FeederTarget[i] && !((ms_FeederEmpty | ms_FeederJammed) & (1 << i)))
 		{
 			ms_FeederCount[i]++;
 		}
@@ -184,7 +191,7 @@ EXPORT KABOOM_DLL_ERROR GetTicketFeederCountAdrio5(AdrioFeededTicketTy *o_Fed)
 	o_Fed->un16Cnt2 = ms_FeederCount[1];
 	o_Fed->un16Cnt3 = ms_FeederCount[2];
 	o_Fed->un16Cnt4 = ms_FeederCount[3];
-	o_Fed->un16AllFeederEmpty = 0;
+	o_Fed->un16AllFeederEmpty = ms_FeederEmpty;
 	END(NO_ERROR);
 }
 
@@ -349,10 +356,12 @@ EXPORT KABOOM_DLL_ERROR StopMotorPwm(uint8_t i_MotorId)
  * Stand-in extra, not in the real library: an input event as the board would report it. The state
  * is updated and the stored callback is called outside the lock on the caller's thread. Returns 1
  * when a callback was called, 0 when the library is closed or the game gave no callback for it.
+ * The feeder words are only state, read through GetTicketFeederCountAdrio5: 1 while open.
  */
 EXPORT int32_t StandIn_InjectEvent(int32_t i_Kind, int32_t i_Value)
 {
 	int p;
+	int32_t li_Set = 0;
 	AdrioCoinCounterEvtTy lo_Coins;
 	AdrioKeypadTy lo_Keypad;
 	AdrioPlayerButtonTy lo_Buttons;
@@ -389,10 +398,20 @@ EXPORT int32_t StandIn_InjectEvent(int32_t i_Kind, int32_t i_Value)
 		lo_Buttons.un16AllButton = ms_PlayerButtons;
 		lo_PlayerButtonCb = ms_Open ? ms_PlayerButtonCb : 0;
 	}
+	else if (i_Kind == STANDIN_FEEDERS_EMPTY)
+	{
+		ms_FeederEmpty = (uint16_t)i_Value;
+		li_Set = ms_Open;
+	}
+	else if (i_Kind == STANDIN_FEEDERS_JAMMED)
+	{
+		ms_FeederJammed = (uint16_t)i_Value;
+		li_Set = ms_Open;
+	}
 	pthread_mutex_unlock(&ms_Lock);
 
 	if (lo_CoinCb) { lo_CoinCb(lo_Coins); return 1; }
 	if (lo_KeyboardCb) { lo_KeyboardCb(lo_Keypad); return 1; }
 	if (lo_PlayerButtonCb) { lo_PlayerButtonCb(lo_Buttons); return 1; }
-	return 0;
+	return li_Set;
 }

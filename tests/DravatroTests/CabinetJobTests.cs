@@ -8,6 +8,7 @@ using System.Threading;
 using DRAVATRO;
 using DRAVATRO.Audio;
 using DravatroHost;
+using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -18,6 +19,7 @@ public class CabinetJobTests
 	[StructLayout(LayoutKind.Sequential)]
 	struct Fed { public ushort m_Cnt1, m_Cnt2, m_Cnt3, m_Cnt4, m_AllEmpty; }
 	[DllImport("KaboomAdrioFxPlusFourFeeders64")] static extern byte GetTicketFeederCountAdrio5(ref Fed o_Fed);
+	[DllImport("KaboomAdrioFxPlusFourFeeders64")] static extern int StandIn_InjectEvent(int i_Kind, int i_Value);
 
 	static string s_Folder;
 	static readonly StringWriter s_Log = new StringWriter();
@@ -148,37 +150,51 @@ public class CabinetJobTests
 		Type("O", "0.5");
 		Assert.False(Open(WindowID.ID.ErrorPopup));
 		Assert.Equal(0, KaboomManager.Instance.GetTotalCoinCount());
-		// The board stand-in's feeders never run empty or jam: the board's events go in through KaboomManager's handlers.
-		foreach (var l_Event in new Action<KaboomManager>[] { k => Call(k, "KaboomOnFourFeedersEmptyEvent", true, false, false, false), k => Call(k, "KaboomOnFeederErrorEvent") })
+		// Feeder 1 runs out of tickets (board kind 3), then jams (kind 4), while it pays the tickets M gives; refilled/cleared after.
+		foreach (var l_Fault in new[] { (3, ArcadeManager.ErrorType.OutOfTickets), (4, ArcadeManager.ErrorType.FeederError) })
 		{
-			l_Event(KaboomManager.Instance);
-			Type("0.02");
+			StandIn_InjectEvent(l_Fault.Item1, 1);
+			Type("M", "7");
 			Assert.True(Open(WindowID.ID.ErrorPopup));
+			Assert.Equal(l_Fault.Item2, ArcadeManager.Instance.ArcadeError);
 			Type("O", "0.5");
+			StandIn_InjectEvent(l_Fault.Item1, 0);
 			Assert.False(Open(WindowID.ID.ErrorPopup));
 		}
 	}
 
-	static void Call(object i_Target, string i_Method, params object[] i_Args) { i_Target.GetType().GetMethod(i_Method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(i_Target, i_Args); }
-
 	[Fact]
-	public void TicketsArePaidThroughTheBoardAndTheResultScreenShowsEachPlayersTickets()
+	public void TicketsArePaidThroughTheBoardAndTheResultScreenShowsEachPlayersTicketsAndSendsTheGamesMetric()
 	{
-		Boot();
-		Fed l_Before = new Fed();
-		GetTicketFeederCountAdrio5(ref l_Before);
-		Type("M", "2");
-		Fed l_After = new Fed();
-		GetTicketFeederCountAdrio5(ref l_After);
-		Assert.Equal(2, l_After.m_Cnt1 - l_Before.m_Cnt1);
-		Type("C", "Keypad1", "Keypad2", "7");
-		string l_Tickets = ScoreManager.Instance.GetPlayerScoreInfos(ID.One).ScaledTicket.ToString();
-		ArcadeGameplayManager.Instance.GotoResultScreen();
-		Type("4");
-		Assert.Equal("ResultScene", SceneManager.GetActiveScene().name);
-		var l_Result = WindowManager.Instance.GetWindow<ResultPopup>();
-		Assert.NotNull(l_Result);
-		Assert.Equal(l_Tickets, l_Result.m_PlayersResultDisplay[0].m_Ticket.text);
+		var l_Server = new GameServerStandIn();
+		l_Server.Start();
+		string l_Proxy = Environment.GetEnvironmentVariable("http_proxy");
+		Environment.SetEnvironmentVariable("http_proxy", l_Server.Address);
+		try
+		{
+			Boot();
+			Fed l_Before = new Fed();
+			GetTicketFeederCountAdrio5(ref l_Before);
+			Type("M", "2");
+			Fed l_After = new Fed();
+			GetTicketFeederCountAdrio5(ref l_After);
+			Assert.Equal(2, l_After.m_Cnt1 - l_Before.m_Cnt1);
+			Type("C", "Keypad1", "Keypad2", "7");
+			string l_Tickets = ScoreManager.Instance.GetPlayerScoreInfos(ID.One).ScaledTicket.ToString();
+			ArcadeGameplayManager.Instance.GotoResultScreen();
+			Type("4");
+			Assert.Equal("ResultScene", SceneManager.GetActiveScene().name);
+			var l_Result = WindowManager.Instance.GetWindow<ResultPopup>();
+			Assert.NotNull(l_Result);
+			Assert.Equal(l_Tickets, l_Result.m_PlayersResultDisplay[0].m_Ticket.text);
+			var l_Bodies = l_Server.GetRequests().Select(r => System.Text.Encoding.UTF8.GetString(r.m_Body));
+			Assert.Contains(l_Bodies, b => b.Contains("\"action\":\"metric\"") && b.Contains("\"mid\":" + (int)ValnorexMetricIDs.SMID_PAIDGAME_STATS + ","));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("http_proxy", l_Proxy);
+			l_Server.Stop();
+		}
 	}
 
 	[Fact]
