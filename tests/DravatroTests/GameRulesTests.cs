@@ -18,24 +18,10 @@ using GarleRex;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Inspector;
 
 public class GameRulesTests
 {
-	// Sets an inspector field (private ones and those of a base class too), as the scene file would.
-	static T Set<T>(T i_Object, string i_Field, object i_Value)
-	{
-		for (Type l_Type = i_Object.GetType(); l_Type != null; l_Type = l_Type.BaseType)
-		{
-			FieldInfo l_Field = l_Type.GetField(i_Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (l_Field != null)
-			{
-				l_Field.SetValue(i_Object, i_Value);
-				return i_Object;
-			}
-		}
-		throw new MissingFieldException(i_Field);
-	}
-
 	// Built inactive, so no Awake runs before the caller has set the inspector values; then activated or registered as a prefab.
 	static GameObject Inactive(string i_Name, params Type[] i_Components)
 	{

@@ -15,6 +15,7 @@ using DRAVATRO.Audio;
 using DRAVATRO.Window;
 using UnityEngine;
 using Xunit;
+using static Inspector;
 using Zone = MonsterAttackZone.AttackTypeEnum;
 
 public class GameplayTests : IDisposable
@@ -512,19 +513,5 @@ public class GameplayTests : IDisposable
 		for (int i = 0; i < i_Fields.Length; i += 2)
 			Set(l_Component, (string)i_Fields[i], i_Fields[i + 1]);
 		return l_Component;
-	}
-
-	static void Set(object i_Target, string i_Field, object i_Value)
-	{
-		for (Type l_Type = i_Target.GetType(); l_Type != null; l_Type = l_Type.BaseType)
-		{
-			FieldInfo l_Field = l_Type.GetField(i_Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (l_Field != null)
-			{
-				l_Field.SetValue(i_Target, i_Value);
-				return;
-			}
-		}
-		throw new MissingFieldException(i_Target.GetType().Name, i_Field);
 	}
 }
