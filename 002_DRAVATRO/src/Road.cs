@@ -341,6 +341,7 @@ public class Road : MonoBehaviour
         if (m_RedLadySpawn != null)
         {
             StopCoroutine(m_RedLadySpawn);
+            m_RedLadySpawn = null;
         }
 
         // Removes any figure still on show, so none stays in a window after the cycle stops.

@@ -176,6 +176,35 @@ public class GameplayTests : IDisposable
 		Assert.Equal(LevelManager.Instance.PlayersAnchorPosition.z, l_Lizzie.transform.position.z);
 	}
 
+	// While a monster rampages (level 2) the road shows a red lady in an open window every m_TimeBetweenSpawn
+	// seconds; the cycle stops when none rampages and starts again when one does (keys 1 and 3 set levels 0 and 2).
+	[Fact]
+	public void TheRedLadyCycleStopsWhenNoMonsterRampagesAndStartsAgainWhenOneDoes()
+	{
+		World();
+		Monster l_Lizzie = Join(ID.One);
+		Wreck(l_Lizzie);
+		Host.Run(3f);
+		Road l_Road = LevelManager.Instance.CurrentRoad;
+		foreach (BuildingBlock l_Block in l_Road.GetComponentsInChildren<BuildingBlock>())
+			l_Block.SetSurface(Building.BlockSurface.window_Open, l_Block.BlockSurfaceType);
+		Func<RedLady[]> l_Ladies = () => l_Road.GetComponentsInChildren<RedLady>();
+
+		foreach (KeyCode l_Rampage in new[] { KeyCode.Alpha3, KeyCode.Alpha3 })
+		{
+			Host.PressKey(l_Rampage);
+			Host.Step();
+			Host.Run(GameSettings.Instance.m_TimeBetweenSpawn + 0.5f);
+			Assert.Single(l_Ladies());
+			Host.PressKey(KeyCode.Alpha1);
+			Host.Step();
+			// The lady's "Out" animation ends by unspawning her.
+			l_Ladies()[0].UnspawnRedLady();
+			Host.Run(GameSettings.Instance.m_TimeBetweenSpawn + 0.5f);
+			Assert.Empty(l_Ladies());
+		}
+	}
+
 	// ---- job 8: death, continue, game over ---------------------------------------------------------
 
 	[Fact]
@@ -383,7 +412,8 @@ public class GameplayTests : IDisposable
 		GameObject l_Vitamin = Prefab("Prefabs/Megavitamin", v => { v.AddComponent<BoxCollider>(); v.AddComponent<Megavitamin>(); });
 		GameObject l_Decal = Prefab("Prefabs/Decal", d => d.AddComponent<LlockhamIndustries.Decals.ProjectionRenderer>());
 		GameObject l_Block = Prefab("Prefabs/Block", b => { b.AddComponent<BoxCollider>().size = Vector3.one * 5; b.AddComponent<Rigidbody>();
-			Add<BuildingBlock>(b, "m_MaxHealth", 2, "m_DestructableType", Destructible.DestructibleType.BuildingBlock); });
+			Add<BuildingBlock>(b, "m_MaxHealth", 2, "m_DestructableType", Destructible.DestructibleType.BuildingBlock,
+			"m_RedLadyPrefab", Prefab("Prefabs/RedLady", l => Add<RedLady>(l, "m_Animator", l.AddComponent<Animator>()))); });
 		GameObject l_Road = Prefab("Prefabs/Road", r => {
 			GameObject l_Building = Child(r, "Building");
 			l_Building.transform.localPosition = new Vector3(-20, 0, 0);
