@@ -165,7 +165,9 @@ namespace DravatroHost
 			Host.RegisterResource("Audio/Master", new AudioMixer());
 			Host.RegisterResource("Audio/Global", SoundBank());
 			var l_Settings = new MemoryStream();
-			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(l_Settings, new DRAVATRO.ApplicationSetting.BundleInfo());
+			// The game server's base, as ServerRequestManager names it; the run reaches it through the http_proxy setting.
+			var l_Bundle = new DRAVATRO.ApplicationSetting.BundleInfo { m_MainServerURL = "http://m.studio.example/rampage/" };
+			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(l_Settings, l_Bundle);
 			Host.RegisterResource("ApplicationSettings", new TextAsset(l_Settings.ToArray()));
 
 			var l_Sheet = new MemoryStream();

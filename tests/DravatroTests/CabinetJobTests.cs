@@ -197,6 +197,46 @@ public class CabinetJobTests
 		}
 	}
 
+	// Two runs of the host program in one folder (ApplicationSettings reads the host's settings once a process), the save
+	// and its backup damaged in between.
+	[Fact]
+	public void ADamagedSaveAndItsBackupAreResetAndSentToTheServerAsCorrupted()
+	{
+		var l_Server = new GameServerStandIn();
+		l_Server.Start();
+		string l_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cabinet-" + Guid.NewGuid().ToString("N"))).FullName;
+		var l_Start = new ProcessStartInfo("mono", "\"" + typeof(Cabinet).Assembly.Location + "\"") { WorkingDirectory = l_Folder, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+		l_Start.EnvironmentVariables["http_proxy"] = l_Server.Address;
+		string l_Save = Path.Combine(l_Folder, "UnityData", "Persistent", "savegame", "OperatorMenu"), l_Output = null;
+		int l_Before = 0;
+		try
+		{
+			for (int l_Run = 0; l_Run < 2; l_Run++)
+			{
+				if (l_Run == 1)
+				{
+					foreach (string l_File in new[] { l_Save + ".svg", l_Save + ".bkg" })
+						File.WriteAllBytes(l_File, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+					l_Before = l_Server.GetRequests().Count;
+				}
+				using (Process l_Host = Process.Start(l_Start))
+				{
+					l_Host.StandardInput.WriteLine("1");
+					l_Host.StandardInput.Close();
+					l_Output = l_Host.StandardOutput.ReadToEnd();
+					Assert.True(l_Host.WaitForExit(20000));
+				}
+			}
+			Assert.Contains("Savegame corrupted : OperatorMenu will be resetted", l_Output);
+			var l_Saves = l_Server.GetRequests().Skip(l_Before).Where(r => r.m_Path.EndsWith("save.php")).Select(r => System.Text.Encoding.UTF8.GetString(r.m_Body));
+			Assert.Contains(l_Saves, b => b.Contains("\"flag\":1,") && b.Contains("\"name\":\"OperatorMenu.svg\""));
+		}
+		finally
+		{
+			l_Server.Stop();
+		}
+	}
+
 	[Fact]
 	public void AttractLedAnimationsReachTheController()
 	{
