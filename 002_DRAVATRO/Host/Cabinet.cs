@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using DRAVATRO;
 using DRAVATRO.Audio;
 using DRAVATRO.Localization;
@@ -41,6 +42,9 @@ namespace DravatroHost
 
 		static readonly string[] s_Scenes = { "Navigation", "Test", "ResultScene", "WorldSelector", "GunTool", "AssetViewer" };
 
+		// The board stand-in's own entry point for what the board would report (coins, keypad, buttons, feeder faults).
+		[DllImport("KaboomAdrioFxPlusFourFeeders64")] static extern int StandIn_InjectEvent(int i_Kind, int i_Value);
+
 		static int Main(string[] i_Args)
 		{
 			Boot();
@@ -56,14 +60,15 @@ namespace DravatroHost
 		/// <summary>
 		/// One input line: a KeyCode name (Mouse0/Mouse1 for the mouse buttons) pressed for one frame and released the next,
 		/// "hold K" / "release K" for a key held over frames, a number of seconds of game time to run, "click Label" for the
-		/// next IMGUI button with that text, or "screen" to print the open windows and the IMGUI texts of the last frame.
-		/// False if not understood.
+		/// next IMGUI button with that text, "screen" to print the open windows and the IMGUI texts of the last frame, or
+		/// "board KIND VALUE" for an event of the board stand-in (StandIn_InjectEvent). False if not understood.
 		/// </summary>
 		public static bool HandleLine(string i_Line)
 		{
-			string[] l_Words = i_Line.Split(new[] { ' ' }, 2);
+			string[] l_Words = i_Line.Split(new[] { ' ' }, 2), l_Board = i_Line.Split(' ');
 			float l_Seconds;
 			KeyCode l_Key;
+			int l_Kind, l_Value;
 			if (i_Line.Length == 0)
 				return true;
 			if (float.TryParse(i_Line, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out l_Seconds))
@@ -72,6 +77,8 @@ namespace DravatroHost
 				Host.HoldKey(l_Key, l_Words[0] == "hold");
 			else if (l_Words.Length == 2 && l_Words[0] == "click")
 				GUILayout.ClickNext(l_Words[1]);
+			else if (l_Board.Length == 3 && l_Board[0] == "board" && int.TryParse(l_Board[1], out l_Kind) && int.TryParse(l_Board[2], out l_Value))
+				StandIn_InjectEvent(l_Kind, l_Value);
 			else if (i_Line == "screen")
 				Console.WriteLine("Windows: " + string.Join(", ", WindowManager.Instance.GetAllWindows().Select(w => w.name)) + " | GUI: " + string.Join(" | ", GUILayout.DrawnTexts));
 			else if (Enum.TryParse(i_Line, out l_Key) && Enum.IsDefined(typeof(KeyCode), l_Key))
@@ -97,6 +104,7 @@ namespace DravatroHost
 			var l_Root = new GameObject("ApplicationManager");
 			l_Root.SetActive(false);
 			l_Root.AddComponent<ApplicationManager>();
+			l_Root.AddComponent<ExceptionManager>();
 			l_Root.AddComponent<CheatsManager>();
 			l_Root.AddComponent<GarleRex.UpdateManager>();
 			l_Root.AddComponent<PoolManager>();
@@ -140,6 +148,8 @@ namespace DravatroHost
 			l_Root.AddComponent<AsyncSceneManager>();
 			l_Root.AddComponent<MissionManager>();
 			l_Root.AddComponent<ArcadeGameplayManager>().m_DemoScene = SceneID.ID.Test;
+			l_Root.AddComponent<IntegrationTest>();
+			l_Root.AddComponent<DRAVATRO.AssetViewer.AssetViewerCheats>();
 			l_Root.SetActive(true);
 			return l_Root;
 		}

@@ -19,7 +19,6 @@ public class CabinetJobTests
 	[StructLayout(LayoutKind.Sequential)]
 	struct Fed { public ushort m_Cnt1, m_Cnt2, m_Cnt3, m_Cnt4, m_AllEmpty; }
 	[DllImport("KaboomAdrioFxPlusFourFeeders64")] static extern byte GetTicketFeederCountAdrio5(ref Fed o_Fed);
-	[DllImport("KaboomAdrioFxPlusFourFeeders64")] static extern int StandIn_InjectEvent(int i_Kind, int i_Value);
 
 	static string s_Folder;
 	static readonly StringWriter s_Log = new StringWriter();
@@ -153,12 +152,10 @@ public class CabinetJobTests
 		// Feeder 1 runs out of tickets (board kind 3), then jams (kind 4), while it pays the tickets M gives; refilled/cleared after.
 		foreach (var l_Fault in new[] { (3, ArcadeManager.ErrorType.OutOfTickets), (4, ArcadeManager.ErrorType.FeederError) })
 		{
-			StandIn_InjectEvent(l_Fault.Item1, 1);
-			Type("M", "7");
+			Type("board " + l_Fault.Item1 + " 1", "M", "7");
 			Assert.True(Open(WindowID.ID.ErrorPopup));
 			Assert.Equal(l_Fault.Item2, ArcadeManager.Instance.ArcadeError);
-			Type("O", "0.5");
-			StandIn_InjectEvent(l_Fault.Item1, 0);
+			Type("O", "0.5", "board " + l_Fault.Item1 + " 0");
 			Assert.False(Open(WindowID.ID.ErrorPopup));
 		}
 	}
@@ -247,6 +244,18 @@ public class CabinetJobTests
 		Assert.Equal(255, LedControllerLib.LedController.LastInstance.GetStripPixels(1)[0].un8Blue);
 	}
 
+	// T in the menu starts the bot session: the bots are paid, one joins, and the ready countdown runs to the intro.
+	[Fact]
+	public void TInTheMenuHasABotPayAndJoinAndTheCountdownRunsToTheIntro()
+	{
+		Boot();
+		Type("T", "3");
+		Assert.Contains("Player Ready, ID : ", s_Log.ToString());
+		Assert.Equal(ArcadeGameplayManager.State.MenuState, ArcadeGameplayManager.Instance.CurrentState);
+		Type("10");
+		Assert.True(Open(WindowID.ID.CutsceneWindow));
+	}
+
 	[Fact]
 	public void BothMouseButtonsHeldOpenTheCheatsWindowWhosePanelsDraw()
 	{
@@ -255,6 +264,19 @@ public class CabinetJobTests
 		Assert.Contains("DRAVATRO.WindowManager", GUILayout.DrawnTexts);
 		Type("click DRAVATRO.WindowManager", "0.1");
 		Assert.Contains("    AttractModeWindow", GUILayout.DrawnTexts);
+	}
+
+	// The cheats window's AssetViewer panel has a button that clears the running objects and loads the asset viewer scene.
+	[Fact]
+	public void AssetViewerCheatButtonLoadsTheAssetViewerScene()
+	{
+		Boot();
+		bool l_Built = false;
+		Host.RegisterScene(DRAVATRO.AssetViewer.AssetViewerManager.PathScene, () => l_Built = true);
+		Type("hold Mouse0", "hold Mouse1", "1.5", "click AssetViewer", "0.1", "click Load Asset Viewer", "0.1");
+		Assert.True(l_Built);
+		Assert.Equal("AssetViewer", SceneManager.GetActiveScene().name);
+		Assert.False(ApplicationManager.Exists());
 	}
 
 	[Fact]

@@ -1,5 +1,5 @@
 /*
- * Game-scene rules (threat, score and tickets, best player, AI, spawners, pools, tutorials) and the asset viewer, asset bundles,
+ * Game-scene rules (threat, score and tickets, best player, AI, spawners, pools, tutorials) and the asset bundles,
  * missions and the integration-test mode, through the game's own classes joined as the boot object and the game scene join them.
  */
 using System;
@@ -361,32 +361,6 @@ public class GameRulesTests
 		Assert.False(l_Tutorial.IsFinished());
 		l_Tutorial.Proceed(TutorialAction.None);
 		Assert.True(l_Tutorial.IsFinished());
-	}
-
-	// Job 19: the cheats window's AssetViewer panel has a button that clears the running objects and loads the asset viewer scene.
-	[Fact]
-	public void AssetViewerCheatButtonLoadsTheAssetViewerScene()
-	{
-		Host.Reset();
-		var l_Root = new GameObject("ApplicationManager");
-		l_Root.AddComponent<CheatsManager>();
-		l_Root.AddComponent<AssetViewerCheats>();
-		bool l_Built = false;
-		Host.RegisterScene(AssetViewerManager.PathScene, () => l_Built = true);
-		Host.PressMouse(0);
-		Host.HoldMouse(0, true);
-		Host.HoldMouse(1, true);
-		Host.Run(1.2f);
-		Host.HoldMouse(0, false);
-		Host.HoldMouse(1, false);
-		GUILayout.ClickNext("AssetViewer");
-		Host.Step();
-		GUILayout.ClickNext("Load Asset Viewer");
-		Host.Step();
-		Host.Step();
-		Assert.True(l_Built);
-		Assert.Equal("AssetViewer", SceneManager.GetActiveScene().name);
-		Assert.True(l_Root == null);
 	}
 
 	// Job 20: with the local manifest the bundle manager becomes ready; a loading window to a scene loads the bundles listed for it
