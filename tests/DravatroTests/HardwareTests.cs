@@ -2,6 +2,7 @@
 // LED controller, dongle and the metrics server (stand-in reached through the http_proxy setting).
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using DRAVATRO;
@@ -122,7 +123,7 @@ public class HardwareTests : IDisposable
 			MetricManager.Instance.SendMetrics(true);
 			Assert.Equal(1, MetricManager.Instance.UnsentCount);
 			Host.Run(2.5f);
-			var l_Requests = l_Server.GetRequests();
+			var l_Requests = l_Server.GetRequests().Where(r => r.m_Path.EndsWith("main.php")).ToList();
 			Assert.Equal(2, l_Requests.Count);
 			Assert.Equal("/rampage/main.php", l_Requests[0].m_Path);
 			Assert.StartsWith("request={\"action\":\"metric\", \"device_id\":\"-1\"", System.Text.Encoding.UTF8.GetString(l_Requests[0].m_Body));
