@@ -8,25 +8,25 @@ using UnityEngine;
 
 namespace DRAVATRO
 {
-	public class ApplicationManager : Singleton<ApplicationManager>
-	{
-		[SerializeField]
-		private bool m_IsOnTheFly = false;
+    public class ApplicationManager : Singleton<ApplicationManager>
+    {
+        [SerializeField]
+        private bool m_IsOnTheFly = false;
 
-		public bool IsOnTheFly { get { return m_IsOnTheFly; } }
+        public bool IsOnTheFly { get { return m_IsOnTheFly; } }
 
-		public override void Awake()
-		{
-			m_DontDestroyOnLoad = true;
-			base.Awake();
-		}
+        public override void Awake()
+        {
+            m_DontDestroyOnLoad = true;
+            base.Awake();
+        }
 
-		/// <summary>
-		/// Ends with a separator, so callers append a folder or file name directly.
-		/// </summary>
-		public static string GetApplicationPersistentDirectory()
-		{
-			return Application.persistentDataPath + "/";
-		}
-	}
+        /// <summary>
+        /// Ends with a separator, so callers append a folder or file name directly.
+        /// </summary>
+        public static string GetApplicationPersistentDirectory()
+        {
+            return Application.persistentDataPath + "/";
+        }
+    }
 }

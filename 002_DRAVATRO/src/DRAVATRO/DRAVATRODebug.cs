@@ -8,19 +8,19 @@ using System.IO;
 
 namespace DRAVATRO
 {
-	public static class DRAVATRODebug
-	{
-		public static int GetHardwareFreeMemory()
-		{
-			foreach (string line in File.ReadAllLines("/proc/meminfo"))
-			{
-				if (line.StartsWith("MemAvailable:"))
-				{
-					long kiloBytes = long.Parse(line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1]);
-					return (int)Math.Min(int.MaxValue, kiloBytes * 1024);
-				}
-			}
-			return 0;
-		}
-	}
+    public static class DRAVATRODebug
+    {
+        public static int GetHardwareFreeMemory()
+        {
+            foreach (string line in File.ReadAllLines("/proc/meminfo"))
+            {
+                if (line.StartsWith("MemAvailable:"))
+                {
+                    long kiloBytes = long.Parse(line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1]);
+                    return (int)Math.Min(int.MaxValue, kiloBytes * 1024);
+                }
+            }
+            return 0;
+        }
+    }
 }

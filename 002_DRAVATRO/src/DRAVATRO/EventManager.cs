@@ -12,116 +12,116 @@ using System.Text;
 
 public static class EventManager
 {
-	private static readonly Dictionary<string, Action> m_Events = new Dictionary<string, Action>();
+    private static readonly Dictionary<string, Action> m_Events = new Dictionary<string, Action>();
 
-	static EventManager()
-	{
-		EventManagerInfos.Register("EventManager", m_Events);
-	}
+    static EventManager()
+    {
+        EventManagerInfos.Register("EventManager", m_Events);
+    }
 
-	public static void StartListening(string i_EventName, Action i_Listener)
-	{
-		Action listeners;
-		m_Events.TryGetValue(i_EventName, out listeners);
-		m_Events[i_EventName] = listeners + i_Listener;
-	}
+    public static void StartListening(string i_EventName, Action i_Listener)
+    {
+        Action listeners;
+        m_Events.TryGetValue(i_EventName, out listeners);
+        m_Events[i_EventName] = listeners + i_Listener;
+    }
 
-	public static void StopListening(string i_EventName, Action i_Listener)
-	{
-		Action listeners;
-		if (m_Events.TryGetValue(i_EventName, out listeners))
-		{
-			listeners -= i_Listener;
-			if (listeners == null)
-			{
-				m_Events.Remove(i_EventName);
-			}
-			else
-			{
-				m_Events[i_EventName] = listeners;
-			}
-		}
-	}
+    public static void StopListening(string i_EventName, Action i_Listener)
+    {
+        Action listeners;
+        if (m_Events.TryGetValue(i_EventName, out listeners))
+        {
+            listeners -= i_Listener;
+            if (listeners == null)
+            {
+                m_Events.Remove(i_EventName);
+            }
+            else
+            {
+                m_Events[i_EventName] = listeners;
+            }
+        }
+    }
 
-	public static void TriggerEvent(string i_EventName)
-	{
-		Action listeners;
-		if (m_Events.TryGetValue(i_EventName, out listeners))
-		{
-			listeners();
-		}
-	}
+    public static void TriggerEvent(string i_EventName)
+    {
+        Action listeners;
+        if (m_Events.TryGetValue(i_EventName, out listeners))
+        {
+            listeners();
+        }
+    }
 }
 
 public static class EventManager<T>
 {
-	private static readonly Dictionary<string, Action<T>> m_Events = new Dictionary<string, Action<T>>();
+    private static readonly Dictionary<string, Action<T>> m_Events = new Dictionary<string, Action<T>>();
 
-	static EventManager()
-	{
-		EventManagerInfos.Register("EventManager<" + typeof(T).Name + ">", m_Events);
-	}
+    static EventManager()
+    {
+        EventManagerInfos.Register("EventManager<" + typeof(T).Name + ">", m_Events);
+    }
 
-	public static void StartListening(string i_EventName, Action<T> i_Listener)
-	{
-		Action<T> listeners;
-		m_Events.TryGetValue(i_EventName, out listeners);
-		m_Events[i_EventName] = listeners + i_Listener;
-	}
+    public static void StartListening(string i_EventName, Action<T> i_Listener)
+    {
+        Action<T> listeners;
+        m_Events.TryGetValue(i_EventName, out listeners);
+        m_Events[i_EventName] = listeners + i_Listener;
+    }
 
-	public static void StopListening(string i_EventName, Action<T> i_Listener)
-	{
-		Action<T> listeners;
-		if (m_Events.TryGetValue(i_EventName, out listeners))
-		{
-			listeners -= i_Listener;
-			if (listeners == null)
-			{
-				m_Events.Remove(i_EventName);
-			}
-			else
-			{
-				m_Events[i_EventName] = listeners;
-			}
-		}
-	}
+    public static void StopListening(string i_EventName, Action<T> i_Listener)
+    {
+        Action<T> listeners;
+        if (m_Events.TryGetValue(i_EventName, out listeners))
+        {
+            listeners -= i_Listener;
+            if (listeners == null)
+            {
+                m_Events.Remove(i_EventName);
+            }
+            else
+            {
+                m_Events[i_EventName] = listeners;
+            }
+        }
+    }
 
-	public static void TriggerEvent(string i_EventName, T i_Argument)
-	{
-		Action<T> listeners;
-		if (m_Events.TryGetValue(i_EventName, out listeners))
-		{
-			listeners(i_Argument);
-		}
-	}
+    public static void TriggerEvent(string i_EventName, T i_Argument)
+    {
+        Action<T> listeners;
+        if (m_Events.TryGetValue(i_EventName, out listeners))
+        {
+            listeners(i_Argument);
+        }
+    }
 }
 
 public static class EventManagerInfos
 {
-	private static readonly Dictionary<string, System.Collections.IDictionary> m_Tables = new Dictionary<string, System.Collections.IDictionary>();
+    private static readonly Dictionary<string, System.Collections.IDictionary> m_Tables = new Dictionary<string, System.Collections.IDictionary>();
 
-	/// <summary>
-	/// Called once by each event table, the first time it is used.
-	/// </summary>
-	internal static void Register(string i_TableName, System.Collections.IDictionary i_Events)
-	{
-		m_Tables[i_TableName] = i_Events;
-	}
+    /// <summary>
+    /// Called once by each event table, the first time it is used.
+    /// </summary>
+    internal static void Register(string i_TableName, System.Collections.IDictionary i_Events)
+    {
+        m_Tables[i_TableName] = i_Events;
+    }
 
-	/// <summary>
-	/// One line per registered event: table, event name and listener count.
-	/// </summary>
-	public static string GetInfos()
-	{
-		StringBuilder infos = new StringBuilder();
-		foreach (KeyValuePair<string, System.Collections.IDictionary> table in m_Tables)
-		{
-			foreach (System.Collections.DictionaryEntry entry in table.Value)
-			{
-				infos.Append(table.Key).Append(' ').Append(entry.Key).Append(" : ")
-					.Append(((Delegate)entry.Value).GetInvocationList().Length).Append('\n');
-			}
-		}
-		return infos.ToString();
-	}
+    /// <summary>
+    /// One line per registered event: table, event name and listener count.
+    /// </summary>
+    public static string GetInfos()
+    {
+        StringBuilder infos = new StringBuilder();
+        foreach (KeyValuePair<string, System.Collections.IDictionary> table in m_Tables)
+        {
+            foreach (System.Collections.DictionaryEntry entry in table.Value)
+            {
+                infos.Append(table.Key).Append(' ').Append(entry.Key).Append(" : ")
+                    .Append(((Delegate)entry.Value).GetInvocationList().Length).Append('\n');
+            }
+        }
+        return infos.ToString();
+    }
 }

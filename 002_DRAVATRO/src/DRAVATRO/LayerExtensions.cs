@@ -6,15 +6,15 @@ using UnityEngine;
 
 namespace DRAVATRO
 {
-	public static class LayerExtensions
-	{
-		public static void SetLayerRecursive(this Transform i_Transform, int i_Layer)
-		{
-			i_Transform.gameObject.layer = i_Layer;
-			foreach (Transform child in i_Transform)
-			{
-				child.SetLayerRecursive(i_Layer);
-			}
-		}
-	}
+    public static class LayerExtensions
+    {
+        public static void SetLayerRecursive(this Transform i_Transform, int i_Layer)
+        {
+            i_Transform.gameObject.layer = i_Layer;
+            foreach (Transform child in i_Transform)
+            {
+                child.SetLayerRecursive(i_Layer);
+            }
+        }
+    }
 }

@@ -6,20 +6,20 @@
  */
 namespace DRAVATRO.Pool
 {
-	internal static class NamespaceMarker { }
+    internal static class NamespaceMarker { }
 }
 
 namespace DRAVATRO.Event
 {
-	internal static class NamespaceMarker { }
+    internal static class NamespaceMarker { }
 }
 
 namespace DRAVATRO.Analytics
 {
-	internal static class NamespaceMarker { }
+    internal static class NamespaceMarker { }
 }
 
 namespace Assets.Scripts
 {
-	internal static class NamespaceMarker { }
+    internal static class NamespaceMarker { }
 }

@@ -11,66 +11,66 @@ using UnityEngine;
 
 namespace DRAVATRO
 {
-	public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
-	{
-		private static T m_Instance;
-		private static bool m_IsDestroyed = false;
+    public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+    {
+        private static T m_Instance;
+        private static bool m_IsDestroyed = false;
 
-		/// <summary>
-		/// Static, so one value per T; read by Awake, so it must be set before base.Awake.
-		/// </summary>
-		protected static bool m_DontDestroyOnLoad = false;
+        /// <summary>
+        /// Static, so one value per T; read by Awake, so it must be set before base.Awake.
+        /// </summary>
+        protected static bool m_DontDestroyOnLoad = false;
 
-		public static T Instance
-		{
-			get
-			{
-				if (m_Instance == null)
-				{
-					m_Instance = FindObjectOfType<T>();
-				}
-				return m_Instance;
-			}
-		}
+        public static T Instance
+        {
+            get
+            {
+                if (m_Instance == null)
+                {
+                    m_Instance = FindObjectOfType<T>();
+                }
+                return m_Instance;
+            }
+        }
 
-		public static bool Exists()
-		{
-			return Instance != null;
-		}
+        public static bool Exists()
+        {
+            return Instance != null;
+        }
 
-		public static bool IsDestroyed()
-		{
-			return m_IsDestroyed;
-		}
+        public static bool IsDestroyed()
+        {
+            return m_IsDestroyed;
+        }
 
-		public virtual void Awake()
-		{
-			if (m_Instance != null && m_Instance != this)
-			{
-				Destroy(gameObject);
-				return;
-			}
+        public virtual void Awake()
+        {
+            if (m_Instance != null && m_Instance != this)
+            {
+                Destroy(gameObject);
+                return;
+            }
 
-			m_Instance = this as T;
-			m_IsDestroyed = false;
+            m_Instance = this as T;
+            m_IsDestroyed = false;
 
-			if (m_DontDestroyOnLoad)
-			{
-				DontDestroyOnLoad(gameObject);
-			}
-		}
+            if (m_DontDestroyOnLoad)
+            {
+                DontDestroyOnLoad(gameObject);
+            }
+        }
 
-		/// <summary>
-		/// Singleton clean up: only the registered instance (or one never registered) clears it, so a
-		/// destroyed newcomer leaves the live instance in place.
-		/// </summary>
-		public virtual void OnDestroy()
-		{
-			if (m_Instance == null || m_Instance == this)
-			{
-				m_Instance = null;
-				m_IsDestroyed = true;
-			}
-		}
-	}
+        /// <summary>
+        /// Singleton clean up: only the registered instance (or one never registered) clears it, so a
+        /// destroyed newcomer leaves the live instance in place.
+        /// </summary>
+        public virtual void OnDestroy()
+        {
+            if (m_Instance == null || m_Instance == this)
+            {
+                m_Instance = null;
+                m_IsDestroyed = true;
+            }
+        }
+    }
 }

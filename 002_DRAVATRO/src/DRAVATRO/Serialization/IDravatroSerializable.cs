@@ -6,10 +6,10 @@ using System.IO;
 
 namespace DRAVATRO.Serialization
 {
-	public interface IDravatroSerializable
-	{
-		IDravatroSerializable ReadBinary(BinaryReader aInput);
+    public interface IDravatroSerializable
+    {
+        IDravatroSerializable ReadBinary(BinaryReader aInput);
 
-		void WriteBinary(BinaryWriter aOutput);
-	}
+        void WriteBinary(BinaryWriter aOutput);
+    }
 }

@@ -6,11 +6,11 @@ using UnityEngine;
 
 namespace DRAVATRO.Utils
 {
-	public static class AnimationExtensions
-	{
-		public static bool Play(this Animation i_Animation, AnimationClip i_Clip)
-		{
-			return i_Animation.Play(i_Clip.name);
-		}
-	}
+    public static class AnimationExtensions
+    {
+        public static bool Play(this Animation i_Animation, AnimationClip i_Clip)
+        {
+            return i_Animation.Play(i_Clip.name);
+        }
+    }
 }
