@@ -6,14 +6,14 @@ using System.Collections.Generic;
 
 public static class ListShuffleExtensions
 {
-	public static void Shuffle<T>(this List<T> io_List)
+	public static void Shuffle<T>(this List<T> i_List)
 	{
-		for (int i = io_List.Count - 1; i > 0; i--)
+		for (int i = i_List.Count - 1; i > 0; i--)
 		{
 			int j = UnityEngine.Random.Range(0, i + 1);
-			T item = io_List[i];
-			io_List[i] = io_List[j];
-			io_List[j] = item;
+			T item = i_List[i];
+			i_List[i] = i_List[j];
+			i_List[j] = item;
 		}
 	}
 }

@@ -12,33 +12,33 @@ using System.Text;
 
 public static class EventManager
 {
-    private static readonly Dictionary<string, Action> m_Events = new Dictionary<string, Action>();
+    private static readonly Dictionary<string, Action> ms_Events = new Dictionary<string, Action>();
 
     static EventManager()
     {
-        EventManagerInfos.Register("EventManager", m_Events);
+        EventManagerInfos.Register("EventManager", ms_Events);
     }
 
     public static void StartListening(string i_EventName, Action i_Listener)
     {
         Action listeners;
-        m_Events.TryGetValue(i_EventName, out listeners);
-        m_Events[i_EventName] = listeners + i_Listener;
+        ms_Events.TryGetValue(i_EventName, out listeners);
+        ms_Events[i_EventName] = listeners + i_Listener;
     }
 
     public static void StopListening(string i_EventName, Action i_Listener)
     {
         Action listeners;
-        if (m_Events.TryGetValue(i_EventName, out listeners))
+        if (ms_Events.TryGetValue(i_EventName, out listeners))
         {
             listeners -= i_Listener;
             if (listeners == null)
             {
-                m_Events.Remove(i_EventName);
+                ms_Events.Remove(i_EventName);
             }
             else
             {
-                m_Events[i_EventName] = listeners;
+                ms_Events[i_EventName] = listeners;
             }
         }
     }
@@ -46,7 +46,7 @@ public static class EventManager
     public static void TriggerEvent(string i_EventName)
     {
         Action listeners;
-        if (m_Events.TryGetValue(i_EventName, out listeners))
+        if (ms_Events.TryGetValue(i_EventName, out listeners))
         {
             listeners();
         }
@@ -55,33 +55,33 @@ public static class EventManager
 
 public static class EventManager<T>
 {
-    private static readonly Dictionary<string, Action<T>> m_Events = new Dictionary<string, Action<T>>();
+    private static readonly Dictionary<string, Action<T>> ms_Events = new Dictionary<string, Action<T>>();
 
     static EventManager()
     {
-        EventManagerInfos.Register("EventManager<" + typeof(T).Name + ">", m_Events);
+        EventManagerInfos.Register("EventManager<" + typeof(T).Name + ">", ms_Events);
     }
 
     public static void StartListening(string i_EventName, Action<T> i_Listener)
     {
         Action<T> listeners;
-        m_Events.TryGetValue(i_EventName, out listeners);
-        m_Events[i_EventName] = listeners + i_Listener;
+        ms_Events.TryGetValue(i_EventName, out listeners);
+        ms_Events[i_EventName] = listeners + i_Listener;
     }
 
     public static void StopListening(string i_EventName, Action<T> i_Listener)
     {
         Action<T> listeners;
-        if (m_Events.TryGetValue(i_EventName, out listeners))
+        if (ms_Events.TryGetValue(i_EventName, out listeners))
         {
             listeners -= i_Listener;
             if (listeners == null)
             {
-                m_Events.Remove(i_EventName);
+                ms_Events.Remove(i_EventName);
             }
             else
             {
-                m_Events[i_EventName] = listeners;
+                ms_Events[i_EventName] = listeners;
             }
         }
     }
@@ -89,7 +89,7 @@ public static class EventManager<T>
     public static void TriggerEvent(string i_EventName, T i_Argument)
     {
         Action<T> listeners;
-        if (m_Events.TryGetValue(i_EventName, out listeners))
+        if (ms_Events.TryGetValue(i_EventName, out listeners))
         {
             listeners(i_Argument);
         }
@@ -98,14 +98,14 @@ public static class EventManager<T>
 
 public static class EventManagerInfos
 {
-    private static readonly Dictionary<string, System.Collections.IDictionary> m_Tables = new Dictionary<string, System.Collections.IDictionary>();
+    private static readonly Dictionary<string, System.Collections.IDictionary> ms_Tables = new Dictionary<string, System.Collections.IDictionary>();
 
     /// <summary>
     /// Called once by each event table, the first time it is used.
     /// </summary>
     internal static void Register(string i_TableName, System.Collections.IDictionary i_Events)
     {
-        m_Tables[i_TableName] = i_Events;
+        ms_Tables[i_TableName] = i_Events;
     }
 
     /// <summary>
@@ -114,7 +114,7 @@ public static class EventManagerInfos
     public static string GetInfos()
     {
         StringBuilder infos = new StringBuilder();
-        foreach (KeyValuePair<string, System.Collections.IDictionary> table in m_Tables)
+        foreach (KeyValuePair<string, System.Collections.IDictionary> table in ms_Tables)
         {
             foreach (System.Collections.DictionaryEntry entry in table.Value)
             {

@@ -13,8 +13,8 @@ namespace DRAVATRO
 {
     public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
-        private static T m_Instance;
-        private static bool m_IsDestroyed = false;
+        private static T ms_Instance;
+        private static bool ms_IsDestroyed = false;
 
         /// <summary>
         /// Static, so one value per T; read by Awake, so it must be set before base.Awake.
@@ -25,11 +25,11 @@ namespace DRAVATRO
         {
             get
             {
-                if (m_Instance == null)
+                if (ms_Instance == null)
                 {
-                    m_Instance = FindObjectOfType<T>();
+                    ms_Instance = FindObjectOfType<T>();
                 }
-                return m_Instance;
+                return ms_Instance;
             }
         }
 
@@ -40,19 +40,19 @@ namespace DRAVATRO
 
         public static bool IsDestroyed()
         {
-            return m_IsDestroyed;
+            return ms_IsDestroyed;
         }
 
         public virtual void Awake()
         {
-            if (m_Instance != null && m_Instance != this)
+            if (ms_Instance != null && ms_Instance != this)
             {
                 Destroy(gameObject);
                 return;
             }
 
-            m_Instance = this as T;
-            m_IsDestroyed = false;
+            ms_Instance = this as T;
+            ms_IsDestroyed = false;
 
             if (m_DontDestroyOnLoad)
             {
@@ -66,10 +66,10 @@ namespace DRAVATRO
         /// </summary>
         public virtual void OnDestroy()
         {
-            if (m_Instance == null || m_Instance == this)
+            if (ms_Instance == null || ms_Instance == this)
             {
-                m_Instance = null;
-                m_IsDestroyed = true;
+                ms_Instance = null;
+                ms_IsDestroyed = true;
             }
         }
     }

@@ -13,7 +13,7 @@ namespace DRAVATRO.Serialization
 {
     public static class DravatroSerializer<T>
     {
-        public static void Read(BinaryReader i_Reader, ref T io_Value)
+        public static void Read(BinaryReader i_Reader, ref T i_Value)
         {
             object value;
             if (typeof(T) == typeof(int))
@@ -49,7 +49,7 @@ namespace DRAVATRO.Serialization
             {
                 throw new DravatroSerializationException("DravatroSerializer: cannot read " + typeof(T));
             }
-            io_Value = (T)value;
+            i_Value = (T)value;
         }
 
         public static void Write(BinaryWriter i_Writer, T i_Value)
@@ -93,15 +93,15 @@ namespace DRAVATRO.Serialization
 
     public static class DravatroSerializer<TList, TItem> where TList : IList<TItem>, new()
     {
-        public static void Read(BinaryReader i_Reader, ref TList io_List)
+        public static void Read(BinaryReader i_Reader, ref TList i_List)
         {
             int count = i_Reader.ReadInt32();
-            io_List = new TList();
+            i_List = new TList();
             for (int i = 0; i < count; i++)
             {
                 TItem item = default(TItem);
                 DravatroSerializer<TItem>.Read(i_Reader, ref item);
-                io_List.Add(item);
+                i_List.Add(item);
             }
         }
 
@@ -117,17 +117,17 @@ namespace DRAVATRO.Serialization
 
     public static class DravatroSerializer<TDict, TKey, TValue> where TDict : IDictionary<TKey, TValue>, new()
     {
-        public static void Read(BinaryReader i_Reader, ref TDict io_Dictionary)
+        public static void Read(BinaryReader i_Reader, ref TDict i_Dictionary)
         {
             int count = i_Reader.ReadInt32();
-            io_Dictionary = new TDict();
+            i_Dictionary = new TDict();
             for (int i = 0; i < count; i++)
             {
                 TKey key = default(TKey);
                 TValue value = default(TValue);
                 DravatroSerializer<TKey>.Read(i_Reader, ref key);
                 DravatroSerializer<TValue>.Read(i_Reader, ref value);
-                io_Dictionary[key] = value;
+                i_Dictionary[key] = value;
             }
         }
 
