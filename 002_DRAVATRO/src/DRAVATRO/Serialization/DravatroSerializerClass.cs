@@ -10,9 +10,9 @@ namespace DRAVATRO.Serialization
 {
     public static class DravatroSerializerClass<T> where T : IDravatroSerializable, new()
     {
-        public static void Read(BinaryReader i_Reader, out T o_Value)
+        public static void Read(BinaryReader i_Reader, out T i_Value)
         {
-            o_Value = (T)new T().ReadBinary(i_Reader);
+            i_Value = (T)new T().ReadBinary(i_Reader);
         }
 
         public static void Write(BinaryWriter i_Writer, T i_Value)
@@ -23,13 +23,13 @@ namespace DRAVATRO.Serialization
 
     public static class DravatroSerializerClass<TList, TItem> where TList : IList<TItem>, new() where TItem : IDravatroSerializable, new()
     {
-        public static void Read(BinaryReader i_Reader, out TList o_List)
+        public static void Read(BinaryReader i_Reader, out TList i_List)
         {
             int count = i_Reader.ReadInt32();
-            o_List = new TList();
+            i_List = new TList();
             for (int i = 0; i < count; i++)
             {
-                o_List.Add((TItem)new TItem().ReadBinary(i_Reader));
+                i_List.Add((TItem)new TItem().ReadBinary(i_Reader));
             }
         }
 
