@@ -12,18 +12,18 @@ public static class DataTransform
 	private static readonly byte[] KEY = { 0x5A, 0xC3, 0x17, 0x8E, 0x21, 0xF4, 0x6B, 0x90, 0x3D, 0xE7, 0x42, 0xB8, 0x0F, 0x79, 0xD1, 0x66 };
 	private const byte SEED = 0xA5;
 
-	public static void Encrypt(Stream i_Source, Stream o_Destination)
+	public static void Encrypt(Stream i_Source, Stream i_Destination)
 	{
-		Transform(i_Source, o_Destination, true);
+		Transform(i_Source, i_Destination, true);
 	}
 
-	public static void Decrypt(Stream i_Source, MemoryStream o_Destination)
+	public static void Decrypt(Stream i_Source, MemoryStream i_Destination)
 	{
-		Transform(i_Source, o_Destination, false);
-		o_Destination.Seek(0, SeekOrigin.Begin);
+		Transform(i_Source, i_Destination, false);
+		i_Destination.Seek(0, SeekOrigin.Begin);
 	}
 
-	private static void Transform(Stream i_Source, Stream o_Destination, bool i_Encrypt)
+	private static void Transform(Stream i_Source, Stream i_Destination, bool i_Encrypt)
 	{
 		byte[] buffer = new byte[4096];
 		byte previous = SEED;
@@ -39,7 +39,7 @@ public static class DataTransform
 				// when decoding.
 				previous = i_Encrypt ? buffer[i] : input;
 			}
-			o_Destination.Write(buffer, 0, read);
+			i_Destination.Write(buffer, 0, read);
 		}
 	}
 }

@@ -19,12 +19,12 @@ public static class RampageFunctions
 
     /// <summary>
     /// With i_UseAggro the closest monster is the one with the smallest aggro-weighted distance.
-    /// o_Distance is its distance with the x multiplier only, and o_AggroDistance its weighted
-    /// distance (equal to o_Distance without i_UseAggro); both are infinity when none is found.
+    /// i_Distance is its distance with the x multiplier only, and i_AggroDistance its weighted
+    /// distance (equal to i_Distance without i_UseAggro); both are infinity when none is found.
     /// </summary>
-    public static Monster FindClosestMonster(Vector3 i_Position, out float o_Distance, out float o_AggroDistance, float i_DistanceMultiplierX, bool i_UseAggro)
+    public static Monster FindClosestMonster(Vector3 i_Position, out float i_Distance, out float i_AggroDistance, float i_DistanceMultiplierX, bool i_UseAggro)
     {
-        return FindClosest(i_Position, Mathf.Infinity, i_DistanceMultiplierX, i_UseAggro, out o_Distance, out o_AggroDistance);
+        return FindClosest(i_Position, Mathf.Infinity, i_DistanceMultiplierX, i_UseAggro, out i_Distance, out i_AggroDistance);
     }
 
     public static Monster FindClosestMonsterInRange(Vector3 i_Position, float i_Range)
@@ -55,11 +55,11 @@ public static class RampageFunctions
         return l_Delta.magnitude * i_Aggro;
     }
 
-    private static Monster FindClosest(Vector3 i_Position, float i_Range, float i_DistanceMultiplierX, bool i_UseAggro, out float o_Distance, out float o_AggroDistance)
+    private static Monster FindClosest(Vector3 i_Position, float i_Range, float i_DistanceMultiplierX, bool i_UseAggro, out float i_Distance, out float i_AggroDistance)
     {
         Monster l_Closest = null;
-        o_Distance = Mathf.Infinity;
-        o_AggroDistance = Mathf.Infinity;
+        i_Distance = Mathf.Infinity;
+        i_AggroDistance = Mathf.Infinity;
 
         foreach (Monster l_Monster in Singleton<GameData>.Instance.ActiveMonsters)
         {
@@ -82,11 +82,11 @@ public static class RampageFunctions
                 l_AggroDistance = FindDistance(i_Position, l_MonsterPosition, i_DistanceMultiplierX, l_Aggro);
             }
 
-            if (l_AggroDistance < o_AggroDistance)
+            if (l_AggroDistance < i_AggroDistance)
             {
                 l_Closest = l_Monster;
-                o_Distance = l_Distance;
-                o_AggroDistance = l_AggroDistance;
+                i_Distance = l_Distance;
+                i_AggroDistance = l_AggroDistance;
             }
         }
 
