@@ -1,8 +1,9 @@
 /*
  * Stand-in for the native I/O board library KaboomAdrioFxPlusFourFeeders64 (the "Adrio" board
  * driver: coin doors, four ticket feeders, player buttons and lights, coin outputs, motor PWM,
- * operator keypad), with the entry points, calling convention and struct layouts that
- * KaboomAdrioFxPlusFourFeedersDll.cs imports. It answers as one connected board of control version
+ * operator keypad), with those of the entry points KaboomAdrioFxPlusFourFeedersDll.cs imports that
+ * the game calls (Mono binds an import only when it is called), in their calling convention and
+ * struct layouts. It answers as one connected board of control version
  * 9 on the first serial port it is opened on and keeps the callbacks InitLib gets. A feeder feeds
  * towards the target count it is given, one ticket per counter read, unless it is out of tickets
  * (then its empty bit reads set) or jammed. Coins, keypad and player buttons come from the host
@@ -25,7 +26,6 @@ typedef struct { uint16_t un16CtrlVersion; uint16_t un16CtrlRevision; } AdrioTar
 typedef struct { uint16_t un16FeederId; uint16_t un16Cnt; } AdrioTicketToFeedTy;
 typedef struct { uint16_t un16Cnt1, un16Cnt2, un16Cnt3, un16Cnt4; uint16_t un16AllFeederEmpty; } AdrioFeededTicketTy;
 typedef struct { uint16_t un16AllFeeder; } AdrioRstTicketFeederCntTy;
-typedef struct { uint16_t un16AllFlags; uint16_t un16PlayerCnt[8]; } AdrioPlayerButtonInfoTy;
 typedef struct { uint16_t un16AllButton; } AdrioPlayerButtonTy;
 typedef struct { uint16_t un16AllLight; } AdrioPlayerButtonLightTy;
 typedef struct { uint16_t un16AllCoinOutput; } AdrioCoinOutputTy;
@@ -35,8 +35,6 @@ typedef struct { uint16_t un16AllDoor; } AdrioRstCoinCounterTy;
 typedef struct { uint16_t un16CoinInput1; uint16_t un16Unused; } AdrioCoinCounterTy;
 typedef struct { AdrioCoinCounterTy Door1, Door2, Door3, Door4; } AdrioCoinCounterEvtTy;
 typedef struct { uint16_t un16AllKeys; } AdrioKeypadTy;
-typedef struct { uint16_t un16EventMask; } AdrioEventMaskTy;
-typedef struct { uint16_t un16ButtonAllBits; uint16_t un16TicketCoinAllBits; AdrioKeypadTy sKey; } AdrioReadInputTy;
 typedef struct { uint8_t un8SpinnerStatus, un8IsSpinnerSpinning, un8FirstSpinnerCount, un8SpinnerRotation, un8SpinnerHighTicks, un8SpinnerLowTicks; } AdrioSpinnerStatusTy;
 
 typedef void (*FuncAdrioKeyboardEvent)(AdrioKeypadTy);
@@ -76,7 +74,6 @@ static uint16_t ms_PlayerButtons;
 static uint16_t ms_ButtonCount[8];	/* presses of button 1 and 2 (down, up) per player */
 static uint16_t ms_Lights;
 static uint16_t ms_CoinOutputs;
-static uint16_t ms_EventMask;
 static uint8_t ms_MotorDuty[NB_MOTORS];
 static int64_t ms_MotorEndMs[NB_MOTORS];
 
@@ -123,34 +120,6 @@ EXPORT KABOOM_DLL_ERROR GetTargetVersion(AdrioTargetVersionTy *o_Version)
 	END(NO_ERROR);
 }
 
-/* A 4-byte BOOL: nonzero when the board's version cannot be used; this board's can, once open. */
-EXPORT int32_t GetInvalidTargetVersion(AdrioTargetVersionTy *o_Version)
-{
-	int32_t li_Invalid = 1;
-	pthread_mutex_lock(&ms_Lock);
-	if (ms_Open)
-	{
-		o_Version->un16CtrlVersion = CTRL_VERSION;
-		o_Version->un16CtrlRevision = CTRL_REVISION;
-		li_Invalid = 0;
-	}
-	pthread_mutex_unlock(&ms_Lock);
-	return li_Invalid;
-}
-
-EXPORT KABOOM_DLL_ERROR ResetTarget(void)
-{
-	BEGIN();
-	memset(ms_FeederCount, 0, sizeof(ms_FeederCount));
-	memset(ms_FeederTarget, 0, sizeof(ms_FeederTarget));
-	memset(ms_CoinCount, 0, sizeof(ms_CoinCount));
-	memset(ms_ButtonCount, 0, sizeof(ms_ButtonCount));
-	memset(ms_MotorDuty, 0, sizeof(ms_MotorDuty));
-	ms_Lights = 0;
-	ms_CoinOutputs = 0;
-	END(NO_ERROR);
-}
-
 /* The feeders: the target is an absolute counter value; each read feeds one more ticket towards it
  * on a feeder neither empty nor jammed. */
 EXPORT KABOOM_DLL_ERROR SetTicketFeederCountToFeedAdrio5(AdrioTicketToFeedTy i_ToFeed)
@@ -161,18 +130,6 @@ EXPORT KABOOM_DLL_ERROR SetTicketFeederCountToFeedAdrio5(AdrioTicketToFeedTy i_T
 		END(SERIAL_COMMUNICATION_ERROR);
 	}
 	ms_FeederTarget[i_ToFeed.un16FeederId] = i_ToFeed.un16Cnt;
-	END(NO_ERROR);
-}
-
-EXPORT KABOOM_DLL_ERROR GetTicketFeederCountToFeedAdrio5(uint16_t i_FeederId, AdrioTicketToFeedTy *o_ToFeed)
-{
-	BEGIN();
-	if (i_FeederId >= NB_FEEDERS)
-	{
-		END(SERIAL_COMMUNICATION_ERROR);
-	}
-	o_ToFeed->un16FeederId = i_FeederId;
-	o_ToFeed->un16Cnt = ms_FeederTarget[i_FeederId];
 	END(NO_ERROR);
 }
 
@@ -212,17 +169,6 @@ EXPORT KABOOM_DLL_ERROR ResetTicketFeederAdrio5(AdrioRstTicketFeederCntTy i_Rese
 }
 
 /* Coin counters: cumulative per door input, cleared by the reset bits. */
-EXPORT KABOOM_DLL_ERROR GetCurrentCoinCountAdrio5(uint16_t i_UserCoinId, AdrioCoinCounterTy *o_Counter)
-{
-	BEGIN();
-	if (i_UserCoinId >= NB_COIN_INPUTS)
-	{
-		END(SERIAL_COMMUNICATION_ERROR);
-	}
-	o_Counter->un16CoinInput1 = ms_CoinCount[i_UserCoinId];
-	END(NO_ERROR);
-}
-
 EXPORT KABOOM_DLL_ERROR ResetCoinCountAdrio5(AdrioRstCoinCounterTy i_Reset)
 {
 	int i;
@@ -232,66 +178,6 @@ EXPORT KABOOM_DLL_ERROR ResetCoinCountAdrio5(AdrioRstCoinCounterTy i_Reset)
 		if (i_Reset.un16AllDoor & (1 << i))
 		{
 			ms_CoinCount[i] = 0;
-		}
-	}
-	END(NO_ERROR);
-}
-
-/* Levels now: buttons 1 and 2 of each player (down and up), no coin or opto pulse, the keypad. */
-EXPORT KABOOM_DLL_ERROR GetReadInputAdrio5(AdrioReadInputTy *o_Input)
-{
-	int p;
-	BEGIN();
-	o_Input->un16ButtonAllBits = 0;
-	for (p = 0; p < 4; p++)
-	{
-		o_Input->un16ButtonAllBits |= ((ms_PlayerButtons >> (4 * p)) & 3) << (2 * p);
-	}
-	o_Input->un16TicketCoinAllBits = 0;
-	o_Input->sKey.un16AllKeys = ms_Keypad;
-	END(NO_ERROR);
-}
-
-EXPORT KABOOM_DLL_ERROR GetEventMaskAdrio5(AdrioEventMaskTy *o_Mask)
-{
-	BEGIN();
-	o_Mask->un16EventMask = ms_EventMask;
-	END(NO_ERROR);
-}
-
-EXPORT KABOOM_DLL_ERROR SetEventMaskAdrio5(AdrioEventMaskTy i_Mask)
-{
-	BEGIN();
-	ms_EventMask |= i_Mask.un16EventMask;
-	END(NO_ERROR);
-}
-
-EXPORT KABOOM_DLL_ERROR ClrEventMaskAdrio5(AdrioEventMaskTy i_Mask)
-{
-	BEGIN();
-	ms_EventMask &= (uint16_t)~i_Mask.un16EventMask;
-	END(NO_ERROR);
-}
-
-/* Player buttons: flags are the button word (bits 0-11) and the lights (bits 12-15). */
-EXPORT KABOOM_DLL_ERROR GetPlayerButtonStatus(AdrioPlayerButtonInfoTy *o_Info)
-{
-	BEGIN();
-	o_Info->un16AllFlags = (uint16_t)((ms_PlayerButtons & 0x0FFF) | ((ms_Lights & 0xF) << 12));
-	memcpy(o_Info->un16PlayerCnt, ms_ButtonCount, sizeof(ms_ButtonCount));
-	END(NO_ERROR);
-}
-
-/* Bit 2p + k clears the press count of button k + 1 of player p + 1. */
-EXPORT KABOOM_DLL_ERROR ResetPlayerButtonCount(AdrioPlayerButtonTy i_Buttons)
-{
-	int i;
-	BEGIN();
-	for (i = 0; i < 8; i++)
-	{
-		if (i_Buttons.un16AllButton & (1 << i))
-		{
-			ms_ButtonCount[i] = 0;
 		}
 	}
 	END(NO_ERROR);
@@ -331,17 +217,6 @@ EXPORT KABOOM_DLL_ERROR SetMotorPwmDutyCycle(uint8_t i_MotorId, uint8_t i_DutyCy
 	BEGIN();
 	ms_MotorDuty[i_MotorId] = i_DutyCycle;
 	ms_MotorEndMs[i_MotorId] = NowMs() + i_MsDuration;
-	END(NO_ERROR);
-}
-
-EXPORT KABOOM_DLL_ERROR GetMotorPwmDutyCycle(uint8_t i_MotorId, uint8_t *o_DutyCycle)
-{
-	BEGIN();
-	if (NowMs() >= ms_MotorEndMs[i_MotorId])
-	{
-		ms_MotorDuty[i_MotorId] = 0;
-	}
-	*o_DutyCycle = ms_MotorDuty[i_MotorId];
 	END(NO_ERROR);
 }
 
