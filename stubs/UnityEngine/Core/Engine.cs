@@ -60,7 +60,6 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode k) { return s_Current.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return s_Current.Contains(k) && !s_Previous.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return !s_Current.Contains(k) && s_Previous.Contains(k); }
 		public static bool GetMouseButton(int b) { return GetKey(KeyCode.Mouse0 + b); }
 		public static bool GetMouseButtonDown(int b) { return GetKeyDown(KeyCode.Mouse0 + b); }
 		public static float GetAxis(string i_Name) { float v; return s_Axes.TryGetValue(i_Name, out v) ? v : 0f; }
@@ -99,7 +98,6 @@ namespace UnityEngine
 		public static string dataPath { get { return Folder("Data"); } }
 		public static string persistentDataPath { get { return Folder("Persistent"); } }
 		public static string streamingAssetsPath { get { return Folder(Path.Combine("Data", "StreamingAssets")); } }
-		public static string temporaryCachePath { get { return Folder("Temp"); } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 	}

@@ -39,21 +39,12 @@ namespace UnityEngine
 		}
 
 		public static bool Quitting { get { return Application.s_QuitRequested; } }
-		public static int FrameCount { get { return Time.s_FrameCount; } }
 
-		// Held for the next frame only: GetKeyDown that frame, GetKeyUp the frame after.
+		// Held for the next frame only: GetKeyDown that frame.
 		public static void PressKey(KeyCode k) { Input.s_Pressed.Add(k); }
 		public static void HoldKey(KeyCode k, bool held) { if (held) Input.s_Held.Add(k); else Input.s_Held.Remove(k); }
 		public static void PressMouse(int button) { PressKey(KeyCode.Mouse0 + button); }
 		public static void HoldMouse(int button, bool held) { HoldKey(KeyCode.Mouse0 + button, held); }
-		public static void SetAxis(string name, float value) { Input.s_Axes[name] = value; }
-
-		// Sends OnApplicationFocus(focused) and OnApplicationPause(!focused) to the scripts, as when the player window gains or loses focus.
-		public static void Focus(bool focused)
-		{
-			Engine.SendToAll("OnApplicationFocus", focused);
-			Engine.SendToAll("OnApplicationPause", !focused);
-		}
 
 		public static void RegisterResource(string path, Object asset)
 		{
@@ -74,7 +65,7 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action builder = null) { SceneManagement.SceneManager.Register(name, builder); }
 
-		// Root of Application.dataPath, persistentDataPath, streamingAssetsPath, temporaryCachePath; default ./UnityData.
+		// Root of Application.dataPath, persistentDataPath, streamingAssetsPath; default ./UnityData.
 		public static string DataFolder { get { return Application.DataFolder; } set { Application.s_DataFolder = value; } }
 	}
 }

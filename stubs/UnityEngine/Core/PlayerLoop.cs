@@ -435,9 +435,9 @@ namespace UnityEngine
 
 		// ---- coroutines --------------------------------------------------------------------------------
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator i_Routine, string i_Name)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator i_Routine)
 		{
-			var co = new Coroutine { m_Owner = mb, m_Root = i_Routine, m_Name = i_Name };
+			var co = new Coroutine { m_Owner = mb };
 			co.m_Stack.Push(i_Routine);
 			s_Coroutines.Add(co);
 			Advance(co);

@@ -213,9 +213,4 @@ namespace UnityEngine
 		public static void Color(Color c) { }
 		public static void Vertex(Vector3 v) { }
 	}
-
-	public static class Gizmos
-	{
-		public static void DrawLine(Vector3 from, Vector3 to) { }
-	}
 }
