@@ -1,8 +1,8 @@
 /*
  * Stand-in for the LED controller library (LedControllerLib): one RGB LED strip controller on a
  * serial port. The controller answers on the first port it is opened on, and it keeps a copy of the
- * pixels last sent for each strip and counts the sends, which a host or a test reads through
- * LastInstance, GetStripPixels and FrameCount.
+ * pixels last sent for each strip, which a host or a test reads through LastInstance and
+ * GetStripPixels.
  */
 using System;
 using System.Collections.Generic;
@@ -18,34 +18,13 @@ namespace LedControllerLib
 
 		private readonly object m_Lock = new object();
 		private Dictionary<int, LedProtocolTypes.PixelTy[]> m_StripPixels = new Dictionary<int, LedProtocolTypes.PixelTy[]>();
-		private int m_FrameCount;
-		private bool m_Open;
-
-		public string PortName { get; private set; }
-		public int ChannelCount { get; private set; }
 
 		/// <summary>
 		/// Opens the port; the controller is found on whichever port is tried first.
 		/// </summary>
 		public LedController(string i_PortName, int i_ChannelCount)
 		{
-			PortName = i_PortName;
-			ChannelCount = i_ChannelCount;
-			m_Open = true;
 			LastInstance = this;
-		}
-
-		public bool IsOpen
-		{
-			get { lock (m_Lock) { return m_Open; } }
-		}
-
-		/// <summary>
-		/// Number of SendPassThruMultiChannel calls received, one per frame sent by the caller.
-		/// </summary>
-		public int FrameCount
-		{
-			get { lock (m_Lock) { return m_FrameCount; } }
 		}
 
 		/// <summary>
@@ -62,7 +41,6 @@ namespace LedControllerLib
 					Array.Copy(i_StripInfoList[i].un8Pixel, lo_Pixels, lo_Pixels.Length);
 					m_StripPixels[i_StripInfoList[i].un8StripIdx] = lo_Pixels;
 				}
-				++m_FrameCount;
 			}
 		}
 
@@ -80,10 +58,6 @@ namespace LedControllerLib
 
 		public void Close()
 		{
-			lock (m_Lock)
-			{
-				m_Open = false;
-			}
 		}
 	}
 }
