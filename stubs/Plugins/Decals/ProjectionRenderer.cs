@@ -1,6 +1,6 @@
 /*
  * Stand-in for the decal plug-in (LlockhamIndustries.Decals): the component that projects a decal
- * and the projection asset it shows. The projection the scripts set is not kept; nothing is drawn.
+ * and the projection asset it shows. Only the values the scripts set are kept; nothing is drawn.
  */
 using UnityEngine;
 
@@ -15,9 +15,11 @@ namespace LlockhamIndustries.Decals
 
 	public class ProjectionRenderer : MonoBehaviour
 	{
+		private Projection m_Projection;
+
 		public Projection Projection
 		{
-			set { }
+			set { m_Projection = value; }
 		}
 	}
 }
