@@ -36,6 +36,13 @@ public class CabinetJobTests
 		Type("0.5");
 	}
 
+	// The host program as a child process in a fresh working folder, its standard input and output redirected.
+	static ProcessStartInfo HostProcess()
+	{
+		string l_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cabinet-" + Guid.NewGuid().ToString("N"))).FullName;
+		return new ProcessStartInfo("mono", "\"" + typeof(Cabinet).Assembly.Location + "\"") { WorkingDirectory = l_Folder, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+	}
+
 	static void Type(params string[] i_Lines)
 	{
 		foreach (string l_Line in i_Lines)
@@ -201,8 +208,8 @@ public class CabinetJobTests
 	{
 		var l_Server = new GameServerStandIn();
 		l_Server.Start();
-		string l_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cabinet-" + Guid.NewGuid().ToString("N"))).FullName;
-		var l_Start = new ProcessStartInfo("mono", "\"" + typeof(Cabinet).Assembly.Location + "\"") { WorkingDirectory = l_Folder, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+		var l_Start = HostProcess();
+		string l_Folder = l_Start.WorkingDirectory;
 		l_Start.EnvironmentVariables["http_proxy"] = l_Server.Address;
 		string l_Save = Path.Combine(l_Folder, "UnityData", "Persistent", "savegame", "OperatorMenu"), l_Output = null;
 		int l_Before = 0;
@@ -282,8 +289,8 @@ public class CabinetJobTests
 	[Fact]
 	public void EscapeEndsTheHostProcessAndDeletesTheMarkers()
 	{
-		string l_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cabinet-" + Guid.NewGuid().ToString("N"))).FullName;
-		var l_Start = new ProcessStartInfo("mono", "\"" + typeof(Cabinet).Assembly.Location + "\"") { WorkingDirectory = l_Folder, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+		var l_Start = HostProcess();
+		string l_Folder = l_Start.WorkingDirectory;
 		using (Process l_Host = Process.Start(l_Start))
 		{
 			l_Host.StandardInput.WriteLine("1");

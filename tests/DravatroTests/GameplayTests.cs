@@ -190,9 +190,9 @@ public class GameplayTests : IDisposable
 			l_Block.SetSurface(Building.BlockSurface.window_Open, l_Block.BlockSurfaceType);
 		Func<RedLady[]> l_Ladies = () => l_Road.GetComponentsInChildren<RedLady>();
 
-		foreach (KeyCode l_Rampage in new[] { KeyCode.Alpha3, KeyCode.Alpha3 })
+		for (int i = 0; i < 2; i++)
 		{
-			Host.PressKey(l_Rampage);
+			Host.PressKey(KeyCode.Alpha3);
 			Host.Step();
 			Host.Run(GameSettings.Instance.m_TimeBetweenSpawn + 0.5f);
 			Assert.Single(l_Ladies());
