@@ -60,7 +60,7 @@ namespace DravatroHost
 		/// <summary>
 		/// One input line: a KeyCode name (Mouse0/Mouse1 for the mouse buttons) pressed for one frame and released the next,
 		/// "hold K" / "release K" for a key held over frames, a number of seconds of game time to run, "click Label" for the
-		/// next IMGUI button with that text, "screen" to print the open windows and the IMGUI texts of the last frame, or
+		/// next IMGUI button with that text, "screen" to print the open windows, the IMGUI texts of the last frame and the active scene, or
 		/// "board KIND VALUE" for an event of the board stand-in (StandIn_InjectEvent). False if not understood.
 		/// </summary>
 		public static bool HandleLine(string i_Line)
@@ -80,7 +80,7 @@ namespace DravatroHost
 			else if (l_Board.Length == 3 && l_Board[0] == "board" && int.TryParse(l_Board[1], out l_Kind) && int.TryParse(l_Board[2], out l_Value))
 				StandIn_InjectEvent(l_Kind, l_Value);
 			else if (i_Line == "screen")
-				Console.WriteLine("Windows: " + string.Join(", ", WindowManager.Instance.GetAllWindows().Select(w => w.name)) + " | GUI: " + string.Join(" | ", GUILayout.DrawnTexts));
+				Console.WriteLine("Windows: " + (WindowManager.Exists() ? string.Join(", ", WindowManager.Instance.GetAllWindows().Select(w => w.name)) : "") + " | GUI: " + string.Join(" | ", GUILayout.DrawnTexts) + " | Scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			else if (Enum.TryParse(i_Line, out l_Key) && Enum.IsDefined(typeof(KeyCode), l_Key))
 			{
 				Host.PressKey(l_Key);

@@ -281,8 +281,8 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
 
         m_IntegrationTestMode = false;
         m_World = new List<int>();
-        // Integer Random.Range excludes the upper bound, so the test uses 1 to 4 bots.
-        m_NbBot = UnityEngine.Random.Range(1, 5);
+        // Integer Random.Range excludes the upper bound, so the test uses 1 to 3 bots, one per seat.
+        m_NbBot = UnityEngine.Random.Range(1, 4);
         for (int cArgCnt = 1; cArgCnt < cArgsCmd.Length; cArgCnt++)
         {
             // Options are lowercased and split on '=', so "World=2" becomes ["world","2"]; an
@@ -1162,7 +1162,7 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
 
 
     /// <summary>
-    /// Number of bot players StartWorld readies; AnalyseArguments sets it to 1 to 4.
+    /// Number of bot players StartWorld readies; AnalyseArguments sets it to 1 to 3.
     /// </summary>
     int m_NbBot = 1;
 
@@ -1375,7 +1375,7 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
     }
 
     /// <summary>
-    /// Readies m_NbBot distinct random player slots (0 to 3) with credits, waits for the world
+    /// Readies m_NbBot distinct random player seats (0 to 2) with credits, waits for the world
     /// selector scene, then waits until m_NextWorld is set.
     /// </summary>
     IEnumerator StartWorld(int i_WorldIndex)
@@ -1389,11 +1389,11 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
         for (int i = 0; i < m_NbBot; i++)
         {
             int id = 0;
-            // Draws again until it finds an unused slot; since m_NbBot is at most 4, there is
-            // always a free slot among the four.
+            // Draws again until it finds an unused seat; since m_NbBot is at most 3, there is
+            // always a free seat among the three.
             do
             {
-                id = UnityEngine.Random.Range(0, 4);
+                id = UnityEngine.Random.Range(0, 3);
             }
             while (occupied[id]);
 

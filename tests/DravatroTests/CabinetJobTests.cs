@@ -273,7 +273,8 @@ public class CabinetJobTests
 		Assert.Contains("    AttractModeWindow", GUILayout.DrawnTexts);
 	}
 
-	// The cheats window's AssetViewer panel has a button that clears the running objects and loads the asset viewer scene.
+	// The cheats window's AssetViewer panel has a button that clears the running objects and loads the asset viewer scene;
+	// the host's screen line then names that scene.
 	[Fact]
 	public void AssetViewerCheatButtonLoadsTheAssetViewerScene()
 	{
@@ -284,6 +285,9 @@ public class CabinetJobTests
 		Assert.True(l_Built);
 		Assert.Equal("AssetViewer", SceneManager.GetActiveScene().name);
 		Assert.False(ApplicationManager.Exists());
+		Type("screen");
+		Assert.Contains("Windows:  | GUI: ", s_Log.ToString());
+		Assert.EndsWith(" | Scene: AssetViewer" + Environment.NewLine, s_Log.ToString());
 	}
 
 	[Fact]

@@ -434,7 +434,8 @@ public class GameRulesTests
 
 	// Job 23: AnalyseArguments reads the process's own command line, so the boot host runs as a child process with
 	// integrationtests=true. The mode logs START ATTRACT MODE, lets the attract loop run for 300 s (the host's screen line at 299 s
-	// comes before the end), then starts a world with bots. It is ended here: as the code has it, the mode never quits.
+	// comes before the end), then starts a world with one to three bots on the cabinet's three seats, with no exception in the
+	// seconds after. It is ended here: as the code has it, the mode never quits.
 	[Fact]
 	public void IntegrationTestModeStartsFromTheCommandLineWithAttractModeThenAWorld()
 	{
@@ -448,7 +449,7 @@ public class GameRulesTests
 		{
 			l_Process.OutputDataReceived += (s, e) => { lock (l_Lines) l_Lines.Add(e.Data ?? ""); };
 			l_Process.BeginOutputReadLine();
-			l_Process.StandardInput.Write("299\nscreen\n2\nscreen\n");
+			l_Process.StandardInput.Write("299\nscreen\n5\nscreen\n");
 			l_Process.StandardInput.Flush();
 			for (int i = 0; i < 600 && l_Lines.Count(l => l.StartsWith("Windows:")) < 2 && !l_Process.HasExited; i++)
 				System.Threading.Thread.Sleep(500);
@@ -461,6 +462,8 @@ public class GameRulesTests
 			Assert.InRange(l_At("START ATTRACT MODE"), 0, l_At("Windows:"));
 			Assert.True(l_At("Windows:") < l_At("START ATTRACT MODE ENDED"));
 			Assert.True(l_At("START ATTRACT MODE ENDED") < l_At("START WORLD"));
+			Assert.Contains(l_Lines.Skip(l_At("START WORLD")), l => l.StartsWith("ID : ") && l.Contains(" / Can Join"));
+			Assert.DoesNotContain(l_Lines.Skip(l_At("START WORLD")), l => l.Contains("Exception"));
 		}
 	}
 }
