@@ -286,8 +286,7 @@ public class CabinetJobTests
 		Assert.Equal("AssetViewer", SceneManager.GetActiveScene().name);
 		Assert.False(ApplicationManager.Exists());
 		Type("screen");
-		Assert.Contains("Windows:  | GUI: ", s_Log.ToString());
-		Assert.EndsWith(" | Scene: AssetViewer" + Environment.NewLine, s_Log.ToString());
+		Assert.Contains(s_Log.ToString().Split('\n'), l => l.StartsWith("Windows:  | GUI: ") && l.TrimEnd().EndsWith(" | Scene: AssetViewer"));
 	}
 
 	[Fact]
