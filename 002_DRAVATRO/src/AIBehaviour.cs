@@ -202,10 +202,13 @@ public class AIBehaviour : MonoBehaviour {
         if (m_NeedAttacking && distance < m_AttackRange * m_AttackRangeModifier)
             m_Attacking = true;
 
-        // When the target leaves the x band from -75 to -15 it is dropped, and Update searches
-        // again once the timer runs out.
+        // When the target leaves the x band from -75 to -15 its claim is released and it is
+        // dropped, and Update searches again once the timer runs out.
         if (m_Target.transform.position.x < -75f || m_Target.transform.position.x > -15f)
+        {
+            m_Target.InUse = false;
             m_Target = null;
+        }
     }
 
     void MoveTo(Vector3 i_Position)

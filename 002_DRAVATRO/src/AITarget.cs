@@ -18,8 +18,8 @@ public class AITarget : MonoBehaviour {
 
     private TargetType  m_TargetType;
     /// <summary>
-    /// Set by AIBehaviour when a monster picks this target, and checked during its search when only
-    /// one monster per target is allowed.
+    /// Set by AIBehaviour when a monster picks this target and cleared when it drops a target that
+    /// left the x band; checked during its search when only one monster per target is allowed.
     /// </summary>
     private bool        m_InUse;
 
