@@ -96,7 +96,8 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
 
     /// <summary>
     /// Set when a fade toward (or out of) the demo has begun, so the per-frame timer checks do not
-    /// start a second fade; cleared by CancelDemo, LoadDemoMode and OnDemoStateExit.
+    /// start a second fade; cleared by CancelDemo, LoadDemoMode, OnDemoStateExit and a menu
+    /// fade-out that finds credit.
     /// </summary>
     public bool m_QuitMenuToDemo = false;
     bool m_DemoModeloaded = false;
@@ -479,6 +480,12 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
             (OperatorMenu.Instance.IsFreeGameMode && !ArcadeManager.Instance.IsAnyPlayerReady()))
         {
             ChangeState(State.DemoState);
+        }
+        else
+        {
+            m_AttractTimer = GameSettings.Instance.m_MainMenuIdleDuration;
+            m_QuitMenuToDemo = false;
+            TransitionWindow.FadeIn(OnMenuFadeINCompleted);
         }
     }
 
@@ -1018,7 +1025,7 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
     /// </summary>
     void CreateStatsTextFile()
     {
-        m_CurrentTimeForStats = System.DateTime.Now.ToString("MM-dd-yy_hh-mm");
+        m_CurrentTimeForStats = System.DateTime.Now.ToString("MM-dd-yy_HH-mm");
         File.WriteAllText(Application.dataPath + "\\Stats_" + m_CurrentTimeForStats + ".txt", " ");
     }
 
