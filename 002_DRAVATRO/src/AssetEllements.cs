@@ -173,14 +173,14 @@ public class AssetEllements
             }
             else
             {
-                // Each model's left edge goes at the running distance, which then grows by half
-                // that model's width plus the spacing; widths 2 and 4 with spacing 1 put the left
-                // edges at 0 and 2.
+                // Each model's left edge goes at the running distance, which then grows by that
+                // model's width plus the spacing; widths 2 and 4 with spacing 1 put the left
+                // edges at 0 and 3.
                 float distance = 0f;
                 foreach (AssetEllements assetEllements in i_ListElements)
                 {
                     assetEllements.UseTotalBounds(distance);
-                    distance += assetEllements.m_TotalBounds.size.x * 0.5f + i_DistanceBetween;
+                    distance += assetEllements.m_TotalBounds.size.x + i_DistanceBetween;
                 }
             }
         }
