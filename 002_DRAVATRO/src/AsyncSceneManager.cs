@@ -282,13 +282,16 @@ public class AsyncSceneManager : Singleton<AsyncSceneManager>
     }
 
     /// <summary>
-    /// Stops the running change and raises SceneChangeFailed for any error other than None.
+    /// Stops the running change, returns to Idle with no target so later requests run, and raises
+    /// SceneChangeFailed for any error other than None.
     /// </summary>
     private void StopChange(Error i_Error)
     {
         UpdateManager.Instance.UnregisterListener(OnUpdateTimeout);
         StopCoroutine(m_ChangeSceneCoroutine);
         m_ChangeSceneCoroutine = null;
+        m_TargetScene = SceneID.ID.None;
+        m_StateMachine.SetState((uint)AsyncSceneManager.States.Idle);
 
         if (i_Error != AsyncSceneManager.Error.None)
         {
