@@ -88,6 +88,8 @@ public class BaseEnemy : BaseAICharacter
 
         m_FireCooldownCurrentTime = 0;
         m_CurrentBurst = 0;
+        m_MuzzleFxDone = false;
+        m_AnticipationFX = null;
 
         // The anticipation effect is shown for AttackDelay seconds, which matches the countdown
         // started above.
@@ -154,7 +156,8 @@ public class BaseEnemy : BaseAICharacter
             return;
         }
 
-        // The flag is cleared so that the next InitAttack can play the muzzle effect again.
+        // The flag is cleared after each shot; InitAttack clears it too, so an attack left before
+        // its first shot still shows the effect next time.
         FireAt(m_CurrentTarget);
         m_MuzzleFxDone = false;
     }
