@@ -1,5 +1,6 @@
 /*
- * Shared spawning logic for street spawners. Activate creates a fresh Container child and filters
+ * Shared spawning logic for street spawners. Activate creates the Container child on its first call,
+ * later calls reuse it, and filters
  * the prefab list. While active, Update counts down a random timer and calls the subclass's Spawn,
  * which places objects through SpawnAt. SpawnAt enforces the per-spawner cap and an overlap check
  * and picks a prefab by weight, and spawned characters free a slot through SpawnedObjectDie.
@@ -95,9 +96,12 @@ public class BaseSpawner : MonoBehaviour
     public virtual void Activate()
     {
         m_IsActive = true;
-        // Each call creates a new container; Deactivate empties it but does not remove it.
-        m_Container = new GameObject("Container").transform;
-        m_Container.SetParent(transform);
+        // The first call creates the container and later calls reuse it; Deactivate empties it but does not remove it.
+        if (m_Container == null)
+        {
+            m_Container = new GameObject("Container").transform;
+            m_Container.SetParent(transform);
+        }
         FilterSpawns();
     }
 
