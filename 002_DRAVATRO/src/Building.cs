@@ -63,6 +63,7 @@ public class Building : Destructible
     private float m_FrontZ = -3.3f;
     private Road m_CurrentRoad;
     private bool m_HasHelicopter;
+    private int m_InitialHeight;
 
     /// <summary>
     /// Holds the running row check so that a new hit can stop it and start a fresh pass.
@@ -153,6 +154,7 @@ public class Building : Destructible
 
         m_BoxCollider = GetComponent<BoxCollider>();
         m_BlockSize = GameSettings.Instance.m_BuildingBlockSize;
+        m_InitialHeight = m_Height;
         // The grid must exist before InitializeTemplate or InitializeWindows runs, because both
         // index it directly.
         InitializeBlocks();
@@ -325,12 +327,13 @@ public class Building : Destructible
             m_BlockGrid.ForEach(RemoveBlock);
         }
         // Rebuilding the grid is deferred by the smallest possible delay instead of being done at
-        // once.
+        // once; InitializeBlocks restores the full height in the same step.
         this.Invoke(InitializeBlocks, float.Epsilon);
         base.Restore();
     }
     private void InitializeBlocks()
     {
+        m_Height = m_InitialHeight;
         GameSettings gameSettings = FindObjectOfType<GameSettings>();
 
         m_BlockGrid = new BuildingBlock[m_Width, m_Height];
