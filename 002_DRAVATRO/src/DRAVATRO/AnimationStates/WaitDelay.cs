@@ -16,8 +16,10 @@ namespace DRAVATRO.AnimationStates
         override public void OnStateEnter( Animator i_Animator, AnimatorStateInfo i_StateInfo, int i_LayerIndex )
         {
             // A StateMachineBehaviour cannot run coroutines, so the first MonoBehaviour on the
-            // Animator's object hosts it.
+            // Animator's object hosts it, and one is added if the object has none.
             MonoBehaviour Mono = i_Animator.GetComponent<MonoBehaviour>();
+            if( Mono == null )
+                Mono = i_Animator.gameObject.AddComponent<DelayHost>();
 
             float DelayTime = Random.Range( m_MinDelay, m_MaxDelay );
             Mono.StartCoroutine( Delay( i_Animator, DelayTime ) );
@@ -29,6 +31,10 @@ namespace DRAVATRO.AnimationStates
             i_Animator.speed = 0;
             yield return new WaitForSeconds( i_Delay );
             i_Animator.speed = PrevSpeed;
+        }
+
+        private class DelayHost : MonoBehaviour
+        {
         }
     }
 }
