@@ -229,6 +229,7 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.Finish(routine); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		// Calls the method by name after the delay in scaled time, at the earliest in the next frame.
 		public void Invoke(string methodName, float time) { Engine.s_Invokes.Add(new Engine.Invocation { m_Owner = this, m_Method = methodName, m_Time = Time.s_Time + time, m_Frame = Time.s_FrameCount }); }
