@@ -69,12 +69,6 @@ namespace DRAVATRO
         /// </summary>
         public readonly Dictionary<string, LoadedAssetbundle> m_Bundles = new Dictionary<string, LoadedAssetbundle>();
 
-        /// <summary>
-        /// Scratch list reused by every unload to order the dependency walk; it is cleared at the
-        /// start of each unload.
-        /// </summary>
-        private List<string> m_DependenciesUnloader = new List<string>();
-
         public bool IsReady { get { return m_IsReady; } }
 
         public override void Awake()
@@ -298,6 +292,9 @@ namespace DRAVATRO
                             if (!string.IsNullOrEmpty(www.error))
                             {
                                 Debug.Log(www.error);
+                                // Release anyone waiting on the placeholder and drop it so a later request can retry.
+                                m_Bundles[dependency].m_IsLoaded = true;
+                                m_Bundles.Remove(dependency);
                             }
                             else
                             {
@@ -311,9 +308,10 @@ namespace DRAVATRO
                         // A bundle already listed gains one reference and the coroutine waits for
                         // the pending download, so callers resume only after every bundle in the
                         // chain has finished.
-                        m_Bundles[dependency].m_ReferencedCount += 1;
+                        LoadedAssetbundle pending = m_Bundles[dependency];
+                        pending.m_ReferencedCount += 1;
                         // Monobehaviour not alway declare loaded right after the download get completed need to wait one frame.
-                        while (!m_Bundles[dependency].m_IsLoaded)
+                        while (!pending.m_IsLoaded)
                             yield return null;
                     }
                 }
@@ -330,12 +328,13 @@ namespace DRAVATRO
             // Nothing happens for a name that was never loaded.
             if (m_Bundles.ContainsKey(bundleName))
             {
-                m_DependenciesUnloader.Clear();
-                m_DependenciesUnloader.Add(bundleName);
+                // Each unload keeps its own list, so overlapping unloads do not disturb each other.
+                List<string> dependencies = new List<string>();
+                dependencies.Add(bundleName);
 
-                for (int index = 0, count = m_DependenciesUnloader.Count; index < count;)
+                for (int index = 0, count = dependencies.Count; index < count;)
                 {
-                    string dependency = m_DependenciesUnloader[index];
+                    string dependency = dependencies[index];
 
                     AssetBundleManifest manifest = GetManifest(dependency);
 
@@ -343,10 +342,10 @@ namespace DRAVATRO
                     string[] AllDependencies = manifest.GetDirectDependencies(dependency);
                     foreach (string _dep in AllDependencies)
                     {
-                        if (!m_DependenciesUnloader.Contains(_dep))
+                        if (!dependencies.Contains(_dep))
                         {
                             added = true;
-                            m_DependenciesUnloader.Insert(index, _dep);
+                            dependencies.Insert(index, _dep);
                             ++count;
                         }
                     }
@@ -360,11 +359,14 @@ namespace DRAVATRO
                             LoadedAssetbundle bundle = m_Bundles[dependency];
                             if (--bundle.m_ReferencedCount == 0)
                             {
-                                while (!m_Bundles[dependency].m_IsLoaded)
+                                while (!bundle.m_IsLoaded)
                                     yield return null;
 
-                                m_Bundles[dependency].m_AssetBundle.Unload(forceUnload);
-                                m_Bundles.Remove(dependency);
+                                if (bundle.m_AssetBundle != null)
+                                {
+                                    bundle.m_AssetBundle.Unload(forceUnload);
+                                    m_Bundles.Remove(dependency);
+                                }
                             }
                         }
                     }
@@ -372,19 +374,24 @@ namespace DRAVATRO
             }
         }
         /// <summary>
-        /// Waits for each entry's download to finish, unloads every bundle regardless of its
-        /// reference count, then empties the dictionary.
+        /// Waits for each entry's download to finish, then unloads it regardless of its reference
+        /// count and removes it. Only entries present at the start are handled; bundles requested
+        /// meanwhile stay listed.
         /// </summary>
         private IEnumerator UnLoadAllAssetBundleCoroutine(bool forceUnload)
         {
-            foreach (KeyValuePair<string, LoadedAssetbundle> entry in m_Bundles)
+            foreach (KeyValuePair<string, LoadedAssetbundle> entry in new List<KeyValuePair<string, LoadedAssetbundle>>(m_Bundles))
             {
-                while (!m_Bundles[entry.Key].m_IsLoaded)
+                while (!entry.Value.m_IsLoaded)
                     yield return null;
 
-                entry.Value.m_AssetBundle.Unload(forceUnload);
+                if (entry.Value.m_AssetBundle != null)
+                    entry.Value.m_AssetBundle.Unload(forceUnload);
+
+                LoadedAssetbundle current;
+                if (m_Bundles.TryGetValue(entry.Key, out current) && current == entry.Value)
+                    m_Bundles.Remove(entry.Key);
             }
-            m_Bundles.Clear();
         }
         // Debug purpose 
         public Dictionary<string, LoadedAssetbundle> GetDebugAssetbundles()
