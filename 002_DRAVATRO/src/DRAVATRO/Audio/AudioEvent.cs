@@ -88,6 +88,7 @@ namespace DRAVATRO.Audio
                     // running.
                     if (!m_Pause && !m_MySource.loop)
                     {
+                        enabled = false;
                         m_MySource.enabled = false;
                         SendAudioEnded();
                         ReturnToPool();
