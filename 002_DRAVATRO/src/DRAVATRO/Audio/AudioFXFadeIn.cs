@@ -47,9 +47,9 @@ namespace DRAVATRO.Audio
                 return;
             }
 
-            // The curve is sampled at the elapsed seconds: with the default linear 0-to-1 curve,
-            // 0.25 s in gives a volume of 0.25.
-            m_AudioEvent.SetVolume(Mathf.Clamp01(m_Curve.Evaluate(m_Timer)));
+            // The curve is sampled at the elapsed fraction of the fading time: with the default linear
+            // 0-to-1 curve, a quarter of the way in gives a volume of 0.25.
+            m_AudioEvent.SetVolume(Mathf.Clamp01(m_Curve.Evaluate(m_Timer / m_FadingTime)));
         }
 
         private void OnDestroy()
