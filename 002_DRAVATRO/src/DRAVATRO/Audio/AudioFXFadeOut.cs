@@ -76,6 +76,8 @@ namespace DRAVATRO.Audio
         protected override void StopEvent(AudioEventInterface i_Audio)
         {
             // Stop now only starts the fade; the sound ends when Update calls ForceStop.
+            if (!m_FxEnable)
+                m_Timer = 0.0f;
             m_FxEnable = true;
             enabled = true;
         }
