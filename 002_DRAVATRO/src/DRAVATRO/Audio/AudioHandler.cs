@@ -43,7 +43,7 @@ namespace DRAVATRO.Audio {
             if (AudioManager.Exists())
             {
                 // Set to return the element by default.
-                if (m_Resource != null)
+                if (m_Resource != null && m_RessourcesLoaded)
                 {
                     // Set the bank asset to null
                     AudioManager.Instance.Unregister(m_Bank.m_BankId);
