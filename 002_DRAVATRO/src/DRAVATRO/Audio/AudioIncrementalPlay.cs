@@ -222,10 +222,14 @@ namespace DRAVATRO.Audio
         private void PlayAudio(SequenceItem i_SequenceItem, GameObject i_GameObject)
         {
             m_CurrentSequenceItem = i_SequenceItem;
-            // The name is resolved against all registered banks, and the entry keeps whatever
-            // instance comes back, which may be a pooled copy.
-            m_CurrentSequenceItem.m_AudioEvent = AudioManager.Instance.Play(m_CurrentSequenceItem.m_AudioEvent.m_EventName, i_GameObject);
-            m_CurrentSequenceItem.m_AudioEvent.m_AudioEnded += SoundEnded;
+            // The name is resolved against all registered banks, and the entry keeps the
+            // instance that comes back, if any, which may be a pooled copy.
+            AudioEventInterface l_Event = AudioManager.Instance.Play(m_CurrentSequenceItem.m_AudioEvent.m_EventName, i_GameObject);
+            if (l_Event != null)
+            {
+                m_CurrentSequenceItem.m_AudioEvent = l_Event;
+                m_CurrentSequenceItem.m_AudioEvent.m_AudioEnded += SoundEnded;
+            }
 
             // Update is enabled only when a countdown has work to do.
             if (m_UseDecrementTimer || m_UseResetTimer) enabled = true;
