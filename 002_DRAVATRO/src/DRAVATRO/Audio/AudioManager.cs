@@ -274,9 +274,12 @@ namespace DRAVATRO.Audio
             var l_AudioEvent = i_GameObject.GetComponentsInChildren<AudioEventInterface>();
             foreach (var l_Event in l_AudioEvent)
             {
-                // Every event found must carry a name that parses as an AudioID_Global value,
-                // since Enum.Parse throws otherwise.
-                var l_EventID = (AudioID_Global)Enum.Parse(typeof(AudioID_Global), l_Event.m_EventName);
+                // Events whose name does not parse as an AudioID_Global value are skipped.
+                AudioID_Global l_EventID;
+                if (!Enum.TryParse(l_Event.m_EventName, out l_EventID))
+                {
+                    continue;
+                }
                 if (l_EventID == i_SoundEvent)
                 {
                     return l_Event;
