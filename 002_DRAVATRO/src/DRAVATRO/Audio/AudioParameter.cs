@@ -2,8 +2,8 @@
  * Drives exposed parameters of an audio mixer along animation curves while it plays. Play restarts
  * the clock and clears each entry's finished flag; Update advances the clock by frame time,
  * evaluates every unfinished curve at that time, clamps the result to 0..1, scales it into the
- * entry's min..max range and writes it to the mixer by name. An entry is marked finished once the
- * clock reaches its curve's last key, and pausing freezes the clock because IsPlaying is false
+ * entry's min..max range and writes it to the mixer by name. An entry is marked finished, and its
+ * curve's end value written, once the clock reaches its curve's last key, and pausing freezes the clock because IsPlaying is false
  * while paused.
  */
 using System;
@@ -75,14 +75,22 @@ namespace DRAVATRO.Audio {
                         {
                             Debug.Log(m_ModifiableAudioParameters[i].m_Name + " : " + (Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(m_Time)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue) + m_ModifiableAudioParameters[i].m_MinValue).ToString());
                             // Example: a curve value of 0.5 with a range of -80..0 writes -40. Any
-                            // exception is swallowed so the loop goes on to the next parameter.
-                            m_AudioMixer.audioMixer.SetFloat(m_ModifiableAudioParameters[i].m_Name, Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(m_Time)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue) + m_ModifiableAudioParameters[i].m_MinValue);
+                            // exception is logged and the loop goes on to the next parameter.
+                            if (!m_AudioMixer.audioMixer.SetFloat(m_ModifiableAudioParameters[i].m_Name, Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(m_Time)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue) + m_ModifiableAudioParameters[i].m_MinValue))
+                                Debug.LogWarning("Can't set mixer parameter : " + m_ModifiableAudioParameters[i].m_Name + ".");
                         }
-                        catch { }
+                        catch (Exception e) { Debug.LogException(e); }
                     }
                     else
                     {
                         m_ModifiableAudioParameters[i].m_IsOver = true;
+                        try
+                        {
+                            float l_EndTime = m_ModifiableAudioParameters[i].m_Curve.keys[m_ModifiableAudioParameters[i].m_Curve.keys.Length - 1].time;
+                            if (!m_AudioMixer.audioMixer.SetFloat(m_ModifiableAudioParameters[i].m_Name, Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(l_EndTime)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue) + m_ModifiableAudioParameters[i].m_MinValue))
+                                Debug.LogWarning("Can't set mixer parameter : " + m_ModifiableAudioParameters[i].m_Name + ".");
+                        }
+                        catch (Exception e) { Debug.LogException(e); }
                     }
                 }
             }
