@@ -43,6 +43,7 @@ namespace DRAVATRO.Audio
         private float m_WeightMax = 0f;
         public RandomType m_RandomType;
         private AudioEventCollection m_CurrentPlayedAudio;
+        private AudioEventCollection m_LastPlayedAudio;
         /// <summary>
         /// Shuffled order stored as byte indexes, so it can address at most 256 entries.
         /// </summary>
@@ -87,6 +88,8 @@ namespace DRAVATRO.Audio
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (m_CurrentPlayedAudio != null && m_CurrentPlayedAudio.m_AudioEvent != null)
+                m_CurrentPlayedAudio.m_AudioEvent.m_AudioEnded -= CallbackAudioEnded;
             m_CurrentPlayedAudio = null;
         }
 
@@ -99,11 +102,11 @@ namespace DRAVATRO.Audio
             if (m_Pause)
             {
                 Resume();
-                // While paused with a current entry, that entry is replayed by name through
-                // AudioManager and returned, skipping a new pick.
+                // While paused with a current entry, the paused entry is resumed in place and
+                // returned, skipping a new pick.
                 if(m_CurrentPlayedAudio != null)
                 {
-                    m_CurrentPlayedAudio.m_AudioEvent = AudioManager.Instance.Play(m_CurrentPlayedAudio.m_AudioEvent.m_EventName, i_GameObject);
+                    m_CurrentPlayedAudio.m_AudioEvent.Play();
                     return m_CurrentPlayedAudio.m_AudioEvent;
                 }
             }
@@ -220,7 +223,7 @@ namespace DRAVATRO.Audio
                 {
                     // With no-repeat, landing on the entry that just played moves to the next
                     // entry, wrapping to 0 after the last.
-                    if (m_NoRepeat && m_CurrentPlayedAudio == m_AudioEventList[i])
+                    if (m_NoRepeat && (m_CurrentPlayedAudio ?? m_LastPlayedAudio) == m_AudioEventList[i])
                     {
                         i = (i + 1) % m_AudioEventList.Count; //no check if only one sound on bank
                     }
@@ -245,7 +248,7 @@ namespace DRAVATRO.Audio
                 }
                 // With no-repeat, an index that would replay the current entry swaps places with
                 // the one after it.
-                if (m_NoRepeat && m_CurrentPlayedAudio == m_AudioEventList[m_ShuffleIndexList[m_RandomShuffleIndex]] && m_ShuffleIndexList.Length > 1) // check if more than 1 SE in bank
+                if (m_NoRepeat && (m_CurrentPlayedAudio ?? m_LastPlayedAudio) == m_AudioEventList[m_ShuffleIndexList[m_RandomShuffleIndex]] && m_ShuffleIndexList.Length > 1) // check if more than 1 SE in bank
                 {
                     byte l_Temp = m_ShuffleIndexList[m_RandomShuffleIndex];
                     m_ShuffleIndexList[m_RandomShuffleIndex] = m_ShuffleIndexList[m_RandomShuffleIndex + 1];
@@ -278,7 +281,7 @@ namespace DRAVATRO.Audio
         {
             // Walks from the end downward, swapping each position with a random position at or
             // below it.
-            for (int i = list.Length - 1; i > 1; i--)
+            for (int i = list.Length - 1; i > 0; i--)
             {
                 int l_Rnd = UnityEngine.Random.Range(0, i + 1);
                 byte l_Value = list[l_Rnd];
@@ -294,6 +297,7 @@ namespace DRAVATRO.Audio
             // seconds, 0..2 by default.
             i_Event.m_AudioEnded -= CallbackAudioEnded;
             this.SendAudioEnded();
+            m_LastPlayedAudio = m_CurrentPlayedAudio;
             m_CurrentPlayedAudio = null;
 
             if (m_Loop && !m_Stop)
