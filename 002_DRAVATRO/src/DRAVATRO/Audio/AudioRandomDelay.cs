@@ -31,6 +31,7 @@ namespace DRAVATRO.Audio
         /// Set by Stop so an end callback arriving later does not restart the loop.
         /// </summary>
         private bool m_SoundStopped;
+        private bool m_CountdownPaused;
         private AudioEventInterface m_CurrentEvent;
 
         protected override void Awake()
@@ -64,12 +65,13 @@ namespace DRAVATRO.Audio
 
         public override AudioEventInterface Play(GameObject i_GameObject = null)
         {
-            // While paused, Play continues the remaining delay instead of drawing a new one.
+            // While paused, Play only resumes: the remaining delay goes on if the countdown was
+            // running when paused, and no new delay is drawn.
             if (m_Pause)
             {
                 Resume();
                 if(m_CurrentEvent != null && m_CurrentEvent.IsPlaying()) m_CurrentEvent.Play();
-                enabled = true;
+                enabled = m_CountdownPaused;
                 return this;
             }
 
@@ -91,22 +93,28 @@ namespace DRAVATRO.Audio
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (m_CurrentEvent != null)
+                m_CurrentEvent.m_AudioEnded -= CallbackAudioEnded;
         }
 
         public override void Stop(GameObject i_GameObject)
         {
             base.Stop(i_GameObject);
 
+            // A pending delay or a sounding instance is cancelled and further looping is blocked.
             if (m_CurrentEvent != null)
             {
-                // A pending delay or a sounding instance is cancelled and further looping is
-                // blocked.
                 if (m_CurrentEvent.IsPlaying() || enabled)
                 {
                     m_CurrentEvent.Stop();
                     enabled = false;
                     m_SoundStopped = true;
                 }
+            }
+            else
+            {
+                enabled = false;
+                m_SoundStopped = true;
             }
         }
 
@@ -118,6 +126,7 @@ namespace DRAVATRO.Audio
 
         public override void Pause()
         {
+            if (!m_Pause) m_CountdownPaused = enabled;
             base.Pause();
             if (m_CurrentEvent != null && m_CurrentEvent.IsPlaying())
             {
