@@ -75,6 +75,10 @@ namespace DRAVATRO.Audio
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (m_CurrentSequenceItem != null && m_CurrentSequenceItem.m_AudioEvent != null)
+            {
+                m_CurrentSequenceItem.m_AudioEvent.m_AudioEnded -= SoundEnded;
+            }
             m_CurrentSequenceItem = null;
         }
 
@@ -86,15 +90,15 @@ namespace DRAVATRO.Audio
             }
 
 
-            // Resume path: the current item is played again through AudioManager, and the method
-            // returns before the index reset, so the sequence keeps its place.
+            // Resume path: the paused current item is resumed in place, so it keeps its end
+            // listener, and the method returns before the index reset, so the sequence keeps its place.
             if (m_Pause == true)
             {
                 base.Resume();
 
                 if (m_CurrentSequenceItem != null)
                 {
-                    m_CurrentSequenceItem.m_AudioEvent = AudioManager.Instance.Play(m_CurrentSequenceItem.m_AudioEvent.m_EventName, m_TransformObject);
+                    m_CurrentSequenceItem.m_AudioEvent.Play();
                 }
 
                 return this;
@@ -155,9 +159,7 @@ namespace DRAVATRO.Audio
             if (m_SequenceOutro.Count > 0)
             {
                 m_CurrentType = SequenceType.OUTRO;
-                m_CurrentSequenceItem = m_SequenceOutro[m_CurrentIndex];
-                m_CurrentSequenceItem.m_AudioEvent = AudioManager.Instance.Play(m_CurrentSequenceItem.m_AudioEvent.m_EventName, m_TransformObject);
-                m_CurrentSequenceItem.m_AudioEvent.m_AudioEnded += SoundEnded;
+                PlayAudio(m_SequenceOutro[m_CurrentIndex]);
             }
             else
             {
@@ -238,8 +240,12 @@ namespace DRAVATRO.Audio
         private void PlayAudio(SequenceItem i_SequenceItem)
         {
             m_CurrentSequenceItem = i_SequenceItem;
-            m_CurrentSequenceItem.m_AudioEvent = AudioManager.Instance.Play(m_CurrentSequenceItem.m_AudioEvent.m_EventName, m_TransformObject);
-            m_CurrentSequenceItem.m_AudioEvent.m_AudioEnded += SoundEnded;
+            AudioEventInterface l_Event = AudioManager.Instance.Play(m_CurrentSequenceItem.m_AudioEvent.m_EventName, m_TransformObject);
+            if (l_Event != null)
+            {
+                m_CurrentSequenceItem.m_AudioEvent = l_Event;
+                m_CurrentSequenceItem.m_AudioEvent.m_AudioEnded += SoundEnded;
+            }
         }
 
         private void HandleSequence()
