@@ -30,6 +30,12 @@ namespace DRAVATRO.Cheats
 
         }
 
+        private void OnEnable()
+        {
+            m_FrameCount = Time.frameCount + m_NbSample;
+            m_WorkDeltaTime = Time.unscaledTime;
+        }
+
         private void Update()
         {
             if (Time.frameCount >= m_FrameCount)
