@@ -184,7 +184,7 @@ namespace DRAVATRO.Cheats
             UnityEngine.Object[] objArray = null;
             if (this.m_CurrentFilter == Filters.Audio)
             {
-                objArray = Resources.FindObjectsOfTypeAll(typeof(AudioSource));
+                objArray = Resources.FindObjectsOfTypeAll(typeof(AudioClip));
             }
             else if (this.m_CurrentFilter == Filters.Textures)
             {
@@ -223,7 +223,7 @@ namespace DRAVATRO.Cheats
             this.m_CurrentPage = 0;
             // Integer division: 120 elements at 50 per page gives 2, so pages 1/3 to 3/3 are
             // shown. An empty list gives a single page.
-            this.m_MaxPage = this.m_Elements.Count / this.m_ElementPerPage;
+            this.m_MaxPage = (this.m_Elements.Count - 1) / this.m_ElementPerPage;
             this.SortList();
         }
 
