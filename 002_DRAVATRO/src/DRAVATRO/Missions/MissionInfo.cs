@@ -107,7 +107,10 @@ namespace DRAVATRO.Missions
         {
             // Example: objective MORE with final value 10 passes 11, LESS passes 9, and the EQUAL
             // variants pass 10. A mission that is already unlocked is left unchanged.
+            bool incremental = this.m_Incremantal;
+            this.m_Incremantal = false;
             this.UpdateValue(m_UnlockValue[(int) this.m_OBJECTIVE](this.m_FinalFalue));
+            this.m_Incremantal = incremental;
         }
 
         private static bool LESS(float a, float b)
