@@ -347,7 +347,7 @@ namespace DRAVATRO
                             }
                         }
 
-                        if (currentTry >= maxTry)
+                        if (currentTry > maxTry)
                         {
                             throw (new Exception("Corrupted savegame, wrong MD5 match"));
                         }
@@ -390,7 +390,7 @@ namespace DRAVATRO
                 {
                     if (stream == null)
                     {
-                        currentTry = maxTry;
+                        currentTry = maxTry + 1;
                         break;
                     }
 
@@ -454,7 +454,7 @@ namespace DRAVATRO
                     }
                 }
             }
-            if (currentTry >= maxTry)
+            if (currentTry > maxTry)
             {
                 return false; // corrupted file
             }
