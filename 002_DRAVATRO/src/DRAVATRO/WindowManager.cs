@@ -375,7 +375,7 @@ namespace DRAVATRO
             var C = i_A.m_Layer - i_B.m_Layer;
             if (C != 0)
                 return C;
-            return (int)Mathf.Sign(i_A.m_TimeCreated - i_B.m_TimeCreated);
+            return i_A.m_TimeCreated.CompareTo(i_B.m_TimeCreated);
         }
 
         private bool DrawCheats()
