@@ -10,15 +10,22 @@ public static class EnemyDataDrawer
 {
 	public static void DrawEnemyDataContent(EnemyData i_EnemyData)
 	{
+		// A deleted entry is removed after the loop, so this pass draws every box its layout pass
+		// measured.
+		int l_DeleteID = -1;
 
 		for (int i = 0; i < i_EnemyData.m_EnemyTypeList.Count; i++)
 		{
 			GUILayout.BeginVertical("box");
 
-			DrawEnemyStatsBox(i_EnemyData, i_EnemyData.m_EnemyTypeList[i], i);
+			if (DrawEnemyStatsBox(i_EnemyData, i_EnemyData.m_EnemyTypeList[i], i))
+				l_DeleteID = i;
 
 			GUILayout.EndVertical();
 		}
+
+		if (l_DeleteID >= 0)
+			i_EnemyData.m_EnemyTypeList.RemoveAt(l_DeleteID);
 
 		if (GUILayout.Button("Add Enemy Type"))
 		{
@@ -26,8 +33,9 @@ public static class EnemyDataDrawer
 		}
 	}
 
-	static void DrawEnemyStatsBox(EnemyData i_EnemyData, EnemyData.EnemyType i_EnemyType, int i_ID)
+	static bool DrawEnemyStatsBox(EnemyData i_EnemyData, EnemyData.EnemyType i_EnemyType, int i_ID)
 	{
+		bool l_Delete = false;
 
 		GUILayout.BeginHorizontal();
 
@@ -37,7 +45,7 @@ public static class EnemyDataDrawer
 		{
 			if (GUILayout.Button("X", GUILayout.Width(25)))
 			{
-				i_EnemyData.m_EnemyTypeList.RemoveRange(i_ID, 1);
+				l_Delete = true;
 			}
 		}
 
@@ -48,6 +56,7 @@ public static class EnemyDataDrawer
 		{
 			DrawEnemyBox(i_EnemyType);
 		}
+		return l_Delete;
 	}
 
 	static void DrawEnemyBox(EnemyData.EnemyType i_EnemyType)

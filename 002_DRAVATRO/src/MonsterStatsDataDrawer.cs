@@ -12,15 +12,22 @@ public static class MonsterStatsDataDrawer
 {
     public static void DrawMonsterStatsContent(MonsterStatsData i_MonsterStatsData)
     {
+        // A deleted level is removed after the loop, so this pass draws every box its layout pass
+        // measured.
+        int l_DeleteID = -1;
 
         for (int i = 0; i < i_MonsterStatsData.m_MonsterStatsList.Count; i++)
         {
             GUILayout.BeginVertical("box");
 
-            DrawMonsterStatsBox(i_MonsterStatsData, i_MonsterStatsData.m_MonsterStatsList[i], i);
+            if (DrawMonsterStatsBox(i_MonsterStatsData, i_MonsterStatsData.m_MonsterStatsList[i], i))
+                l_DeleteID = i;
 
             GUILayout.EndVertical();
         }
+
+        if (l_DeleteID >= 0)
+            i_MonsterStatsData.m_MonsterStatsList.RemoveAt(l_DeleteID);
 
         if (GUILayout.Button("Add Monster Level"))
         {
@@ -29,11 +36,12 @@ public static class MonsterStatsDataDrawer
     }
 
     /// <summary>
-    /// Header row with the foldout and, while collapsed, a delete button. Removing a level inside
-    /// the draw loop shifts later levels down one index.
+    /// Header row with the foldout and, while collapsed, a delete button; returns true when it is
+    /// pressed, and the caller removes the level after its loop.
     /// </summary>
-    static void DrawMonsterStatsBox(MonsterStatsData i_MonsterStatsData, MonsterStatsData.MonsterStats i_MonsterStat, int i_ID)
+    static bool DrawMonsterStatsBox(MonsterStatsData i_MonsterStatsData, MonsterStatsData.MonsterStats i_MonsterStat, int i_ID)
     {
+        bool l_Delete = false;
 
         GUILayout.BeginHorizontal();
 
@@ -42,7 +50,7 @@ public static class MonsterStatsDataDrawer
         {
             if (GUILayout.Button("X", GUILayout.Width(25)))
             {
-                i_MonsterStatsData.m_MonsterStatsList.RemoveRange(i_ID, 1);
+                l_Delete = true;
             }
         }
 
@@ -53,6 +61,7 @@ public static class MonsterStatsDataDrawer
         {
             DrawMonsterStatLevel(i_MonsterStat);
         }
+        return l_Delete;
     }
 
     static void DrawMonsterStatLevel(MonsterStatsData.MonsterStats i_MonsterStat)

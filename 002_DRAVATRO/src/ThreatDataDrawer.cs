@@ -49,14 +49,21 @@ public static class ThreatDataDrawer
 
         BaseDrawer.DrawLabel("THREAT LEVEL");
         // Levels are identified only by list index, which is also the number shown in each header.
+        // A deleted level is removed after the loop, so this pass draws every box its layout pass
+        // measured.
+        int l_DeleteID = -1;
         for (int i = 0; i < i_ThreatData.m_ThreatInfoByLevel.Count; i++)
         {
             GUILayout.BeginVertical("box");
 
-            DrawThreatLevelBox(i_ThreatData, i_ThreatData.m_ThreatInfoByLevel[i], i);
+            if (DrawThreatLevelBox(i_ThreatData, i_ThreatData.m_ThreatInfoByLevel[i], i))
+                l_DeleteID = i;
 
             GUILayout.EndVertical();
         }
+
+        if (l_DeleteID >= 0)
+            i_ThreatData.m_ThreatInfoByLevel.RemoveAt(l_DeleteID);
 
         if (GUILayout.Button("Add Threat Level"))
         {
@@ -64,8 +71,9 @@ public static class ThreatDataDrawer
         }
     }
 
-    static void DrawThreatLevelBox(ThreatData i_ThreatData, ThreatManager.ThreatLevel i_ThreatLevel, int i_ID)
+    static bool DrawThreatLevelBox(ThreatData i_ThreatData, ThreatManager.ThreatLevel i_ThreatLevel, int i_ID)
     {
+        bool l_Delete = false;
 
         GUILayout.BeginHorizontal();
 
@@ -76,7 +84,7 @@ public static class ThreatDataDrawer
             {
                 // Deleting a level shifts later levels down. Because foldout keys use the index,
                 // the open state stays at the position rather than following the level.
-                i_ThreatData.m_ThreatInfoByLevel.RemoveRange(i_ID, 1);
+                l_Delete = true;
             }
         }
 
@@ -87,6 +95,7 @@ public static class ThreatDataDrawer
         {
             DrawThreatLevel(i_ThreatLevel);
         }
+        return l_Delete;
     }
 
     static void DrawThreatLevel(ThreatManager.ThreatLevel i_ThreatLevel)
@@ -118,6 +127,7 @@ public static class ThreatDataDrawer
         GUILayout.BeginVertical();
 
         GUILayout.Label(i_SpawnerType);
+        int l_DeleteID = -1;
         for (int i = 0; i < i_Spawner.m_ListSpawnedPrefab.Count; i++)
         {
 
@@ -134,7 +144,7 @@ public static class ThreatDataDrawer
             {
                 if (GUILayout.Button("X", GUILayout.Width(25)))
                 {
-                    i_Spawner.m_ListSpawnedPrefab.RemoveRange(i, 1);
+                    l_DeleteID = i;
                 }
             }
 
@@ -145,6 +155,9 @@ public static class ThreatDataDrawer
                 DrawSpawnedPrefab(i_Spawner.m_ListSpawnedPrefab[i]);
             }
         }
+        // Removed after the loop, as for the threat levels.
+        if (l_DeleteID >= 0)
+            i_Spawner.m_ListSpawnedPrefab.RemoveAt(l_DeleteID);
         GUILayout.EndVertical();
 
 
