@@ -34,8 +34,9 @@ public class ErrorPopup : BaseWindow
     /// </summary>
     private Coroutine m_WaitEnumerator;
     /// <summary>
-    /// Set when WaitForFeeder starts and never cleared here, so from then on every Setup call
-    /// returns at once and the owed-ticket text is not rebuilt.
+    /// Set when WaitForFeeder starts and never cleared here, so later out-of-tickets Setup calls
+    /// (the menu state re-checks the feeders every frame) return at once and the owed-ticket text,
+    /// which the board reports only once, is not rebuilt; other error types still replace the text.
     /// </summary>
     private bool m_IsFeederCoroutineLaunched;
     /// <summary>
@@ -94,7 +95,7 @@ public class ErrorPopup : BaseWindow
     /// <param name="i_ErrorType">Type of the error.</param>
     public void Setup(ArcadeManager.ErrorType i_ErrorType)
     {
-        if (m_IsFeederCoroutineLaunched)
+        if (m_IsFeederCoroutineLaunched && i_ErrorType == ArcadeManager.ErrorType.OutOfTickets)
         {
             return;
         }
