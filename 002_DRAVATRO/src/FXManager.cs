@@ -158,7 +158,7 @@ public class FXManager : Singleton<FXManager>
 
         GameObject l_NewFX = PoolManager.Instance.GetObjectForType(l_FX.name);
 
-        FxAttack l_FxAttack = l_NewFX.GetComponent<FxAttack>();
+        FxAttack l_FxAttack = l_NewFX != null ? l_NewFX.GetComponent<FxAttack>() : null;
 
         if (l_NewFX != null)
         {
@@ -280,8 +280,11 @@ public class FXManager : Singleton<FXManager>
     {
         DisplayFX(m_CrisprExplode, i_Source.transform.position);
         GameObject l_FX = DisplayFX(m_CrisprTrail, i_Source.transform.position);
-        FxCrispTrail crisprTrail =  l_FX.GetComponent<FxCrispTrail>();
-        crisprTrail.SetCrispTrail(i_Target, m_CrisprAbsorbed);
+        if (l_FX != null)
+        {
+            FxCrispTrail crisprTrail =  l_FX.GetComponent<FxCrispTrail>();
+            crisprTrail.SetCrispTrail(i_Target, m_CrisprAbsorbed);
+        }
         return l_FX;
     }
 
