@@ -152,7 +152,7 @@ public class FlyingEnemy : BaseEnemy
     /// </summary>
     protected override void Die(GameObject i_Source, bool i_DirectDamage = false)
     {
-        base.Die(i_Source);
+        base.Die(i_Source, i_DirectDamage);
 
         // Tells the targeted monster it is no longer targeted by this helicopter.
         if (m_CurrentTarget != null)
