@@ -34,7 +34,7 @@ public class FollowTransform : MonoBehaviour {
   }
 
   private void LateUpdate () {
-    Vector3 nextPos = Vector3.zero;
+    Vector3 nextPos = m_KeepInitialDistance ? transform.position + m_InitialDistance : transform.position;
     if ( m_FollowX )
       nextPos.x = m_Target.position.x;
     if ( m_FollowY )
@@ -42,9 +42,9 @@ public class FollowTransform : MonoBehaviour {
     if ( m_FollowZ )
       nextPos.z = m_Target.position.z;
 
-    // Axes that are not followed start at 0, so they end at the negated offset. Take a camera at
-    // (0, 10, -10) and a target at (0, 5, 0), following x and z. When the target moves to (3, 5,
-    // 2), the camera goes to (3, 5, -8).
+    // Axes that are not followed start from the current position, so they stay where they are.
+    // Take a camera at (0, 10, -10) and a target at (0, 5, 0), following x and z. When the target
+    // moves to (3, 5, 2), the camera goes to (3, 10, -8).
     if ( m_KeepInitialDistance )
       transform.position = nextPos - m_InitialDistance;
     else
