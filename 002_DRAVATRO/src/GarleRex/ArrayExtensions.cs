@@ -29,7 +29,7 @@ namespace GarleRex
 
             for (int x = 0; x < i_Instance_w; ++x)
                 for (int y = 0; y < i_Instance_h; ++y)
-                    if (i_Instance[x, y].Equals(i_Item))
+                    if (object.Equals(i_Instance[x, y], i_Item))
                         return true;
 
             return false;
@@ -52,7 +52,7 @@ namespace GarleRex
 
             for (int x = 0; x < i_Instance_w; ++x)
                 for (int y = 0; y < i_Instance_h; ++y)
-                    if (i_Instance[x, y].Equals(i_Item))
+                    if (object.Equals(i_Instance[x, y], i_Item))
                         return new ArrayUtil.Index2(x, y);
 
             // Every path returns an Index2, so callers detect a miss by comparing the result with
