@@ -180,7 +180,7 @@ public class GroundInfantry : GroundEnemy
 			}
 
 			//trigger attack
-			m_FireCooldownCurrentTime -= Time.fixedDeltaTime;
+			m_FireCooldownCurrentTime -= Time.deltaTime;
 			if (m_FireCooldownCurrentTime > 0)
 			{
 				return;
@@ -255,17 +255,20 @@ public class GroundInfantry : GroundEnemy
 
 	private void ResetAttack()
 	{
+		// The effect pools itself once the delay is over, so it is pooled here only while the
+		// delay still runs.
+		if (m_AnticipationFX != null && m_AttackDelayCurrentTime > 0.0f)
+		{
+			DRAVATRO.Singleton<PoolManager>.Instance.PoolObject (m_AnticipationFX);
+		}
+		m_AnticipationFX = null;
 		// Restores the full attack delay and an empty burst so the next attack starts from the
 		// top.
 		m_AttackDelayCurrentTime = AttackDelay;
 		m_FireCooldownCurrentTime = 0.0f;
 		m_CurrentBurst = 0;
 		m_PlayedAnticipation = false;
-		if (m_AnticipationFX != null)
-		{
-			DRAVATRO.Singleton<PoolManager>.Instance.PoolObject (m_AnticipationFX);
-			m_AnticipationFX = null;
-		}
+		m_MuzzleFxDone = false;
 	}
 
 	protected override void OnFallFixedUpdate()
