@@ -36,6 +36,7 @@ public class IntegrationTest : MonoBehaviour
     private float m_TimeBetweenCoins = 1;
     private StateMachine m_SM = new StateMachine();
     private List<ID> m_PlayingBots = new List<ID>();
+    private Coroutine m_SetAICoroutine;
 
     private void Start()
     {
@@ -153,7 +154,7 @@ public class IntegrationTest : MonoBehaviour
 
     private void OnGameplayStateEnter()
     {
-        StartCoroutine(SetAIActive());
+        m_SetAICoroutine = StartCoroutine(SetAIActive());
     }
 
     private IEnumerator SetAIActive()
@@ -185,6 +186,11 @@ public class IntegrationTest : MonoBehaviour
     /// </summary>
     private void OnGameplayStateExit()
     {
+        if (m_SetAICoroutine != null)
+        {
+            StopCoroutine(m_SetAICoroutine);
+            m_SetAICoroutine = null;
+        }
         Singleton<AIManager>.Instance.SetAIActive(false);
     }
 
