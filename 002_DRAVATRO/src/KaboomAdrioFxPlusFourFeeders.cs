@@ -885,8 +885,9 @@ public class KaboomAdrioFxPlusFourFeeders : Threading
         Debug.LogError("***** m_ticketGiven: " + mi_ticketToGive[i_Feeder] + ":" + mi_ticketGiven[i_Feeder]);
 
         // Adds the unsent units converted to tickets by integer division. With mi_ticketToGive 10,
-        // mi_ticketGiven 6 and value 2 this is 4 / 2 = 2, so an owed value of 1 becomes 3.
-        i_ticket = (ushort)(mi_ticketToGive[i_Feeder] - mi_ticketGiven[i_Feeder]);
+        // mi_ticketGiven 6 and value 2 this is 4 / 2 = 2, so an owed value of 1 becomes 3. A forced
+        // ticket that left mi_ticketGiven above mi_ticketToGive adds nothing.
+        i_ticket = (ushort)((mi_ticketToGive[i_Feeder] > mi_ticketGiven[i_Feeder]) ? (mi_ticketToGive[i_Feeder] - mi_ticketGiven[i_Feeder]) : 0);
         i_ticket = (ushort)(i_ticket / GetTicketValue());
         mi_ticketOwed[i_Feeder] += i_ticket;
         i_ticket = mi_ticketOwed[i_Feeder];
@@ -896,12 +897,12 @@ public class KaboomAdrioFxPlusFourFeeders : Threading
 
     /// <summary>
     /// Same total as GetTicketsOwed but without the once-only guard and the inside-feeder offset.
-    /// The subtraction is cast to ushort, so it is taken modulo 65536: a target of 2 with a counter
-    /// of 65535 counts as 3.
+    /// The unsent part floors at 0; the board part is cast to ushort, so it is taken modulo 65536:
+    /// a target of 2 with a counter of 65535 counts as 3.
     /// </summary>
     public void GetCurrentTicketsOwed(ushort i_Feeder, ref ushort i_ticket)
     {
-        i_ticket = (ushort)(mi_ticketToGive[i_Feeder] - mi_ticketGiven[i_Feeder]);
+        i_ticket = (ushort)((mi_ticketToGive[i_Feeder] > mi_ticketGiven[i_Feeder]) ? (mi_ticketToGive[i_Feeder] - mi_ticketGiven[i_Feeder]) : 0);
         i_ticket = (ushort)(i_ticket / GetTicketValue());
 
         if (i_Feeder == 0)

@@ -78,6 +78,13 @@ public class HardwareTests : IDisposable
 		ushort[] l_Fed = new ushort[5];
 		Assert.True(StepUntil(() => GetTicketFeederCountAdrio5(l_Fed) == 0 && l_Fed[0] == 3 && !KaboomManager.Instance.IsGivingTickets(0)));
 		Assert.Equal(new ushort[] { 3, 0, 0, 0, 0 }, l_Fed);
+		// At a ticket value of 2 a single unit is paid as a whole ticket, after which nothing is owed.
+		OperatorMenu.Instance.TicketValue = 2;
+		Assert.True(ArcadeManager.Instance.GiveTicket(ID.One, 1));
+		Assert.True(StepUntil(() => GetTicketFeederCountAdrio5(l_Fed) == 0 && l_Fed[0] == 4 && !KaboomManager.Instance.IsGivingTickets(0)));
+		ushort l_Owed = 1;
+		KaboomManager.Instance.GetTicketsOwed(0, ref l_Owed);
+		Assert.Equal(0, l_Owed);
 
 		// Tearing the world down closes the board and ends its worker thread.
 		Host.Reset();
