@@ -19,6 +19,7 @@ public class Megavitamin : MonoBehaviour
     private Transform m_Rotator;
 
     private AITarget m_AITarget;
+    private bool m_Collected;
     public AITarget AITarget { get => m_AITarget; set => m_AITarget = value; }
 
     private void Start()
@@ -41,6 +42,10 @@ public class Megavitamin : MonoBehaviour
 
     private void OnTriggerEnter(Collider i_Collider)
     {
+        if (m_Collected)
+            return;
+        m_Collected = true;
+
         MonsterLevel monsterLevel = i_Collider.gameObject.GetComponentInParent<MonsterLevel>();
         if (monsterLevel != null)
         {
