@@ -300,6 +300,10 @@ public class Monster : Destructible
 
         MonsterStateMachine.SkeletonMeshObject.SetActive(true);
 
+        if (m_StunCoroutine != null)
+        {
+            StopCoroutine(m_StunCoroutine);
+        }
         m_StunCoroutine = StartCoroutine(Stun(i_Duration));
     }
 
@@ -437,7 +441,7 @@ public class Monster : Destructible
     protected override void Die(GameObject i_Source = null, bool i_DirectDamage = false)
     {
         // Base death handling runs first, then the state machine is told the monster is dead.
-        base.Die(i_Source);
+        base.Die(i_Source, i_DirectDamage);
 
         MonsterStateMachine.OnMonsterDead();
     }
