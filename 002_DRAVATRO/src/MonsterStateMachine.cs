@@ -308,6 +308,7 @@ public class MonsterStateMachine : MonoBehaviour
 
 	public void Stun(float i_StunDuration)
 	{
+		m_StunDuration = i_StunDuration;
 		m_SkeletonMeshObject.SetActive(true);
 	}
 
