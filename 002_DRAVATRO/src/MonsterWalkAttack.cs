@@ -64,7 +64,7 @@ public class MonsterWalkAttack : MonsterAttackState
             if (m_CurrentFood != null)
             {
                 // Parenting to the hand at zero local offset makes the pedestrian follow the hand
-                // until ResolveAttack destroys it.
+                // until ResolveAttack or CancelAttack destroys it.
                 m_CurrentFood.transform.SetParent(m_StateMachine.RightHand);
                 m_CurrentFood.transform.localPosition = Vector3.zero;
                 m_CurrentFood.PlayEatenSound();
@@ -128,6 +128,12 @@ public class MonsterWalkAttack : MonsterAttackState
 
     public override void CancelAttack()
     {
+        if (m_CurrentFood != null)
+        {
+            m_CurrentFood.Kill();
+            UnityEngine.Object.Destroy(m_CurrentFood.gameObject);
+        }
+
         m_StateMachine.ChangeState(new MonsterWalk());
     }
 
