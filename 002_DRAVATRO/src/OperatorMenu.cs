@@ -690,8 +690,8 @@ public class OperatorMenu : DRAVATRO.Singleton<OperatorMenu>
     public const int REDEMPTION_UNIT_COUPONS = 1;
 
     /// <summary>
-    /// Set and cleared only by the parameterless ToggleOperatorMenu when it adds the operator
-    /// window or resumes it. Other code that closes the popup leaves the flag as it is.
+    /// Set by the parameterless ToggleOperatorMenu when it adds the operator window and by
+    /// OperatorPopup.OnClick_GunTool; cleared by OperatorPopup.Resume, which every close path calls.
     /// </summary>
     public bool m_IsOperatorActive;
 
@@ -1055,8 +1055,8 @@ public class OperatorMenu : DRAVATRO.Singleton<OperatorMenu>
     /// </summary>
     public bool IsElectronicTicket()
     {
-        // Returns true when the stored value equals PAPER_TICKET_REDEMPTION.
-        return ElectronicTicket == (int) ElectronicRedemption.PAPER_TICKET_REDEMPTION;
+        // Returns true when the stored value differs from PAPER_TICKET_REDEMPTION.
+        return ElectronicTicket != (int) ElectronicRedemption.PAPER_TICKET_REDEMPTION;
     }
 
     /// <summary>
@@ -2023,7 +2023,7 @@ public class OperatorMenu : DRAVATRO.Singleton<OperatorMenu>
     /// </summary>
     public void ToggleOperatorMenu(bool i_ManualToggle)
     {
-        // Only closes, never opens, and leaves m_IsOperatorActive unchanged. The save object's
+        // Only closes, never opens; the popup's Resume clears m_IsOperatorActive. The save object's
         // AddCredits calls it with false so that inserting credits in attract mode dismisses the
         // menu.
         WindowID.ID iWindow = WindowID.ID.OperatorPopup;
