@@ -72,7 +72,7 @@ public class OperatorMenuInfo : MonoBehaviour, IPointerClickHandler {
     {
         if(m_DisableButtonTime > 0)
         {
-            m_DisableButtonTime -= Time.fixedUnscaledDeltaTime;
+            m_DisableButtonTime -= Time.unscaledDeltaTime;
         }
     }
 
@@ -244,7 +244,7 @@ public class OperatorMenuInfo : MonoBehaviour, IPointerClickHandler {
 
             if (step > 0)
             {
-                m_CurrentValue += step;
+                m_CurrentValue += (int)m_PropertyStep - step;
             }
 
             // From an exact multiple the remainder is 0: current 10 with step 5 becomes 5. With
