@@ -34,9 +34,9 @@ public class Parachute : MonoBehaviour
 
     IEnumerator FadeOut(float i_Time)
     {
-        // The colour starts as all zeros, so RGB stay black. Alpha equals the seconds left, so
+        // The colour starts from the material's tint, so RGB are kept. Alpha equals the seconds left, so
         // with the default 1.0 it falls from about 1 to 0 over one second.
-        Color color = new Color();
+        Color color = m_Renderer.material.color;
         while (i_Time > 0.0f)
         {
             i_Time -= Time.deltaTime;
