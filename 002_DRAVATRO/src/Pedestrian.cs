@@ -148,10 +148,10 @@ public class Pedestrian : BaseCivilian
         if (!Dead)
         {
             // This range is 5 units wider than the wander check (45 with the default 40). While a
-            // monster is found, the pedestrian goes back to wandering, where the flee-or-photo
-            // roll is made again.
+            // monster is found, the pedestrian stays; once none is found, it goes back to wandering,
+            // where the flee-or-photo roll is made again.
             m_ClosestMonster = RampageFunctions.FindClosestMonsterInRange(transform.position, m_PanicRange + 5);
-            if (m_ClosestMonster != null)
+            if (m_ClosestMonster == null)
             {
                 SetState(State.Wander);
             }
