@@ -77,10 +77,6 @@ public class PlayerResultDisplay : MonoBehaviour
     {
         m_SoundID = -1;
 
-        // Invoked by method name 7 seconds later, so renaming PrintTickets silences the payout
-        // sound without a compile error; it is scheduled before the null check below.
-        Invoke("PrintTickets", 7f);
-
         m_ScoreInfos = Singleton<ScoreManager>.Instance.GetPlayerScoreInfos(m_ID);
         if (m_ScoreInfos != null)
         {
@@ -95,6 +91,13 @@ public class PlayerResultDisplay : MonoBehaviour
             m_TicketObj.gameObject.SetActive(Singleton<OperatorMenu>.Instance.IsRedemptionMode());
 
             m_Ticket.gameObject.SetActive(Singleton<OperatorMenu>.Instance.IsRedemptionMode());
+
+            // Invoked by method name 7 seconds later, so renaming PrintTickets silences the payout
+            // sound without a compile error; it is only scheduled in redemption mode.
+            if (Singleton<OperatorMenu>.Instance.IsRedemptionMode())
+            {
+                Invoke("PrintTickets", 7f);
+            }
 
             // This is the default ticket text; the jackpot branch below may replace it.
             m_Ticket.text = m_ScoreInfos.ScaledTicket.ToString();
@@ -257,9 +260,9 @@ public class PlayerResultDisplay : MonoBehaviour
 
                 yield return null;
 
-                // Steps down by the fixed unscaled timestep once per rendered frame, independent
+                // Steps down by the unscaled time of each rendered frame, independent
                 // of timeScale.
-                i_Time -= Time.fixedUnscaledDeltaTime;
+                i_Time -= Time.unscaledDeltaTime;
             }
 
             // Writes the exact final value, since the loop exits before ratio reaches 1.
@@ -284,7 +287,7 @@ public class PlayerResultDisplay : MonoBehaviour
 
             yield return null;
 
-            i_Time -= Time.fixedUnscaledDeltaTime;
+            i_Time -= Time.unscaledDeltaTime;
         }
     }
 
