@@ -192,8 +192,8 @@ public class ServerRequestManager : DRAVATRO.Singleton<ServerRequestManager>
 
 	private void Start()
 	{
-		// Fills the cached device id early, because SendRequest reads m_DeviceID directly rather
-		// than calling GetDeviceID.
+		// Fills the cached device id early; SendRequest also calls GetDeviceID when building a
+		// request.
 		GetDeviceID();
 	}
 	
@@ -322,7 +322,7 @@ public class ServerRequestManager : DRAVATRO.Singleton<ServerRequestManager>
 		// starts with raw bytes and the JSON follows them.
 		if(loBufferList.Count == 0)
 		{	lsToSend = "request=";	}
-		lsToSend += "{\"action\":\"" + ao_Action + "\", \"device_id\":\"" + m_DeviceID + "\", \"data\":" + json;
+		lsToSend += "{\"action\":\"" + ao_Action + "\", \"device_id\":\"" + GetDeviceID() + "\", \"data\":" + json;
 		
 		using (MemoryStream lMemoryStream = new MemoryStream())
 		{
@@ -455,7 +455,7 @@ public class ServerRequestManager : DRAVATRO.Singleton<ServerRequestManager>
 	{
 		// Reverse of ExtractBinaryParts for replies: a value under a key starting with binary_part
 		// that carries the reference prefix is replaced by its matching buffer, and the key
-		// becomes exactly binary_part.
+		// becomes exactly binary_part unless that key is already present.
 		if(ao_Data is IList) // is data is a List, look at the element
 		{
 			IList loList = (IList)ao_Data;
@@ -493,7 +493,7 @@ public class ServerRequestManager : DRAVATRO.Singleton<ServerRequestManager>
 										if(ao_BinaryDataNameList[i].Equals(lsRef))
 										{
 											loDict.Remove(loKey);
-											loDict.Add(KEY_BIN_PART, ao_BinaryDataList[i]);
+											loDict.Add(loDict.Contains(KEY_BIN_PART) ? loKey : KEY_BIN_PART, ao_BinaryDataList[i]);
 											data = true;
 											// Matched entries are removed from both lists, which
 											// keeps them aligned and uses each buffer once.
@@ -745,8 +745,8 @@ public class ServerRequestManager : DRAVATRO.Singleton<ServerRequestManager>
 		}
 		
 		// Reached on success and after a caught exception; the Retry paths return earlier and skip
-		// this removal.
-		m_PendingRequestList.RemoveAt(0);
+		// this removal. Removed by reference, since the queue cap may have dropped it in flight.
+		m_PendingRequestList.Remove(oRequest);
 		m_SendingRequest = false;
 		
 		m_CurrentWebRequest.Dispose();
