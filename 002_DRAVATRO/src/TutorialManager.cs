@@ -22,7 +22,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
     public bool InTutorial()
     {
-        return m_Tutorial != null && m_CurrentState == TutorialState.None;
+        return m_Tutorial != null && m_CurrentState != TutorialState.None;
     }
 
     public BaseTutorial GetTutorial()
