@@ -119,7 +119,7 @@ public class WindowEnemy : BaseWindowObject
     {
         // The search runs only when the accumulator passes 0.1 s, so there are at most about ten
         // searches a second instead of one per update.
-        m_CurrentTargetRefreshTime += Time.fixedDeltaTime;
+        m_CurrentTargetRefreshTime += Time.deltaTime;
         if (m_CurrentTargetRefreshTime > TARGET_REFRESH_COOLDOWN)
         {
             m_CurrentTargetRefreshTime = 0;
@@ -176,7 +176,7 @@ public class WindowEnemy : BaseWindowObject
     }
     private void OnFireUpdate()
     {
-        m_Cooldown -= Time.fixedDeltaTime;
+        m_Cooldown -= Time.deltaTime;
 
         if (m_Cooldown > 0)
         {
