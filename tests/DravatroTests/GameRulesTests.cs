@@ -46,7 +46,7 @@ public class GameRulesTests
 		return l_Data;
 	}
 
-	// The boot object as the boot host builds it (notes 1.2, wake order) with the managers the game scene's scripts call and the
+	// The boot object as the boot host builds it (in wake order) with the managers the game scene's scripts call and the
 	// inspector data they need: two threat levels (100, 1000), three monster levels, the loading window. ArcadeGameplayManager wakes
 	// but stays disabled: its menu/play flow is the boot's job, and here the game scene is stepped on its own.
 	static GameObject Boot(string i_DataFolder = null)
@@ -103,7 +103,7 @@ public class GameRulesTests
 		return l_Monster;
 	}
 
-	// The game scene (notes 1.4) as these rules use it: the camera, FX with the score popup pool, the three monsters in GameData
+	// The game scene as these rules use it: the camera, FX with the score popup pool, the three monsters in GameData
 	// (Lizzie x -50, George -30, Ralph -60), and a LevelManager marking the level as loaded; its roads are the level tests' part,
 	// so it does not start. Players ready before the scene loads get their monsters, as in the game.
 	static Monster[] GameScene()
@@ -141,7 +141,7 @@ public class GameRulesTests
 		Victim(Destructible.DestructibleType.Civil, i_Monster.transform.position.x + 5).OnHit(10, i_Monster.gameObject);
 	}
 
-	// Job 6: once the countdown has started the game and a monster is alive in a loaded level, the threat rises each second by the
+	// Once the countdown has started the game and a monster is alive in a loaded level, the threat rises each second by the
 	// time increment and by each kill's value; reaching the next threshold moves the level index and raises OnThreatLevelChange.
 	[Fact]
 	public void ThreatRisesEachSecondOfPlayAndPerKillAndCrossingAThresholdChangesTheLevel()
@@ -169,7 +169,7 @@ public class GameRulesTests
 		Assert.Equal(1, l_LevelChanges);
 	}
 
-	// Job 9: a monster's kill scores its table value with a score popup; the tickets follow the whole score at PointPerTicket, the
+	// A monster's kill scores its table value with a score popup; the tickets follow the whole score at PointPerTicket, the
 	// payout (ScaledTicket) is raised to the operator minimum, made even when a ticket is worth 2, and fixed tickets win outright.
 	[Fact]
 	public void ScoreTurnsIntoTicketsByPointsPerTicketMinimumAndFixedTickets()
@@ -196,7 +196,7 @@ public class GameRulesTests
 		Assert.Equal(9, l_Score.ScaledTicket);
 	}
 
-	// Job 10: the best player has the highest score; GetBestAlivePlayer, which moves the HUD marker, compares scores the same way
+	// The best player has the highest score; GetBestAlivePlayer, which moves the HUD marker, compares scores the same way
 	// (the first commit kept the last record).
 	[Fact]
 	public void BestPlayerIsTheHighestScoreForBothLookups()
@@ -217,7 +217,7 @@ public class GameRulesTests
 		Assert.Equal(ID.Two, ScoreManager.Instance.GetBestAlivePlayer(false));
 	}
 
-	// AI monsters (demo, job 1; integration bots, job 23): AI on gives every monster an AIBehaviour; each claims the free target of highest
+	// AI monsters (demo and integration bots): AI on gives every monster an AIBehaviour; each claims the free target of highest
 	// value x priority x nearness (one monster per target) and steers toward it; AI off removes them.
 	[Fact]
 	public void AIManagerGivesEachMonsterAnAIBehaviourThatClaimsTheBestFreeTargetAndRemovesThem()
@@ -255,7 +255,7 @@ public class GameRulesTests
 		i_Info.m_ListSpawnedPrefab = i_Prefabs.Select((p, i) => new BaseSpawner.SpawnerInfo.SpawnedPrefab { m_Prefab = p, m_Weight = i == 1 ? 1 : 0 }).ToList();
 	}
 
-	// Job 5's enemies: an EnemySpawner set going by its road takes its settings from the current threat level, spawns a prefab picked
+	// Enemies: an EnemySpawner set going by its road takes its settings from the current threat level, spawns a prefab picked
 	// by weight each spawn time but never more than its cap alive, and swaps to the new level's settings when the level changes.
 	[Fact]
 	public void EnemySpawnerKeepsItsCapPicksByWeightAndFollowsTheThreatLevel()
@@ -285,9 +285,9 @@ public class GameRulesTests
 		Assert.Equal(new[] { "C(Clone)" }, l_Alive());
 	}
 
-	// Job 5's FX (notes 2.5): a scene's PoolManagerInfo fills a pool keyed by the prefab name; FXManager takes a copy from it (placed,
+	// FX: a scene's PoolManagerInfo fills a pool keyed by the prefab name; FXManager takes a copy from it (placed,
 	// active, PoolOnStart: the effect listens for poolFx), poolFx hands it back (parked, inactive, PoolOnDestroy: it stops listening,
-	// so a second poolFx finds nothing; in this persistent pool a stale listener would add the copy to the free list twice).
+	// so a second poolFx finds nothing; in this persistent pool a stale listener would take the copy back from its next user).
 	[Fact]
 	public void PoolManagerHandsOutAPooledEffectAndTakesItBack()
 	{
@@ -363,7 +363,7 @@ public class GameRulesTests
 		Assert.True(l_Tutorial.IsFinished());
 	}
 
-	// Job 20: with the local manifest the bundle manager becomes ready; a loading window to a scene loads the bundles listed for it
+	// With the local manifest the bundle manager becomes ready; a loading window to a scene loads the bundles listed for it
 	// (dependencies first, each shared one counted once per holder) before the scene, and the next scene change releases them.
 	[Fact]
 	public void LoadingWindowLoadsTheScenesBundlesFromTheLocalManifestAndReleasesThemOnTheNextScene()
@@ -432,7 +432,7 @@ public class GameRulesTests
 		Assert.Equal(new[] { 1, 2, 3 }, l_Missions.m_CurrentMissions.OrderBy(i => i));
 	}
 
-	// Job 23: AnalyseArguments reads the process's own command line, so the boot host runs as a child process with
+	// AnalyseArguments reads the process's own command line, so the boot host runs as a child process with
 	// integrationtests=true. The mode logs START ATTRACT MODE, lets the attract loop run for 300 s (the host's screen line at 299 s
 	// comes before the end), then starts a world with one to three bots on the cabinet's three seats, with no exception in the
 	// seconds after. It is ended here: as the code has it, the mode never quits.

@@ -51,7 +51,7 @@ public class GameplayTests : IDisposable
 		Directory.Delete(Host.DataFolder, true);
 	}
 
-	// ---- job 5: hits, buildings, megavitamins ------------------------------------------------------
+	// ---- hits, buildings, megavitamins -------------------------------------------------------------
 
 	[Fact]
 	public void ADestructibleHitToZeroDiesOnceAndScoresForTheMonsterTimesItsLevelMultiplier()
@@ -137,7 +137,7 @@ public class GameplayTests : IDisposable
 		Assert.Equal(1f, Time.timeScale);
 	}
 
-	// ---- job 7: level cleared, next road -----------------------------------------------------------
+	// ---- level cleared, next road ------------------------------------------------------------------
 
 	[Fact]
 	public void WhenTheRoadsBuildingsAreDownTheLevelIsClearedAndTheNextRoadBecomesCurrent()
@@ -205,7 +205,7 @@ public class GameplayTests : IDisposable
 		}
 	}
 
-	// ---- job 8: death, continue, game over ---------------------------------------------------------
+	// ---- death, continue, game over ----------------------------------------------------------------
 
 	[Fact]
 	public void AMonsterDiesRaisesPlayerDeathContinuesWithCreditsAndAtTimeoutQuitsToTheResults()
