@@ -89,9 +89,9 @@ public class MonsterBackToStreet : MonsterState
     this.m_LerpTimer += Time.deltaTime / this.FallTime;
     this.m_Transform.position = Vector3.Lerp(this.m_StartingPosition, this.m_TargetPosition, this.m_LerpTimer);
     this.m_Transform.rotation = Quaternion.Lerp(this.m_StartingRotation, this.m_TargetRotation, this.m_LerpTimer);
-    if ((double) this.m_LerpTimer < 1.0)
+    if (this.m_LerpTimer < 1f)
       return;
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterBackToStreetAttack());
+    this.m_StateMachine.ChangeState(new MonsterBackToStreetAttack());
   }
   
   public override void OnExit()

@@ -27,7 +27,7 @@ public class MonsterBackToStreetAttack : MonsterAttackState
   
   public override void CancelAttack()
   {
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterWalk());
+    this.m_StateMachine.ChangeState(new MonsterWalk());
   }
   
   private void ResolveAttack(List<Destructible> i_Targets)
@@ -41,6 +41,6 @@ public class MonsterBackToStreetAttack : MonsterAttackState
         FXManager.Instance.DisplayGroundAttackFX(this.m_Monster.MonsterLevel.Level, destructible.transform.position);
       }
     }
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterWalk());
+    this.m_StateMachine.ChangeState(new MonsterWalk());
   }
 }

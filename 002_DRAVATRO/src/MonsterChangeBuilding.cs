@@ -84,7 +84,7 @@ public class MonsterChangeBuilding : MonsterState
     this.m_TargetPosition.y = Mathf.Min(this.m_TargetPosition.y, jumpTarget.y + this.m_RigidBody.position.y - this.m_StateMachine.TopPosition.y);
     if (this.m_StateMachine.CurrentLedgeInfo != null)
       return;
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterBackToStreet(false));
+    this.m_StateMachine.ChangeState(new MonsterBackToStreet(false));
   }
   
   public override void OnFixedUpdate()
@@ -92,16 +92,16 @@ public class MonsterChangeBuilding : MonsterState
     // Progress rises by about 0.057 per 0.02 s physics step and reaches 1 after 18 steps, or 0.35
     // s.
     this.m_Progress += Time.fixedDeltaTime / 0.35f;
-    Vector3 vector3 = this.m_RigidBody.position;
-    vector3.x = Mathf.Lerp(this.m_StartingPosition.x, this.m_TargetPosition.x, GameSettings.Instance.m_JumpDistanceCurve.Evaluate(this.m_Progress));
+    Vector3 position = this.m_RigidBody.position;
+    position.x = Mathf.Lerp(this.m_StartingPosition.x, this.m_TargetPosition.x, GameSettings.Instance.m_JumpDistanceCurve.Evaluate(this.m_Progress));
     // The height curve's value is scaled by the 2-unit jump height and added to the straight line
     // between the start and landing heights.
-    vector3.y = Mathf.Lerp(this.m_StartingPosition.y, this.m_TargetPosition.y, this.m_Progress) + GameSettings.Instance.m_JumpHeightCurve.Evaluate(this.m_Progress) * 2f;
-    this.m_RigidBody.position = vector3;
+    position.y = Mathf.Lerp(this.m_StartingPosition.y, this.m_TargetPosition.y, this.m_Progress) + GameSettings.Instance.m_JumpHeightCurve.Evaluate(this.m_Progress) * 2f;
+    this.m_RigidBody.position = position;
     this.m_RigidBody.rotation = Quaternion.Lerp(this.m_StartingRotation, this.m_TargetRotation, GameSettings.Instance.m_JumpRotationCurve.Evaluate(this.m_Progress));
-    if ((double) this.m_Progress < 1.0)
+    if (this.m_Progress < 1f)
       return;
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterClimb());
+    this.m_StateMachine.ChangeState(new MonsterClimb());
   }
   
   public override void OnExit()

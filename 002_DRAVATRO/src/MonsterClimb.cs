@@ -34,7 +34,7 @@ public class MonsterClimb : MonsterState
   {
     get
     {
-      return (double) this.m_VerticalDirection > 0.0;
+      return this.m_VerticalDirection > 0f;
     }
   }
   
@@ -42,7 +42,7 @@ public class MonsterClimb : MonsterState
   {
     get
     {
-      return (double) this.m_VerticalDirection < 0.0;
+      return this.m_VerticalDirection < 0f;
     }
   }
   
@@ -50,12 +50,9 @@ public class MonsterClimb : MonsterState
   {
     get
     {
-      bool flag = false;
       // True when the horizontal input points away from the building: left on a left edge, or
       // right on a right edge.
-      if (this.m_Monster.MonsterStateMachine.CurrentLedgeInfo.m_IsLeftEdge && (double) this.m_HorizontalDirection < 0.0 || !this.m_Monster.MonsterStateMachine.CurrentLedgeInfo.m_IsLeftEdge && (double) this.m_HorizontalDirection > 0.0)
-        flag = true;
-      return flag;
+      return this.m_Monster.MonsterStateMachine.CurrentLedgeInfo.m_IsLeftEdge && this.m_HorizontalDirection < 0f || !this.m_Monster.MonsterStateMachine.CurrentLedgeInfo.m_IsLeftEdge && this.m_HorizontalDirection > 0f;
     }
   }
   
@@ -82,7 +79,7 @@ public class MonsterClimb : MonsterState
       return;
     // The climb sound and action notice fire only when vertical input becomes a new non-zero
     // value, such as 0 to 1 or 1 to -1, not on every frame it is held.
-    if ((double) (float) this.m_VerticalDirection != (double) this.m_Monster.MonsterControl.GetVerticalAxis() && (double) this.m_Monster.MonsterControl.GetVerticalAxis() != 0.0)
+    if (this.m_VerticalDirection != this.m_Monster.MonsterControl.GetVerticalAxis() && this.m_Monster.MonsterControl.GetVerticalAxis() != 0f)
     {
       AudioManager.Instance.Play(this.m_StateMachine.m_ClimbSound, this.m_Monster.gameObject);
       this.m_Monster.MonsterStateMachine.OnStateAction();
@@ -90,29 +87,29 @@ public class MonsterClimb : MonsterState
     this.m_VerticalDirection = this.m_Monster.MonsterControl.GetVerticalAxis();
     this.m_HorizontalDirection = this.m_Monster.MonsterControl.GetHorizontalAxis();
     // Releasing the vertical input resets the climb attack cooldown.
-    if ((double) this.m_VerticalDirection == 0.0)
+    if (this.m_VerticalDirection == 0f)
       this.m_Monster.ResetClimbAttackCooldown();
     if (this.m_StateMachine.IsJackpotReady)
     {
-      this.m_StateMachine.ChangeState((MonsterState) new MonsterBackToStreet(false));
+      this.m_StateMachine.ChangeState(new MonsterBackToStreet(false));
     }
     else
     {
       if (this.m_StateMachine.IsMutationReady)
       {
-        this.m_StateMachine.ChangeState((MonsterState) new MonsterClimbMutation());
+        this.m_StateMachine.ChangeState(new MonsterClimbMutation());
       }
       else
       {
         if (this.m_StateMachine.IsStunReady)
         {
-          this.m_StateMachine.ChangeState((MonsterState) new MonsterClimbStun());
+          this.m_StateMachine.ChangeState(new MonsterClimbStun());
         }
         else
         {
           if (this.m_Monster.MonsterControl.AttackRequested && this.m_Monster.CanClimbAttack())
           {
-            this.m_StateMachine.ChangeState((MonsterState) new MonsterClimbAttackAir());
+            this.m_StateMachine.ChangeState(new MonsterClimbAttackAir());
             this.m_Monster.OnClimbAttack();
             this.m_Monster.MonsterStateMachine.OnStateAction();
           }
@@ -136,28 +133,27 @@ public class MonsterClimb : MonsterState
       // The upward step may bring the top point at most to BuildingTop plus the top zone height.
       // For example, a roof of 30, a zone of 2 and a top at 31.5 allow 0.5. Negative room becomes
       // 0, which stops the climb.
-      float num = this.BuildingTop + GameSettings.Instance.m_TopZoneHeight - this.m_StateMachine.TopPosition.y;
-      float max = Mathf.Max(num, 0.0f);
+      float room = this.BuildingTop + GameSettings.Instance.m_TopZoneHeight - this.m_StateMachine.TopPosition.y;
+      float max = Mathf.Max(room, 0.0f);
       this.m_PositionAdjustment.y = Mathf.Clamp(this.m_PositionAdjustment.y, 0.0f, max);
     }
     this.m_RigidBody.position += this.m_PositionAdjustment;
     this.m_PositionAdjustment = Vector3.zero;
     // Heading down with the bottom point at or below the leap zone height ends the climb on the
     // street.
-    if (this.GoingDown && (double) this.m_StateMachine.BottomPosition.y <= (double) GameSettings.Instance.m_LeapZoneHeight)
-      this.m_StateMachine.ChangeState((MonsterState) new MonsterBackToStreet(false));
+    if (this.GoingDown && this.m_StateMachine.BottomPosition.y <= GameSettings.Instance.m_LeapZoneHeight)
+      this.m_StateMachine.ChangeState(new MonsterBackToStreet(false));
     else if (this.GoingAway)
     {
       Building jumpTarget = this.m_StateMachine.CurrentLedgeInfo.m_Building.GetBuildingJumpTarget(this.m_StateMachine.CurrentLedgeInfo.m_IsLeftEdge);
-      MonsterStateMachine stateMachine = this.m_StateMachine;
       MonsterState newState;
       // With no building to leap to on that side, the monster drops to the street turned away from
       // the building.
       if (jumpTarget == null)
-        newState = (MonsterState) new MonsterBackToStreet(true);
+        newState = new MonsterBackToStreet(true);
       else
-        newState = (MonsterState) new MonsterChangeBuilding(jumpTarget, this.m_StateMachine.CurrentLedgeInfo.m_IsLeftEdge);
-      stateMachine.ChangeState(newState);
+        newState = new MonsterChangeBuilding(jumpTarget, this.m_StateMachine.CurrentLedgeInfo.m_IsLeftEdge);
+      this.m_StateMachine.ChangeState(newState);
     }
   }
   
@@ -170,10 +166,10 @@ public class MonsterClimb : MonsterState
     Vector3 jumpTarget = this.m_StateMachine.CurrentLedgeInfo.m_Building.GetJumpTarget(this.m_StateMachine.CurrentLedgeInfo.m_IsLeftEdge);
     // This is the body height at which the top point sits exactly at the jump target. A target of
     // 20 with body 15 and top 18 gives 17, so a body above 17 means the top has passed the target.
-    float num = jumpTarget.y + this.m_RigidBody.position.y - this.m_StateMachine.TopPosition.y;
-    if ((double) this.m_RigidBody.position.y <= (double) num)
+    float overrunHeight = jumpTarget.y + this.m_RigidBody.position.y - this.m_StateMachine.TopPosition.y;
+    if (this.m_RigidBody.position.y <= overrunHeight)
       return false;
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterFallOneFloor());
+    this.m_StateMachine.ChangeState(new MonsterFallOneFloor());
     return true;
   }
 }

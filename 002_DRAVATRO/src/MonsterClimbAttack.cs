@@ -36,7 +36,7 @@ public class MonsterClimbAttack : MonsterAttackState
     // Without ledge info there is no building to search, so the monster drops to the street.
     if (this.m_StateMachine.CurrentLedgeInfo == null)
     {
-      this.m_StateMachine.ChangeState((MonsterState) new MonsterBackToStreet(false));
+      this.m_StateMachine.ChangeState(new MonsterBackToStreet(false));
     }
     else
     {
@@ -66,7 +66,7 @@ public class MonsterClimbAttack : MonsterAttackState
     MonsterAttackZone monsterAttack = AttackZones.GetMonsterAttack(MonsterAttackZone.AttackTypeEnum.BuildingLedge, true);
     // Eatability is checked again at hit time, and the Unity bool conversion treats a destroyed
     // object as absent.
-    if ((bool) (UnityEngine.Object) this.m_FoodTarget && this.m_FoodTarget.IsEatable)
+    if (this.m_FoodTarget && this.m_FoodTarget.IsEatable)
     {
       // A RedLady notifies the player's HUD and adds the RedLadyEaten score before being killed
       // like any other food.
@@ -84,13 +84,13 @@ public class MonsterClimbAttack : MonsterAttackState
       // BuildingLedge zone goes to SplashDamage, with effects matching its surface.
       Building building = this.m_StateMachine.CurrentLedgeInfo.m_Building;
       BuildingBlock nearestBlock = building.GetNearestBlock(monsterAttack.transform.position);
-      if ((UnityEngine.Object) nearestBlock != (UnityEngine.Object) null)
+      if (nearestBlock != null)
       {
         building.SplashDamage(nearestBlock, (MonsterAttackState) this);
         FXManager.Instance.DisplayBuildingAttackFX(this.m_Monster.MonsterLevel.Level, nearestBlock.transform.position, nearestBlock.BlockSurfaceType, nearestBlock.BlockSurface);
       }
     }
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterClimb());
+    this.m_StateMachine.ChangeState(new MonsterClimb());
   }
   
   public override void OnUpdate()
@@ -101,13 +101,12 @@ public class MonsterClimbAttack : MonsterAttackState
     if (!this.GoingAway)
       return;
     Building jumpTarget = this.m_StateMachine.CurrentLedgeInfo.m_Building.GetBuildingJumpTarget(this.m_StateMachine.CurrentLedgeInfo.m_IsLeftEdge);
-    MonsterStateMachine stateMachine = this.m_StateMachine;
     MonsterState newState;
     if (jumpTarget == null)
-      newState = (MonsterState) new MonsterBackToStreet(true);
+      newState = new MonsterBackToStreet(true);
     else
-      newState = (MonsterState) new MonsterChangeBuilding(jumpTarget, this.m_StateMachine.CurrentLedgeInfo.m_IsLeftEdge);
-    stateMachine.ChangeState(newState);
+      newState = new MonsterChangeBuilding(jumpTarget, this.m_StateMachine.CurrentLedgeInfo.m_IsLeftEdge);
+    this.m_StateMachine.ChangeState(newState);
   }
   
   private void OnLadyInRedOverlayAdded(BaseWindow i_Window)
@@ -121,10 +120,10 @@ public class MonsterClimbAttack : MonsterAttackState
   
   public override void CancelAttack()
   {
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterClimb());
+    this.m_StateMachine.ChangeState(new MonsterClimb());
     // The state switch happens first, and the food is still resolved afterwards with the same
     // scoring and kill as in Attack.
-    if (!((UnityEngine.Object) this.m_FoodTarget != (UnityEngine.Object) null) || !this.m_FoodTarget.IsEatable)
+    if (this.m_FoodTarget == null || !this.m_FoodTarget.IsEatable)
       return;
     if (this.m_FoodTarget is RedLady)
     {
@@ -139,10 +138,7 @@ public class MonsterClimbAttack : MonsterAttackState
   {
     get
     {
-      bool flag = false;
-      if (this.m_Monster.MonsterStateMachine.CurrentLedgeInfo.m_IsLeftEdge && (double) this.m_HorizontalDirection < 0.0 || !this.m_Monster.MonsterStateMachine.CurrentLedgeInfo.m_IsLeftEdge && (double) this.m_HorizontalDirection > 0.0)
-        flag = true;
-      return flag;
+      return this.m_Monster.MonsterStateMachine.CurrentLedgeInfo.m_IsLeftEdge && this.m_HorizontalDirection < 0f || !this.m_Monster.MonsterStateMachine.CurrentLedgeInfo.m_IsLeftEdge && this.m_HorizontalDirection > 0f;
     }
   }
 }

@@ -37,7 +37,7 @@ public class MonsterClimbAttackAir : MonsterAttackState
       FlyingEnemy flyingEnemy = i_Targets.FindAs<Destructible, FlyingEnemy>(0);
       // Flying enemies take priority; a dead one counts as absent, and the same list is then
       // searched for infantry.
-      if ((UnityEngine.Object) flyingEnemy != (UnityEngine.Object) null && !flyingEnemy.Dead)
+      if (flyingEnemy != null && !flyingEnemy.Dead)
       {
         this.m_Monster.MonsterAnimator.SetTrigger("AttackHelicopter");
         AudioManager.Instance.Play(this.m_StateMachine.m_AttackHelicopterSound, this.m_Monster.gameObject);
@@ -45,7 +45,7 @@ public class MonsterClimbAttackAir : MonsterAttackState
       else
       {
         this.m_ParachuteTarget = i_Targets.FindAs<Destructible, GroundInfantry>(0);
-        if ((bool) (UnityEngine.Object) this.m_ParachuteTarget)
+        if (this.m_ParachuteTarget)
         {
           // GetEaten runs first; the unit is then parented to the hand opposite the edge and
           // placed at its origin.
@@ -60,22 +60,22 @@ public class MonsterClimbAttackAir : MonsterAttackState
           AudioManager.Instance.Play(this.m_StateMachine.m_EatHumanAirSound, this.m_Monster.gameObject);
         }
         else
-          this.m_StateMachine.ChangeState((MonsterState) new MonsterClimbAttack());
+          this.m_StateMachine.ChangeState(new MonsterClimbAttack());
       }
     }
     else
-      this.m_StateMachine.ChangeState((MonsterState) new MonsterClimbAttack());
+      this.m_StateMachine.ChangeState(new MonsterClimbAttack());
   }
   
   public override void Attack()
   {
-    if ((UnityEngine.Object) this.m_ParachuteTarget != (UnityEngine.Object) null)
+    if (this.m_ParachuteTarget != null)
     {
       // A held unit is killed and its GameObject destroyed, rather than being left parented to the
       // hand.
       this.m_ParachuteTarget.Kill();
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.m_ParachuteTarget.gameObject);
-      this.m_StateMachine.ChangeState((MonsterState) new MonsterClimb());
+      UnityEngine.Object.Destroy(this.m_ParachuteTarget.gameObject);
+      this.m_StateMachine.ChangeState(new MonsterClimb());
     }
     else
     {
@@ -86,11 +86,11 @@ public class MonsterClimbAttackAir : MonsterAttackState
   
   public override void CancelAttack()
   {
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterClimb());
-    if (!((UnityEngine.Object) this.m_ParachuteTarget != (UnityEngine.Object) null))
+    this.m_StateMachine.ChangeState(new MonsterClimb());
+    if (this.m_ParachuteTarget == null)
       return;
     this.m_ParachuteTarget.Kill();
-    UnityEngine.Object.Destroy((UnityEngine.Object) this.m_ParachuteTarget.gameObject);
+    UnityEngine.Object.Destroy(this.m_ParachuteTarget.gameObject);
   }
   
   private void ResolveAttack(List<Destructible> i_Targets)
@@ -105,6 +105,6 @@ public class MonsterClimbAttackAir : MonsterAttackState
       destructible.OnHit((MonsterAttackState) this, false);
       FXManager.Instance.DisplayHelicopterAttackFX(destructible.transform.position);
     }
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterClimb());
+    this.m_StateMachine.ChangeState(new MonsterClimb());
   }
 }

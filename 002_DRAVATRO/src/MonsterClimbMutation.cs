@@ -80,7 +80,7 @@ public class MonsterClimbMutation : MonsterAttackState
   
   public override void CancelAttack()
   {
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterClimb());
+    this.m_StateMachine.ChangeState(new MonsterClimb());
   }
   
   private void ResolveAttack(List<Destructible> i_Targets)
@@ -99,8 +99,8 @@ public class MonsterClimbMutation : MonsterAttackState
     // The mutation is marked complete before the next state is chosen, whichever state that is.
     this.m_StateMachine.SetMutationCompleted();
     if (this.m_StateMachine.CurrentLedgeInfo == null || this.m_StateMachine.CurrentLedgeInfo.m_Building.Dead)
-      this.m_StateMachine.ChangeState((MonsterState) new MonsterBackToStreet(false));
+      this.m_StateMachine.ChangeState(new MonsterBackToStreet(false));
     else
-      this.m_StateMachine.ChangeState((MonsterState) new MonsterClimb());
+      this.m_StateMachine.ChangeState(new MonsterClimb());
   }
 }

@@ -24,9 +24,9 @@ public class MonsterClimbStun : MonsterState
   {
     // Counts down by frame time, so a duration of zero or less ends the stun on the first update.
     this.m_CurrentStunDuration -= UnityEngine.Time.deltaTime;
-    if ((double) this.m_CurrentStunDuration > 0.0)
+    if (this.m_CurrentStunDuration > 0f)
       return;
-    this.m_StateMachine.ChangeState((MonsterState) new MonsterClimb());
+    this.m_StateMachine.ChangeState(new MonsterClimb());
   }
   
   public override void OnFixedUpdate()
