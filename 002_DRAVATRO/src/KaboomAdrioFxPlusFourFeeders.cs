@@ -123,29 +123,29 @@ public class KaboomAdrioFxPlusFourFeeders : Threading
     KaboomAdrioFxPlusFourFeedersDll.FuncAdrioPlayerButtonEvent AdrioPlayerButtonEventDelegate = new KaboomAdrioFxPlusFourFeedersDll.FuncAdrioPlayerButtonEvent(OnPlayerButtonEvent);
 
     // Tickets
-    ushort[] mi_ticketToGive = new ushort[4];
+    ushort[] mi_ticketToGive = new ushort[NB_FEEDERS];
     /// <summary>
     /// mi_ticketToGive grows with every GiveTickets amount, and mi_ticketGiven grows by each batch
     /// sent to a feeder times GetTicketValue; their difference is what still waits to be sent, in
     /// the same units GiveTickets receives.
     /// </summary>
-    ushort[] mi_ticketGiven = new ushort[4];
+    ushort[] mi_ticketGiven = new ushort[NB_FEEDERS];
     /// <summary>
     /// Result of the last GetTicketsOwed for each feeder: tickets the board has not yet fed plus
     /// batches not yet sent.
     /// </summary>
-    ushort[] mi_ticketOwed = new ushort[4];
+    ushort[] mi_ticketOwed = new ushort[NB_FEEDERS];
 
     /// <summary>
     /// Tickets fed during finished dispenses, summed per feeder and capped at
     /// MAX_TICKET_INSIDE_FEEDER.
     /// </summary>
-    ushort[] mi_ticketInsideFeeder = new ushort[4];
+    ushort[] mi_ticketInsideFeeder = new ushort[NB_FEEDERS];
     /// <summary>
     /// Feeder counter seen at the last progress check; if it changes, the jam timer starts again
     /// from zero.
     /// </summary>
-    ushort[] mi_ticketPreviousCounter = new ushort[4];
+    ushort[] mi_ticketPreviousCounter = new ushort[NB_FEEDERS];
 
     /// <summary>
     /// mp_TicketCounter is the latest counter read from the board, mp_TicketStartPointer the counts
