@@ -126,22 +126,22 @@ public class LEDAnimation
 		// The frame's start is moved past each used channel stored before the requested one; with
 		// LED counts [10,20,30], used channels [2,0] and frame size 40, LED 5 of channel 0 in
 		// frame 1 is at 40 + 30 + 5 = 75.
-		int num = ai_FrameIndex * this.m_SingleFrameSize;
+		int channelStart = ai_FrameIndex * this.m_SingleFrameSize;
 		int[] usedChannelArray = this.m_UsedChannelArray;
 		for (int i = 0; i < usedChannelArray.Length; i++)
 		{
-			int num2 = usedChannelArray[i];
-			if (num2 == ai_ChannelID)
+			int usedChannelID = usedChannelArray[i];
+			if (usedChannelID == ai_ChannelID)
 			{
-				LedProtocolTypes.PixelTy pixelTy = this.m_UncompressedFrameData[num + ai_LEDIndex];
+				LedProtocolTypes.PixelTy pixel = this.m_UncompressedFrameData[channelStart + ai_LEDIndex];
 				Color result = Color.black;
 				// Bytes are scaled to 0..1, and alpha stays at 1 from Color.black.
-				result.r = (float)pixelTy.un8Red / 255f;
-				result.g = (float)pixelTy.un8Grn / 255f;
-				result.b = (float)pixelTy.un8Blue / 255f;
+				result.r = (float)pixel.un8Red / 255f;
+				result.g = (float)pixel.un8Grn / 255f;
+				result.b = (float)pixel.un8Blue / 255f;
 				return result;
 			}
-			num += this.m_LEDControllerDescription[num2];
+			channelStart += this.m_LEDControllerDescription[usedChannelID];
 		}
 		return Color.black;
 	}
@@ -161,7 +161,7 @@ public class LEDAnimation
 
 	public int GetDurationInMilliSeconds(int ai_BeforeFrameIndex = -1)
 	{
-		int num = 0;
+		int duration = 0;
 		// The total is the sum of the delays of all frames before the given index; with delays
 		// [100,50,200] and index 2 it is 150 ms.
 		if (ai_BeforeFrameIndex == -1)
@@ -170,9 +170,9 @@ public class LEDAnimation
 		}
 		for (int i = 0; i < ai_BeforeFrameIndex; i++)
 		{
-			num += this.m_UncompressedDelays[i];
+			duration += this.m_UncompressedDelays[i];
 		}
-		return num;
+		return duration;
 	}
 
 	public float GetFrameDuration(int ai_FrameIndex)
@@ -203,32 +203,31 @@ public class LEDAnimation
 		{
 			return false;
 		}
-		int num = 0;
+		int totalSize = 0;
 		int[] usedChannelArray = this.m_UsedChannelArray;
 		for (int i = 0; i < usedChannelArray.Length; i++)
 		{
-			int num2 = usedChannelArray[i];
+			int usedChannelID = usedChannelArray[i];
 			// The output size is the sum of the LED counts of the used channels multiplied by the
 			// frame count.
-			num += this.m_LEDControllerDescription[num2] * this.m_UncompressedDelays.Length;
+			totalSize += this.m_LEDControllerDescription[usedChannelID] * this.m_UncompressedDelays.Length;
 		}
-		this.m_UncompressedFrameData = new LedProtocolTypes.PixelTy[num];
-		int num3 = 0;
-		int num4 = 0;
+		this.m_UncompressedFrameData = new LedProtocolTypes.PixelTy[totalSize];
+		int readIndex = 0;
+		int writeIndex = 0;
 		for (int j = 0; j < this.m_UncompressedDelays.Length; j++)
 		{
-			int num5 = this.m_RLEFrameData[num3];
-			int[] array = RLE.DecodeFromSubArray(this.m_RLEFrameData, num3 + 1, num5, 0, -1);
-			if (array == null)
+			int blockLength = this.m_RLEFrameData[readIndex];
+			int[] paletteIndices = RLE.DecodeFromSubArray(this.m_RLEFrameData, readIndex + 1, blockLength, 0, -1);
+			if (paletteIndices == null)
 			{
 				return false;
 			}
-			num3 += num5 + 1;
-			int[] array2 = array;
-			for (int k = 0; k < array2.Length; k++)
+			readIndex += blockLength + 1;
+			for (int k = 0; k < paletteIndices.Length; k++)
 			{
-				int num6 = array2[k];
-				this.m_UncompressedFrameData[num4++] = this.m_Palette[num6];
+				int paletteIndex = paletteIndices[k];
+				this.m_UncompressedFrameData[writeIndex++] = this.m_Palette[paletteIndex];
 			}
 		}
 		return true;
@@ -236,7 +235,7 @@ public class LEDAnimation
 
 	/// <summary>
 	/// The mask is a list of (start, length) pairs measured across all used channels laid end to
-	/// end. num2 holds where the current channel starts in that space, and each pair is clipped to
+	/// end. channelOffset holds where the current channel starts in that space, and each pair is clipped to
 	/// the channel and copied into the buffer slot at its write index. Returns false only for a
 	/// frame out of range or a null mask; channels with no buffer are skipped.
 	/// </summary>
@@ -250,59 +249,59 @@ public class LEDAnimation
 		{
 			return false;
 		}
-		int num = ai_FrameIndex * this.m_SingleFrameSize;
-		int num2 = 0;
+		int frameDataOffset = ai_FrameIndex * this.m_SingleFrameSize;
+		int channelOffset = 0;
 		int[] usedChannelArray = this.m_UsedChannelArray;
 		for (int i = 0; i < usedChannelArray.Length; i++)
 		{
-			int num3 = usedChannelArray[i];
-			int num4 = this.m_LEDControllerDescription[num3];
-			int num5 = this.m_LEDControllerDescription[num3];
-			if (num3 < ao_LEDBuffers.Count && ao_LEDBuffers[num3] != null)
+			int channelID = usedChannelArray[i];
+			int writeLength = this.m_LEDControllerDescription[channelID];
+			int channelLength = this.m_LEDControllerDescription[channelID];
+			if (channelID < ao_LEDBuffers.Count && ao_LEDBuffers[channelID] != null)
 			{
-				int writeIndex = ao_LEDBuffers[num3].m_WriteIndex;
-				if (num4 > ao_LEDBuffers[num3].m_BufferedData[writeIndex].Length)
+				int writeIndex = ao_LEDBuffers[channelID].m_WriteIndex;
+				if (writeLength > ao_LEDBuffers[channelID].m_BufferedData[writeIndex].Length)
 				{
-					num4 = ao_LEDBuffers[num3].m_BufferedData[writeIndex].Length;
+					writeLength = ao_LEDBuffers[channelID].m_BufferedData[writeIndex].Length;
 				}
-				LEDManager.LEDBuffer lEDBuffer = ao_LEDBuffers[num3];
+				LEDManager.LEDBuffer ledBuffer = ao_LEDBuffers[channelID];
 				// The copy length is capped by the size of the buffer's first slot.
-				if (num5 > lEDBuffer.m_BufferedData[0].Length)
+				if (channelLength > ledBuffer.m_BufferedData[0].Length)
 				{
-					num5 = lEDBuffer.m_BufferedData[0].Length;
+					channelLength = ledBuffer.m_BufferedData[0].Length;
 				}
 				for (int j = 0; j < ao_Mask.Length; j += 2)
 				{
-					int num6 = ao_Mask[j];
-					int num7 = ao_Mask[j + 1];
+					int maskStart = ao_Mask[j];
+					int maskLength = ao_Mask[j + 1];
 					// Checks whether the mask range overlaps the current channel. With channel
 					// lengths 10 and 20, the mask (8,5) copies 2 pixels at offset 8 into the first
 					// channel and 3 pixels at offset 0 into the second.
-					if (num6 + num7 > num2 && num6 < num2 + num5)
+					if (maskStart + maskLength > channelOffset && maskStart < channelOffset + channelLength)
 					{
-						int num8 = num6;
-						int num9 = num7;
+						int copyStart = maskStart;
+						int copyLength = maskLength;
 						// Cuts off the part of the range that begins before this channel.
-						if (num8 < num2)
+						if (copyStart < channelOffset)
 						{
-							num8 = num2;
-							num9 = num7 - (num2 - num6);
+							copyStart = channelOffset;
+							copyLength = maskLength - (channelOffset - maskStart);
 						}
 						// Cuts off the part that runs past this channel's end.
-						if (num8 + num9 > num2 + num5)
+						if (copyStart + copyLength > channelOffset + channelLength)
 						{
-							num9 = num2 + num5 - num8;
+							copyLength = channelOffset + channelLength - copyStart;
 						}
-						int num10 = num8 - num2;
-						Array.Copy(this.m_UncompressedFrameData, num + num10, lEDBuffer.m_BufferedData[writeIndex], num10, num9);
+						int copyOffset = copyStart - channelOffset;
+						Array.Copy(this.m_UncompressedFrameData, frameDataOffset + copyOffset, ledBuffer.m_BufferedData[writeIndex], copyOffset, copyLength);
 					}
 				}
 			}
 			// Goes back to the channel's full LED count so the offsets move by the animation's
 			// layout, even when the buffer was shorter or missing.
-			num5 = this.m_LEDControllerDescription[num3];
-			num += num5;
-			num2 += num5;
+			channelLength = this.m_LEDControllerDescription[channelID];
+			frameDataOffset += channelLength;
+			channelOffset += channelLength;
 		}
 		return true;
 	}
@@ -316,114 +315,114 @@ public class LEDAnimation
 	{
 		try
 		{
-			Dictionary<string, object> dictionary = Json.Deserialize((Resources.Load(ao_Location, typeof(TextAsset)) as TextAsset).text) as Dictionary<string, object>;
-			LEDAnimation lEDAnimation = new LEDAnimation();
-			lEDAnimation.m_Name = Path.GetFileNameWithoutExtension(ao_Location);
-			List<object> list = dictionary["controller"] as List<object>;
-			lEDAnimation.m_LEDControllerDescription = new int[list.Count];
+			Dictionary<string, object> root = Json.Deserialize((Resources.Load(ao_Location, typeof(TextAsset)) as TextAsset).text) as Dictionary<string, object>;
+			LEDAnimation animation = new LEDAnimation();
+			animation.m_Name = Path.GetFileNameWithoutExtension(ao_Location);
+			List<object> list = root["controller"] as List<object>;
+			animation.m_LEDControllerDescription = new int[list.Count];
 			for (int i = 0; i < list.Count; i++)
 			{
-				lEDAnimation.m_LEDControllerDescription[i] = list[i].ResultToInt();
+				animation.m_LEDControllerDescription[i] = list[i].ResultToInt();
 			}
-			list = (dictionary["used_channels"] as List<object>);
-			lEDAnimation.m_UsedChannelArray = new int[list.Count];
+			list = (root["used_channels"] as List<object>);
+			animation.m_UsedChannelArray = new int[list.Count];
 			for (int j = 0; j < list.Count; j++)
 			{
-				lEDAnimation.m_UsedChannelArray[j] = list[j].ResultToInt();
+				animation.m_UsedChannelArray[j] = list[j].ResultToInt();
 				// The frame size is the sum of the LED counts of the used channels.
-				lEDAnimation.m_SingleFrameSize += lEDAnimation.m_LEDControllerDescription[lEDAnimation.m_UsedChannelArray[j]];
+				animation.m_SingleFrameSize += animation.m_LEDControllerDescription[animation.m_UsedChannelArray[j]];
 			}
-			Dictionary<string, object> dictionary2 = dictionary["frames"] as Dictionary<string, object>;
-			list = (dictionary2["delays"] as List<object>);
-			lEDAnimation.m_RLEFDelayData = new int[list.Count];
+			Dictionary<string, object> frames = root["frames"] as Dictionary<string, object>;
+			list = (frames["delays"] as List<object>);
+			animation.m_RLEFDelayData = new int[list.Count];
 			for (int k = 0; k < list.Count; k++)
 			{
-				lEDAnimation.m_RLEFDelayData[k] = list[k].ResultToInt();
+				animation.m_RLEFDelayData[k] = list[k].ResultToInt();
 			}
-			list = (dictionary2["data"] as List<object>);
-			lEDAnimation.m_RLEFrameData = new int[list.Count];
+			list = (frames["data"] as List<object>);
+			animation.m_RLEFrameData = new int[list.Count];
 			for (int l = 0; l < list.Count; l++)
 			{
-				lEDAnimation.m_RLEFrameData[l] = list[l].ResultToInt();
+				animation.m_RLEFrameData[l] = list[l].ResultToInt();
 			}
-			list = (dictionary["palette"] as List<object>);
+			list = (root["palette"] as List<object>);
 			// The palette is read as a flat list of RGB triples.
-			lEDAnimation.m_Palette = new LedProtocolTypes.PixelTy[list.Count / 3];
-			int num = 0;
-			int num2 = 0;
-			while (num2 < list.Count)
+			animation.m_Palette = new LedProtocolTypes.PixelTy[list.Count / 3];
+			int paletteIndex = 0;
+			int valueIndex = 0;
+			while (valueIndex < list.Count)
 			{
-				lEDAnimation.m_Palette[num].un8Red = (byte)list[num2].ResultToInt();
-				lEDAnimation.m_Palette[num].un8Grn = (byte)list[num2 + 1].ResultToInt();
-				lEDAnimation.m_Palette[num].un8Blue = (byte)list[num2 + 2].ResultToInt();
-				num2 += 3;
-				num++;
+				animation.m_Palette[paletteIndex].un8Red = (byte)list[valueIndex].ResultToInt();
+				animation.m_Palette[paletteIndex].un8Grn = (byte)list[valueIndex + 1].ResultToInt();
+				animation.m_Palette[paletteIndex].un8Blue = (byte)list[valueIndex + 2].ResultToInt();
+				valueIndex += 3;
+				paletteIndex++;
 			}
 			// The frame count comes from the compressed delays before they are expanded.
-			lEDAnimation.m_FrameCount = RLE.GetUncompressedSize(lEDAnimation.m_RLEFDelayData, 0, -1);
-			if (dictionary.ContainsKey("muc"))
+			animation.m_FrameCount = RLE.GetUncompressedSize(animation.m_RLEFDelayData, 0, -1);
+			if (root.ContainsKey("muc"))
 			{
 				// The stored value is an index into the palette, so the palette must already be
 				// loaded.
-				int num3 = dictionary["muc"].ResultToInt();
-				lEDAnimation.m_MostUsedColor.r = (float)lEDAnimation.m_Palette[num3].un8Red / 255f;
-				lEDAnimation.m_MostUsedColor.g = (float)lEDAnimation.m_Palette[num3].un8Grn / 255f;
-				lEDAnimation.m_MostUsedColor.b = (float)lEDAnimation.m_Palette[num3].un8Blue / 255f;
+				int mostUsedIndex = root["muc"].ResultToInt();
+				animation.m_MostUsedColor.r = (float)animation.m_Palette[mostUsedIndex].un8Red / 255f;
+				animation.m_MostUsedColor.g = (float)animation.m_Palette[mostUsedIndex].un8Grn / 255f;
+				animation.m_MostUsedColor.b = (float)animation.m_Palette[mostUsedIndex].un8Blue / 255f;
 			}
-			if (dictionary2.ContainsKey("avg_colors"))
+			if (frames.ContainsKey("avg_colors"))
 			{
-				list = (dictionary2["avg_colors"] as List<object>);
+				list = (frames["avg_colors"] as List<object>);
 				// Colors are read as RGB triples with alpha forced to 1, and GetAverageColor looks
 				// them up by frame index.
-				int num4 = list.Count / 3;
-				lEDAnimation.m_AverageColorList = new Color[num4];
-				int num5 = 0;
-				for (int m = 0; m < num4; m++)
+				int averageCount = list.Count / 3;
+				animation.m_AverageColorList = new Color[averageCount];
+				int averageValueIndex = 0;
+				for (int m = 0; m < averageCount; m++)
 				{
-					lEDAnimation.m_AverageColorList[m].a = 1f;
-					lEDAnimation.m_AverageColorList[m].r = (float)list[num5++].ResultToInt() / 255f;
-					lEDAnimation.m_AverageColorList[m].g = (float)list[num5++].ResultToInt() / 255f;
-					lEDAnimation.m_AverageColorList[m].b = (float)list[num5++].ResultToInt() / 255f;
+					animation.m_AverageColorList[m].a = 1f;
+					animation.m_AverageColorList[m].r = (float)list[averageValueIndex++].ResultToInt() / 255f;
+					animation.m_AverageColorList[m].g = (float)list[averageValueIndex++].ResultToInt() / 255f;
+					animation.m_AverageColorList[m].b = (float)list[averageValueIndex++].ResultToInt() / 255f;
 				}
 			}
 			else
 			{
 				// A single black entry is used when the data has no list, so the getters never
 				// index into null.
-				lEDAnimation.m_AverageColorList = new Color[]
+				animation.m_AverageColorList = new Color[]
 				{
 					Color.black
 				};
 			}
-			if (dictionary2.ContainsKey("weigthed_colors"))
+			if (frames.ContainsKey("weigthed_colors"))
 			{
-				list = (dictionary2["weigthed_colors"] as List<object>);
-				int num6 = list.Count / 3;
-				lEDAnimation.m_WeightedColorList = new Color[num6];
-				int num7 = 0;
-				for (int n = 0; n < num6; n++)
+				list = (frames["weigthed_colors"] as List<object>);
+				int weightedCount = list.Count / 3;
+				animation.m_WeightedColorList = new Color[weightedCount];
+				int weightedValueIndex = 0;
+				for (int n = 0; n < weightedCount; n++)
 				{
-					lEDAnimation.m_WeightedColorList[n].a = 1f;
-					lEDAnimation.m_WeightedColorList[n].r = (float)list[num7++].ResultToInt() / 255f;
-					lEDAnimation.m_WeightedColorList[n].g = (float)list[num7++].ResultToInt() / 255f;
-					lEDAnimation.m_WeightedColorList[n].b = (float)list[num7++].ResultToInt() / 255f;
+					animation.m_WeightedColorList[n].a = 1f;
+					animation.m_WeightedColorList[n].r = (float)list[weightedValueIndex++].ResultToInt() / 255f;
+					animation.m_WeightedColorList[n].g = (float)list[weightedValueIndex++].ResultToInt() / 255f;
+					animation.m_WeightedColorList[n].b = (float)list[weightedValueIndex++].ResultToInt() / 255f;
 				}
 			}
 			else
 			{
-				lEDAnimation.m_WeightedColorList = new Color[]
+				animation.m_WeightedColorList = new Color[]
 				{
 					Color.black
 				};
 			}
 			// Expansion comes last because it needs the channel layout, the compressed data and
 			// the palette to be filled.
-			if (!lEDAnimation.UncompressAnimation())
+			if (!animation.UncompressAnimation())
 			{
-				Debug.LogError("Failed to uncompress LED animation '" + lEDAnimation.m_Name + "'");
+				Debug.LogError("Failed to uncompress LED animation '" + animation.m_Name + "'");
 				return null;
 			}
-			return lEDAnimation;
+			return animation;
 		}
 		catch (Exception ex)
 		{

@@ -29,12 +29,12 @@ public static class RLE
 			return null;
 		}
 		int[] result = new int[size];
-		int num = 0;
+		int outIndex = 0;
 		for (int i = begin; i < begin + ai_Length; i += 2)
 		{
 			for (int j = 0; j < ao_Data[i]; j++)
 			{
-				result[num++] = ao_Data[i + 1];
+				result[outIndex++] = ao_Data[i + 1];
 			}
 		}
 		return result;
