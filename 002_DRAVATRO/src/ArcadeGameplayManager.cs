@@ -344,12 +344,12 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
     {
         // FindObjectsOfTypeAll also returns textures not referenced by any loaded scene, so
         // leftover temporary buffers are found and released before the collection.
-        RenderTexture[] array = (RenderTexture[])UnityEngine.Resources.FindObjectsOfTypeAll(typeof(RenderTexture));
-        for (int i = 0; i < array.Length; i++)
+        RenderTexture[] cRenderTextures = (RenderTexture[])UnityEngine.Resources.FindObjectsOfTypeAll(typeof(RenderTexture));
+        for (int i = 0; i < cRenderTextures.Length; i++)
         {
-            if (array[i].name.StartsWith("TempBuffer"))
+            if (cRenderTextures[i].name.StartsWith("TempBuffer"))
             {
-                RenderTexture.ReleaseTemporary(array[i]);
+                RenderTexture.ReleaseTemporary(cRenderTextures[i]);
             }
         }
         System.GC.Collect();
@@ -1013,7 +1013,7 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
         ThreatManager.Instance.GameStart = false;
     }
 
-    void OnPlaySceneLoaded(Scene i_Scene1, Scene i_Scene2)
+    void OnPlaySceneLoaded(Scene i_ReplacedScene, Scene i_NextScene)
     {
         SceneManager.activeSceneChanged -= OnPlaySceneLoaded;
         WindowManager.Instance.AddWindow(WindowID.ID.HUDWindow);
@@ -1316,16 +1316,16 @@ public class ArcadeGameplayManager : Singleton<ArcadeGameplayManager>
         string cLogs = "LEAK ALL OBJECTS: \n";
         Dictionary<String, int[]> cObjectCount = new Dictionary<string, int[]>();
         UnityEngine.Object[] cAll = Resources.FindObjectsOfTypeAll(typeof(UnityEngine.Object));
-        foreach (var cNames in cAll)
+        foreach (var cObject in cAll)
         {
-            string cName = cNames.name + " " + cNames.GetType();
+            string cName = cObject.name + " " + cObject.GetType();
             if (cObjectCount.ContainsKey(cName))
             {
                 cObjectCount[cName][0]++;
             }
             else
             {
-                long cSizeMemory = Profiler.GetRuntimeMemorySizeLong(cNames);
+                long cSizeMemory = Profiler.GetRuntimeMemorySizeLong(cObject);
                 cObjectCount.Add(cName, new int[] { 1, 0, (int)cSizeMemory });
             }
         }

@@ -179,7 +179,7 @@ public class ArcadeManager : Singleton<ArcadeManager>
 					m_CheckTimers -= Time.deltaTime;
 					if (m_CheckTimers <= 0f)
 					{
-						m_CheckTimers = 1f;
+						m_CheckTimers = CHECK_TIME;
 						KaboomManager.Instance.IsTicketFeederEmpty(i);
 					}
 				}
@@ -254,15 +254,15 @@ public class ArcadeManager : Singleton<ArcadeManager>
 
 	public int ActivePlayerCount()
 	{
-		int num = 0;
+		int activeCount = 0;
 		for (int i = 0; i < m_IsPlayerIsPlaying.Length; i++)
 		{
 			if (m_IsPlayerIsPlaying[i])
 			{
-				num++;
+				activeCount++;
 			}
 		}
-		return num;
+		return activeCount;
 	}
 
 	/// <summary>
@@ -271,28 +271,28 @@ public class ArcadeManager : Singleton<ArcadeManager>
 	/// </summary>
 	public List<ID> GetListOfPlayer()
 	{
-		List<ID> list = new List<ID>();
+		List<ID> players = new List<ID>();
 		for (int i = 0; i < m_IsPlayerIsPlaying.Length; i++)
 		{
 			if (m_IsPlayerIsPlaying[i])
 			{
-				list.Add((ID)i);
+				players.Add((ID)i);
 			}
 		}
-		return list;
+		return players;
 	}
 
 	public List<ID> GetListOfOtherPlayer(ID i_PlayerToExclude)
 	{
-		List<ID> list = new List<ID>();
+		List<ID> otherPlayers = new List<ID>();
 		for (int i = 0; i < m_IsPlayerIsPlaying.Length; i++)
 		{
 			if (m_IsPlayerIsPlaying[i] && i_PlayerToExclude != (ID)i)
 			{
-				list.Add((ID)i);
+				otherPlayers.Add((ID)i);
 			}
 		}
-		return list;
+		return otherPlayers;
 	}
 
 	/// <summary>
@@ -446,8 +446,8 @@ public class ArcadeManager : Singleton<ArcadeManager>
 	{
 		if (!OperatorMenu.Instance.IsFreeGameMode)
 		{
-			int i_Coins = GetPlayerCoinAmount(i_ID) - OperatorMenu.Instance.CreditsPerGame;
-			UpdateCoins(i_ID, i_Coins);
+			int remainingCoins = GetPlayerCoinAmount(i_ID) - OperatorMenu.Instance.CreditsPerGame;
+			UpdateCoins(i_ID, remainingCoins);
 		}
 	}
 
@@ -548,42 +548,42 @@ public class ArcadeManager : Singleton<ArcadeManager>
 	/// </summary>
 	public void SendMetrics()
 	{
-		int i_gameTime = (int)ArcadeGameplayManager.Instance.GameTime;
-		int num = ArcadeGameplayManager.Instance.JackpotWon ? 1 : 0;
-		int[] array = new int[3]
+		int gameTime = (int)ArcadeGameplayManager.Instance.GameTime;
+		int jackpotWon = ArcadeGameplayManager.Instance.JackpotWon ? 1 : 0;
+		int[] playerTickets = new int[3]
 		{
 			-1,
 			-1,
 			-1
 		};
-		int num2 = 0;
+		int totalContinues = 0;
 		for (int i = 0; i < 3; i++)
 		{
-			array[i] = -1;
+			playerTickets[i] = -1;
 			ScoreManager.ScoreInfos playerScoreInfos = ScoreManager.Instance.GetPlayerScoreInfos((ID)i);
 			if (playerScoreInfos != null)
 			{
-				array[i] = playerScoreInfos.ScaledTicket;
-				num2 += playerScoreInfos.m_NumberOfContinue;
+				playerTickets[i] = playerScoreInfos.ScaledTicket;
+				totalContinues += playerScoreInfos.m_NumberOfContinue;
 			}
 		}
 		Debug.Log("-----------------------------------------------------------------------");
 		Debug.Log("Send Metrics Requested");
-		Debug.Log("Game Time: " + i_gameTime);
-		Debug.Log("Jackpot Won: " + num);
-		Debug.Log("Continues: " + num2);
-		Debug.Log("Player 1 Tickets: " + array[0]);
-		Debug.Log("Player 2 Tickets: " + array[1]);
-		Debug.Log("Player 3 Tickets: " + array[2]);
+		Debug.Log("Game Time: " + gameTime);
+		Debug.Log("Jackpot Won: " + jackpotWon);
+		Debug.Log("Continues: " + totalContinues);
+		Debug.Log("Player 1 Tickets: " + playerTickets[0]);
+		Debug.Log("Player 2 Tickets: " + playerTickets[1]);
+		Debug.Log("Player 3 Tickets: " + playerTickets[2]);
 		Debug.Log("-----------------------------------------------------------------------");
 		MetricManager.Instance.AddMetric(ValnorexMetricIDs.SMID_PAIDGAME_STATS, new object[6]
 		{
-			i_gameTime,
-			num,
-			num2,
-			array[0],
-			array[1],
-			array[2]
+			gameTime,
+			jackpotWon,
+			totalContinues,
+			playerTickets[0],
+			playerTickets[1],
+			playerTickets[2]
 		});
 		MetricManager.Instance.SendMetrics(true);
 	}
@@ -652,27 +652,27 @@ public class ArcadeManager : Singleton<ArcadeManager>
 	/// </summary>
 	public void DecrementCoins(ID i_ID)
 	{
-		ushort num = (ushort)OperatorMenu.Instance.CreditsPerGame;
+		ushort creditsPerGame = (ushort)OperatorMenu.Instance.CreditsPerGame;
 		if (!OperatorMenu.Instance.IsCreditsSharingEnabled)
 		{
-			KaboomManager.Instance.DecrementCoinCount(i_ID, num);
-			if (GetPlayerCoinAmount(i_ID) < num)
+			KaboomManager.Instance.DecrementCoinCount(i_ID, creditsPerGame);
+			if (GetPlayerCoinAmount(i_ID) < creditsPerGame)
 			{
 				m_PlayersCanJoin[i_ID] = false;
 			}
 		}
 		else
 		{
-			KaboomManager.Instance.DecrementTotalCoinCount(num);
+			KaboomManager.Instance.DecrementTotalCoinCount(creditsPerGame);
 			if (i_ID == ID.One || i_ID == ID.Two)
 			{
-				m_PlayersCanJoin[ID.One] = (m_PlayersCanJoin[ID.One] ? true : (GetPlayerCoinAmount(ID.One) >= num));
-				m_PlayersCanJoin[ID.Two] = (m_PlayersCanJoin[ID.Two] ? true : (GetPlayerCoinAmount(ID.Two) >= num));
+				m_PlayersCanJoin[ID.One] = (m_PlayersCanJoin[ID.One] ? true : (GetPlayerCoinAmount(ID.One) >= creditsPerGame));
+				m_PlayersCanJoin[ID.Two] = (m_PlayersCanJoin[ID.Two] ? true : (GetPlayerCoinAmount(ID.Two) >= creditsPerGame));
 			}
 			else
 			{
-				m_PlayersCanJoin[ID.Three] = (m_PlayersCanJoin[ID.Three] ? true : (GetPlayerCoinAmount(ID.Three) >= num));
-				m_PlayersCanJoin[ID.Four] = (m_PlayersCanJoin[ID.Four] ? true : (GetPlayerCoinAmount(ID.Four) >= num));
+				m_PlayersCanJoin[ID.Three] = (m_PlayersCanJoin[ID.Three] ? true : (GetPlayerCoinAmount(ID.Three) >= creditsPerGame));
+				m_PlayersCanJoin[ID.Four] = (m_PlayersCanJoin[ID.Four] ? true : (GetPlayerCoinAmount(ID.Four) >= creditsPerGame));
 			}
 		}
 		EventManager.TriggerEvent(BaseMessage.DecrementCoins.ToString());
@@ -698,24 +698,24 @@ public class ArcadeManager : Singleton<ArcadeManager>
 	public void OnCoinEvent(ushort aUn16CoinCount1, ushort aUn16CoinCount2, ushort aUn16CoinCount3, ushort aUn16CoinCount4)
 	{
 		CheckIfPlayerIsReady();
-		AudioID_Global i_ID = AudioID_Global.ui_credit_inserted;
-		AudioID_Global i_ID2 = AudioID_Global.ui_credit_enough;
-		List<ushort> list = new List<ushort>();
-		list.Add(aUn16CoinCount1);
-		list.Add(aUn16CoinCount2);
-		list.Add(aUn16CoinCount3);
-		for (int i = 0; i < list.Count; i++)
+		AudioID_Global creditInsertedSound = AudioID_Global.ui_credit_inserted;
+		AudioID_Global creditEnoughSound = AudioID_Global.ui_credit_enough;
+		List<ushort> coinCounts = new List<ushort>();
+		coinCounts.Add(aUn16CoinCount1);
+		coinCounts.Add(aUn16CoinCount2);
+		coinCounts.Add(aUn16CoinCount3);
+		for (int i = 0; i < coinCounts.Count; i++)
 		{
-			if (list[i] > 0)
+			if (coinCounts[i] > 0)
 			{
 				int playerCoinAmount = GetPlayerCoinAmount((ID)i);
 				if (playerCoinAmount == OperatorMenu.Instance.CreditsPerGame)
 				{
-					AudioManager.Instance.Play(i_ID2);
+					AudioManager.Instance.Play(creditEnoughSound);
 				}
 				else
 				{
-					AudioManager.Instance.Play(i_ID);
+					AudioManager.Instance.Play(creditInsertedSound);
 				}
 			}
 		}
@@ -762,17 +762,17 @@ public class ArcadeManager : Singleton<ArcadeManager>
 
 	private void CheckFeederStatus()
 	{
-		bool flag = true;
+		bool noFeederEmpty = true;
 		for (int i = 0; i < m_EmptyTicketFeeder.Count; i++)
 		{
 			if (m_EmptyTicketFeeder[i])
 			{
 				Debug.Log("Feeder " + i + " is still empty!");
-				flag = false;
+				noFeederEmpty = false;
 				break;
 			}
 		}
-		if (flag)
+		if (noFeederEmpty)
 		{
 			CloseFeederError(false);
 		}
@@ -946,10 +946,10 @@ public class ArcadeManager : Singleton<ArcadeManager>
 			}
 			return errorPopup;
 		}
-		ErrorPopup errorPopup2 = WindowManager.Instance.GetWindow(WindowID.ID.ErrorPopup) as ErrorPopup;
-		if (errorPopup2 != null)
+		ErrorPopup openErrorPopup = WindowManager.Instance.GetWindow(WindowID.ID.ErrorPopup) as ErrorPopup;
+		if (openErrorPopup != null)
 		{
-			errorPopup2.Setup(i_ErrorType);
+			openErrorPopup.Setup(i_ErrorType);
 		}
 		return null;
 	}

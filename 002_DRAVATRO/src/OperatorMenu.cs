@@ -241,14 +241,14 @@ public class OperatorMenu : DRAVATRO.Singleton<OperatorMenu>
 
             // Redemption settings
             m_RedemptionMode = (int) DRAVATRO.RedemptionMode.ENABLED;
-            m_ElectronicTicket = 1;
+            m_ElectronicTicket = (int) DRAVATRO.ElectronicRedemption.PAPER_TICKET_REDEMPTION;
             m_MinimumTicket = 0;
             m_TicketValue = 1;
             m_PointPerTicket = 70000;
             m_JackpotTicket = 1000;
             m_IsNewJersey = 0;
             m_FixedTickets = 0;
-            m_RedemptionUnit = 0;
+            m_RedemptionUnit = REDEMPTION_UNIT_TICKET;
             m_AverageGameBonus = 150;
 
             // Continues
@@ -1205,7 +1205,7 @@ public class OperatorMenu : DRAVATRO.Singleton<OperatorMenu>
                 return m_SaveInfo.m_RedemptionUnit;
             }
 
-            return 0;
+            return REDEMPTION_UNIT_TICKET;
         }
 
         set
@@ -2247,13 +2247,13 @@ public class OperatorMenu : DRAVATRO.Singleton<OperatorMenu>
         {
             m_LastCMSCall = DateTime.Now;
 
-            Dictionary<string, object> dict = new Dictionary<string, object>();
+            Dictionary<string, object> adminParams = new Dictionary<string, object>();
 
-            Dictionary<string, object> req = new Dictionary<string, object>();
+            Dictionary<string, object> request = new Dictionary<string, object>();
             // The request carries the last known global data version and an empty parameter
             // dictionary.
-            req.Add("version", m_GlobalDataVersion);
-            req.Add("admin_params", dict);
+            request.Add("version", m_GlobalDataVersion);
+            request.Add("admin_params", adminParams);
         }
     }
 
@@ -2263,19 +2263,19 @@ public class OperatorMenu : DRAVATRO.Singleton<OperatorMenu>
         // the Dictionary indexer throws when a key is missing.
         if (i_Result == ServerRequestManager.SUCCESS)
         {
-            Dictionary<string, object> dict = (Dictionary<string, object>) i_Data;
+            Dictionary<string, object> responseData = (Dictionary<string, object>) i_Data;
 
-            m_GlobalDataVersion = dict["gdv"].ResultToInt();
+            m_GlobalDataVersion = responseData["gdv"].ResultToInt();
 
             // The fetch delay is optional inside "config"; data is saved only when a "config"
             // section arrived.
-            if (dict.ContainsKey("config"))
+            if (responseData.ContainsKey("config"))
             {
-                Dictionary<string, object> dict1 = (Dictionary<string, object>) dict["config"];
+                Dictionary<string, object> configData = (Dictionary<string, object>) responseData["config"];
 
-                if (dict1.ContainsKey("minimum_fetch_delay"))
+                if (configData.ContainsKey("minimum_fetch_delay"))
                 {
-                    m_SecondsBetweenCalls = dict1["minimum_fetch_delay"].ResultToInt();
+                    m_SecondsBetweenCalls = configData["minimum_fetch_delay"].ResultToInt();
                 }
 
                 // Save
