@@ -28,12 +28,11 @@ public static class ClassLeakInspector
 
 	public static string GetStats()
 	{
-		string text = string.Empty;
+		string stats = string.Empty;
 		foreach (KeyValuePair<string, int> item in m_AllType)
 		{
-			string text2 = text;
-			text = text2 + item.Key + " " + item.Value + "\n";
+			stats = stats + item.Key + " " + item.Value + "\n";
 		}
-		return text;
+		return stats;
 	}
 }

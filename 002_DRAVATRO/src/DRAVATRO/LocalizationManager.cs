@@ -68,23 +68,23 @@ namespace DRAVATRO
             {
                 return string.Empty;
             }
-            string str = LanguageLocalizer.Get(i_Key).Replace("*", "\n");
+            string localized = LanguageLocalizer.Get(i_Key).Replace("*", "\n");
             if (Singleton<OperatorMenu>.Instance.RedemptionUnit == 1)
             {
                 if (!string.IsNullOrEmpty(this.m_TicketString))
                 {
-                    str = str.Replace(this.m_TicketString, this.m_CouponString);
-                    str = str.Replace(this.m_TicketString.ToLower(), this.m_CouponString.ToLower());
-                    str = str.Replace(this.m_TicketString.ToUpper(), this.m_CouponString.ToUpper());
+                    localized = localized.Replace(this.m_TicketString, this.m_CouponString);
+                    localized = localized.Replace(this.m_TicketString.ToLower(), this.m_CouponString.ToLower());
+                    localized = localized.Replace(this.m_TicketString.ToUpper(), this.m_CouponString.ToUpper());
                 }
                 if (!string.IsNullOrEmpty(this.m_TicketSingularString))
                 {
-                    str = str.Replace(this.m_TicketSingularString, this.m_CouponSingularString);
-                    str = str.Replace(this.m_TicketSingularString.ToLower(), this.m_CouponSingularString.ToLower());
-                    str = str.Replace(this.m_TicketSingularString.ToUpper(), this.m_CouponSingularString.ToUpper());
+                    localized = localized.Replace(this.m_TicketSingularString, this.m_CouponSingularString);
+                    localized = localized.Replace(this.m_TicketSingularString.ToLower(), this.m_CouponSingularString.ToLower());
+                    localized = localized.Replace(this.m_TicketSingularString.ToUpper(), this.m_CouponSingularString.ToUpper());
                 }
             }
-            return str;
+            return localized;
         }
 
         public string GetString(LocID i_Key)
@@ -103,15 +103,15 @@ namespace DRAVATRO
 
         private void SetAllAvailableLanguages()
         {
-            List<LanguageCode> list = new List<LanguageCode>();
+            List<LanguageCode> languageCodes = new List<LanguageCode>();
             foreach (AvailableLanguage language in this.m_AvailableLanguages)
             {
-                if (!list.Contains(language.m_LanguageCode))
+                if (!languageCodes.Contains(language.m_LanguageCode))
                 {
-                    list.Add(language.m_LanguageCode);
+                    languageCodes.Add(language.m_LanguageCode);
                 }
             }
-            this.m_AllAvailableLanguages = list.ToArray();
+            this.m_AllAvailableLanguages = languageCodes.ToArray();
         }
 
         private AvailableLanguage GetLanguage(SystemLanguage i_Language)
@@ -158,8 +158,8 @@ namespace DRAVATRO
         /// </summary>
         private void UpdateLocalizedAssets()
         {
-            LocalizedAsset[] assetArray = (LocalizedAsset[]) UnityEngine.Object.FindObjectsOfType(typeof(LocalizedAsset));
-            foreach (LocalizedAsset asset in assetArray)
+            LocalizedAsset[] assets = (LocalizedAsset[]) UnityEngine.Object.FindObjectsOfType(typeof(LocalizedAsset));
+            foreach (LocalizedAsset asset in assets)
             {
                 asset.LocalizeAsset();
             }

@@ -144,11 +144,11 @@ namespace DRAVATRO
         {
             for (int i = 0; i < m_NbCurrentMissions; ++i)
             {
-                int j = m_CurrentMissions[i];
-                if (j == -1)
+                int l_MissionIndex = m_CurrentMissions[i];
+                if (l_MissionIndex == -1)
                     continue;
 
-                Missions.MissionInfo l_CurrentMission = m_SaveMissions[j];
+                Missions.MissionInfo l_CurrentMission = m_SaveMissions[l_MissionIndex];
                 if (l_CurrentMission.m_Type != i_Type)
                     continue;
 

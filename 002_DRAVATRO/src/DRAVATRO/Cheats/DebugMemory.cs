@@ -72,15 +72,15 @@ namespace DRAVATRO.Cheats
         /// </summary>
         private string FormatMemory(int bytes)
         {
-            float num = bytes;
+            float size = bytes;
             int index = 0;
-            while ((num > 1024f) && (index < this.m_Units.Length))
+            while ((size > 1024f) && (index < this.m_Units.Length))
             {
-                num /= 1024f;
+                size /= 1024f;
                 index++;
             }
-            num = Mathf.Round(num * 10f) / 10f;
-            return (num + this.m_Units[index]);
+            size = Mathf.Round(size * 10f) / 10f;
+            return (size + this.m_Units[index]);
         }
 
         public void DrawMemory()
@@ -93,13 +93,13 @@ namespace DRAVATRO.Cheats
             using (new GUILayout.HorizontalScope(new GUILayoutOption[0]))
             {
                 // Five buttons cover All through Audio; the trailing count member is not a filter.
-                int num = 5;
-                for (int i = 0; i < num; i++)
+                int filterCount = (int) Filters.count;
+                for (int i = 0; i < filterCount; i++)
                 {
-                    Filters filters = (Filters) i;
-                    if (GUILayout.Button(filters.ToString(), this.m_StyleBtn, new GUILayoutOption[0]))
+                    Filters filter = (Filters) i;
+                    if (GUILayout.Button(filter.ToString(), this.m_StyleBtn, new GUILayoutOption[0]))
                     {
-                        this.m_CurrentFilter = filters;
+                        this.m_CurrentFilter = filter;
                         this.UpdateElements();
                     }
                 }
@@ -128,8 +128,8 @@ namespace DRAVATRO.Cheats
             this.m_ScrollView = GUILayout.BeginScrollView(this.m_ScrollView, new GUILayoutOption[] { GUILayout.Width(Singleton<CheatsManager>.Instance.WindowSizeX), GUILayout.Height(Singleton<CheatsManager>.Instance.WindowSizeY * 0.8f) });
             // Example: page 2 at 50 per page visits indices 100 to 149, skipping any past the end
             // of the list.
-            int num3 = (this.m_CurrentPage * this.m_ElementPerPage) + this.m_ElementPerPage;
-            for (int j = this.m_CurrentPage * this.m_ElementPerPage; j < num3; j++)
+            int endIndex = (this.m_CurrentPage * this.m_ElementPerPage) + this.m_ElementPerPage;
+            for (int j = this.m_CurrentPage * this.m_ElementPerPage; j < endIndex; j++)
             {
                 if (j < this.m_Elements.Count)
                 {
@@ -166,7 +166,7 @@ namespace DRAVATRO.Cheats
         private void Update()
         {
             this.m_SampleCount++;
-            if (this.m_SampleCount >= 60)
+            if (this.m_SampleCount >= m_NbSample)
             {
                 this.m_DisplayMemory = this.FormatMemory(DRAVATRODebug.GetHardwareFreeMemory());
             }
@@ -181,41 +181,41 @@ namespace DRAVATRO.Cheats
         {
             this.m_CurrentPage = 0;
             this.m_Elements = new List<Element>();
-            UnityEngine.Object[] objArray = null;
+            UnityEngine.Object[] objects = null;
             if (this.m_CurrentFilter == Filters.Audio)
             {
-                objArray = Resources.FindObjectsOfTypeAll(typeof(AudioClip));
+                objects = Resources.FindObjectsOfTypeAll(typeof(AudioClip));
             }
             else if (this.m_CurrentFilter == Filters.Textures)
             {
-                objArray = Resources.FindObjectsOfTypeAll(typeof(Texture));
+                objects = Resources.FindObjectsOfTypeAll(typeof(Texture));
             }
             else if (this.m_CurrentFilter == Filters.Animations)
             {
-                objArray = Resources.FindObjectsOfTypeAll(typeof(AnimationClip));
+                objects = Resources.FindObjectsOfTypeAll(typeof(AnimationClip));
             }
             else if (this.m_CurrentFilter == Filters.Models)
             {
-                objArray = Resources.FindObjectsOfTypeAll(typeof(Mesh));
+                objects = Resources.FindObjectsOfTypeAll(typeof(Mesh));
             }
             else
             {
-                objArray = Resources.FindObjectsOfTypeAll(typeof(UnityEngine.Object));
+                objects = Resources.FindObjectsOfTypeAll(typeof(UnityEngine.Object));
             }
             this.m_TotalSize = 0;
-            foreach (UnityEngine.Object obj2 in objArray)
+            foreach (UnityEngine.Object obj in objects)
             {
-                if (obj2.name != string.Empty)
+                if (obj.name != string.Empty)
                 {
                     Element item = new Element();
-                    item.m_ID = obj2.name;
+                    item.m_ID = obj.name;
                     if (this.m_CurrentFilter == Filters.All)
                     {
                         // In the All view the type is appended without its UnityEngine. prefix, so
                         // a texture named Logo shows as "Logo [Texture2D]".
-                        item.m_ID = (obj2.name + " [" + obj2.GetType().ToString() + "]").Replace("UnityEngine.", string.Empty);
+                        item.m_ID = (obj.name + " [" + obj.GetType().ToString() + "]").Replace("UnityEngine.", string.Empty);
                     }
-                    item.m_Size = ReturnExtensions.ResultToInt(Profiler.GetRuntimeMemorySizeLong(obj2));
+                    item.m_Size = ReturnExtensions.ResultToInt(Profiler.GetRuntimeMemorySizeLong(obj));
                     this.m_Elements.Add(item);
                     this.m_TotalSize += item.m_Size;
                 }

@@ -57,11 +57,11 @@ namespace DRAVATRO.Localization
         public static void ReadLanguages()
         {
             m_AvailableLanguages = new List<string>();
-            foreach (string str in Enum.GetNames(typeof(LanguageCode)))
+            foreach (string languageName in Enum.GetNames(typeof(LanguageCode)))
             {
-                if (HasLanguageFile(str, 0))
+                if (HasLanguageFile(languageName, 0))
                 {
-                    m_AvailableLanguages.Add(str);
+                    m_AvailableLanguages.Add(languageName);
                 }
             }
             Resources.UnloadUnusedAssets();

@@ -39,48 +39,48 @@ namespace DRAVATRO.Localization
             {
                 if (this.m_LocalizeTarget is Material)
                 {
-                    Material m_LocalizeTarget = (Material) this.m_LocalizeTarget;
+                    Material material = (Material) this.m_LocalizeTarget;
                     // A Material target is the material object itself, so every renderer sharing
                     // it sees the new texture. If no localized texture has that name, the current
                     // one is kept.
-                    if (m_LocalizeTarget.mainTexture != null)
+                    if (material.mainTexture != null)
                     {
-                        Texture texture = (Texture) Singleton<LocalizationManager>.Instance.GetAsset(m_LocalizeTarget.mainTexture.name);
+                        Texture texture = (Texture) Singleton<LocalizationManager>.Instance.GetAsset(material.mainTexture.name);
                         if (texture != null)
                         {
-                            m_LocalizeTarget.mainTexture = texture;
+                            material.mainTexture = texture;
                         }
                     }
                 }
                 else if (this.m_LocalizeTarget is MeshRenderer)
                 {
-                    MeshRenderer m_LocalizeTarget = (MeshRenderer) this.m_LocalizeTarget;
+                    MeshRenderer meshRenderer = (MeshRenderer) this.m_LocalizeTarget;
                     // Reading .material gives this renderer its own material instance, so the swap
                     // affects only this renderer.
-                    if (m_LocalizeTarget.material.mainTexture != null)
+                    if (meshRenderer.material.mainTexture != null)
                     {
-                        Texture texture2 = (Texture) Singleton<LocalizationManager>.Instance.GetAsset(m_LocalizeTarget.material.mainTexture.name);
-                        if (texture2 != null)
+                        Texture texture = (Texture) Singleton<LocalizationManager>.Instance.GetAsset(meshRenderer.material.mainTexture.name);
+                        if (texture != null)
                         {
-                            m_LocalizeTarget.material.mainTexture = texture2;
+                            meshRenderer.material.mainTexture = texture;
                         }
                     }
                 }
                 else if (this.m_LocalizeTarget is Text)
                 {
-                    Text m_LocalizeTarget = (Text) this.m_LocalizeTarget;
+                    Text label = (Text) this.m_LocalizeTarget;
                     // A key with no entry gives an empty label.
-                    m_LocalizeTarget.text = Singleton<LocalizationManager>.Instance.GetString(this.m_LocalizedID);
+                    label.text = Singleton<LocalizationManager>.Instance.GetString(this.m_LocalizedID);
                 }
                 else if (this.m_LocalizeTarget is TextMeshPro)
                 {
-                    TextMeshPro m_LocalizeTarget = (TextMeshPro) this.m_LocalizeTarget;
-                    m_LocalizeTarget.text = Singleton<LocalizationManager>.Instance.GetString(this.m_LocalizedID);
+                    TextMeshPro textMesh = (TextMeshPro) this.m_LocalizeTarget;
+                    textMesh.text = Singleton<LocalizationManager>.Instance.GetString(this.m_LocalizedID);
                 }
                 else if (this.m_LocalizeTarget is TextMeshProUGUI)
                 {
-                    TextMeshProUGUI m_LocalizeTarget = (TextMeshProUGUI) this.m_LocalizeTarget;
-                    m_LocalizeTarget.text = Singleton<LocalizationManager>.Instance.GetString(this.m_LocalizedID);
+                    TextMeshProUGUI textMeshUGUI = (TextMeshProUGUI) this.m_LocalizeTarget;
+                    textMeshUGUI.text = Singleton<LocalizationManager>.Instance.GetString(this.m_LocalizedID);
                 }
                 else
                 {

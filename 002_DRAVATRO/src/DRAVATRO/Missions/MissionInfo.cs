@@ -135,12 +135,12 @@ namespace DRAVATRO.Missions
 
         /// <summary>
         /// Reads fields in the order WriteBinary writes them. The three enums are stored as ints
-        /// and share num. A stored objective outside 0 to 4 is cast unchecked, and the table lookup
-        /// in UpdateValue would then throw.
+        /// and share enumValue. A stored objective outside 0 to 4 is cast unchecked, and the table
+        /// lookup in UpdateValue would then throw.
         /// </summary>
         public DRAVATRO.Serialization.IDravatroSerializable ReadBinary(BinaryReader aInput)
         {
-            int num = 0;
+            int enumValue = 0;
             DravatroSerializer<bool>.Read(aInput, ref this.m_Unlocked);
             DravatroSerializer<bool>.Read(aInput, ref this.m_Delete);
             DravatroSerializer<bool>.Read(aInput, ref this.m_Incremantal);
@@ -152,12 +152,12 @@ namespace DRAVATRO.Missions
             DravatroSerializer<float>.Read(aInput, ref this.m_FinalFalue);
             DravatroSerializer<float>.Read(aInput, ref this.m_CurrentValue);
             DravatroSerializer<int>.Read(aInput, ref this.m_Reward);
-            DravatroSerializer<int>.Read(aInput, ref num);
-            this.m_OBJECTIVE = (OBJECTIVE) num;
-            DravatroSerializer<int>.Read(aInput, ref num);
-            this.m_Type = (MissionTypeID.ID) num;
-            DravatroSerializer<int>.Read(aInput, ref num);
-            this.m_Tier = (MissionTierID.ID) num;
+            DravatroSerializer<int>.Read(aInput, ref enumValue);
+            this.m_OBJECTIVE = (OBJECTIVE) enumValue;
+            DravatroSerializer<int>.Read(aInput, ref enumValue);
+            this.m_Type = (MissionTypeID.ID) enumValue;
+            DravatroSerializer<int>.Read(aInput, ref enumValue);
+            this.m_Tier = (MissionTierID.ID) enumValue;
             return this;
         }
 
