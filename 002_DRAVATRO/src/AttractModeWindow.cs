@@ -168,7 +168,7 @@ public class AttractModeWindow : BaseWindow
                     m_WaitingCounterAnimator.SetTrigger(m_WaitingCounterIdleTrigger);
                 }
 
-                Singleton<AudioManager>.Instance.Play(AudioID_Global.NONE, (GameObject)null);
+                Singleton<AudioManager>.Instance.Play(AudioID_Global.NONE, null);
             }
         }
     }

@@ -41,7 +41,7 @@ public class MonsterDead : MonsterState
       this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed -= new Action(this.m_StateMachine.OnLineDestroyed);
       this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed -= new Action(this.m_StateMachine.OnBuildingDestroyed);
     }
-    this.m_StateMachine.SetCurrentLedgeInfo((MonsterStateMachine.LedgeInfo) null);
+    this.m_StateMachine.SetCurrentLedgeInfo(null);
     this.m_StateMachine.ClearTargetOnMonster();
   }
   

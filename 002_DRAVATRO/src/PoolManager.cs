@@ -150,7 +150,7 @@ public class PoolManager : DRAVATRO.Singleton<PoolManager>
 				go.name = id_load;
 				// Sent before SetActive(false) because broadcast messages do not reach inactive
 				// objects.
-				go.BroadcastMessage("PoolOnAwake", (object)null, SendMessageOptions.DontRequireReceiver);
+				go.BroadcastMessage("PoolOnAwake", null, SendMessageOptions.DontRequireReceiver);
 
 				go.SetActive(false);
 				go.transform.SetParent(i_Dico[id_load].m_Container);
@@ -329,7 +329,7 @@ public class PoolManager : DRAVATRO.Singleton<PoolManager>
 				}
 
 				GameObject go = Instantiate(m_ObjectPool[objectType].m_Prefab);
-				go.BroadcastMessage("PoolOnAwake", (object)null, SendMessageOptions.DontRequireReceiver);
+				go.BroadcastMessage("PoolOnAwake", null, SendMessageOptions.DontRequireReceiver);
 				node = new LinkedListNode<GameObject>(go);
 				// Named after the key so PoolObject can find this pool when the copy comes back.
 				node.Value.name = objectType;
@@ -352,7 +352,7 @@ public class PoolManager : DRAVATRO.Singleton<PoolManager>
 				}
 
 				GameObject go = Instantiate(m_StaticObjectPool[objectType].m_Prefab);
-				go.BroadcastMessage("PoolOnAwake", (object)null, SendMessageOptions.DontRequireReceiver);
+				go.BroadcastMessage("PoolOnAwake", null, SendMessageOptions.DontRequireReceiver);
 				node = new LinkedListNode<GameObject>(go);
 				node.Value.name = objectType;
 			}
@@ -522,7 +522,7 @@ public class PoolManager : DRAVATRO.Singleton<PoolManager>
 			return;
 		}
 
-		i_Obj.BroadcastMessage("PoolOnDestroy", (object)null, SendMessageOptions.DontRequireReceiver);
+		i_Obj.BroadcastMessage("PoolOnDestroy", null, SendMessageOptions.DontRequireReceiver);
 
 		i_Obj.SetActive(false);
 		i_Obj.transform.SetParent(i_Container);
@@ -549,7 +549,7 @@ public class PoolManager : DRAVATRO.Singleton<PoolManager>
 		l_Transform.position = i_Position;
 		l_Transform.rotation = i_Rotation;
 
-		i_Obj.BroadcastMessage("PoolOnStart", (object)null, SendMessageOptions.DontRequireReceiver);
+		i_Obj.BroadcastMessage("PoolOnStart", null, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>
@@ -630,7 +630,7 @@ public class PoolManager : DRAVATRO.Singleton<PoolManager>
 			{
 				var go = (GameObject)Instantiate(prefab);
 				go.name = guid;
-				go.BroadcastMessage("PoolOnAwake", (object)null, SendMessageOptions.DontRequireReceiver);
+				go.BroadcastMessage("PoolOnAwake", null, SendMessageOptions.DontRequireReceiver);
 
 				go.SetActive(false);
 				go.transform.SetParent(i_Dico[guid].m_Container);

@@ -57,7 +57,7 @@ public class ResourcesAsset
         // Persistent requests go to the static pool and others to the regular pool, each with
         // i_Qty.
         if (!i_Persistent)
-            DRAVATRO.Singleton<PoolManager>.Instance.AddPrefabToPool(this, (ObjectPool.OnLoadComplete)null, i_Qty);
+            DRAVATRO.Singleton<PoolManager>.Instance.AddPrefabToPool(this, null, i_Qty);
         else
             DRAVATRO.Singleton<PoolManager>.Instance.AddPrefabToStaticPool(this, null, i_Qty);
 
