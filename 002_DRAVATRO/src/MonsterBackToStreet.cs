@@ -50,8 +50,8 @@ public class MonsterBackToStreet : MonsterState
     {
       // Unsubscribing must come before the ledge is cleared below, because after that the building
       // can no longer be reached through the ledge info.
-      this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed -= new Action(this.m_StateMachine.OnLineDestroyed);
-      this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed -= new Action(this.m_StateMachine.OnBuildingDestroyed);
+      this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed -= this.m_StateMachine.OnLineDestroyed;
+      this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed -= this.m_StateMachine.OnBuildingDestroyed;
     }
     this.m_StateMachine.SetCurrentLedgeInfo((MonsterStateMachine.LedgeInfo) null);
     this.m_StateMachine.ClearTargetOnMonster();

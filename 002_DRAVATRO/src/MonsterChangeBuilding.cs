@@ -48,8 +48,8 @@ public class MonsterChangeBuilding : MonsterState
   public override void OnEnter(MonsterStateMachine i_MonsterMovement)
   {
     base.OnEnter(i_MonsterMovement);
-    this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed -= new Action(this.m_StateMachine.OnLineDestroyed);
-    this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed -= new Action(this.m_StateMachine.OnBuildingDestroyed);
+    this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed -= this.m_StateMachine.OnLineDestroyed;
+    this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed -= this.m_StateMachine.OnBuildingDestroyed;
     this.m_Monster.MonsterAnimator.SetTrigger("ChangeBuilding");
     this.m_StartingPosition = this.m_RigidBody.position;
     this.m_StartingRotation = this.m_RigidBody.rotation;
@@ -71,8 +71,8 @@ public class MonsterChangeBuilding : MonsterState
     this.m_StateMachine.CurrentLedgeInfo.m_Collider = this.m_Target.Collider;
     this.m_StateMachine.CurrentLedgeInfo.m_Building = this.m_Target;
     // From here on, the new building's line and destruction events reach the state machine.
-    this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed += new Action(this.m_StateMachine.OnLineDestroyed);
-    this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed += new Action(this.m_StateMachine.OnBuildingDestroyed);
+    this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed += this.m_StateMachine.OnLineDestroyed;
+    this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed += this.m_StateMachine.OnBuildingDestroyed;
     this.m_Monster.MonsterAnimator.SetFloat("Orientation", isLeftSide ? 0.0f : 1f);
   }
   

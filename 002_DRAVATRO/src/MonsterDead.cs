@@ -38,8 +38,8 @@ public class MonsterDead : MonsterState
     AudioManager.Instance.Play(this.m_StateMachine.CurrentLedgeInfo == null ? this.m_StateMachine.m_StreetDeathSound : this.m_StateMachine.m_BuildingDeathSound, this.m_Monster.gameObject);
     if (this.m_StateMachine.CurrentLedgeInfo != null)
     {
-      this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed -= new Action(this.m_StateMachine.OnLineDestroyed);
-      this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed -= new Action(this.m_StateMachine.OnBuildingDestroyed);
+      this.m_StateMachine.CurrentLedgeInfo.m_Building.LineDestroyed -= this.m_StateMachine.OnLineDestroyed;
+      this.m_StateMachine.CurrentLedgeInfo.m_Building.Destroyed -= this.m_StateMachine.OnBuildingDestroyed;
     }
     this.m_StateMachine.SetCurrentLedgeInfo(null);
     this.m_StateMachine.ClearTargetOnMonster();
