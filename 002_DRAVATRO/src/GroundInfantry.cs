@@ -255,12 +255,9 @@ public class GroundInfantry : GroundEnemy
 
 	private void ResetAttack()
 	{
-		// The effect pools itself once the delay is over, so it is pooled here only while the
-		// delay still runs.
-		if (m_AnticipationFX != null && m_AttackDelayCurrentTime > 0.0f)
-		{
-			DRAVATRO.Singleton<PoolManager>.Instance.PoolObject (m_AnticipationFX);
-		}
+		// As on leaving the attack state, the effect is pooled only while the delay still runs,
+		// since it pools itself once the delay is over.
+		OnAttackExit();
 		m_AnticipationFX = null;
 		// Restores the full attack delay and an empty burst so the next attack starts from the
 		// top.
