@@ -69,15 +69,15 @@ namespace DRAVATRO.Audio {
                     if(m_ModifiableAudioParameters[i].m_IsOver) { continue; }
                     // Compares with the time of the last key, so a curve with keys at 0 and 2 is
                     // applied for two seconds of play.
-                    if (m_Time < m_ModifiableAudioParameters[i].m_Curve.keys[m_ModifiableAudioParameters[i].m_Curve.keys.Length - 1].time)
+                    float l_EndTime = m_ModifiableAudioParameters[i].m_Curve.keys[m_ModifiableAudioParameters[i].m_Curve.keys.Length - 1].time;
+                    if (m_Time < l_EndTime)
                     {
                         try
                         {
                             Debug.Log(m_ModifiableAudioParameters[i].m_Name + " : " + (Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(m_Time)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue) + m_ModifiableAudioParameters[i].m_MinValue).ToString());
                             // Example: a curve value of 0.5 with a range of -80..0 writes -40. Any
                             // exception is logged and the loop goes on to the next parameter.
-                            if (!m_AudioMixer.audioMixer.SetFloat(m_ModifiableAudioParameters[i].m_Name, Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(m_Time)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue) + m_ModifiableAudioParameters[i].m_MinValue))
-                                Debug.LogWarning("Can't set mixer parameter : " + m_ModifiableAudioParameters[i].m_Name + ".");
+                            SetMixerValue(m_ModifiableAudioParameters[i], m_Time);
                         }
                         catch (Exception e) { Debug.LogException(e); }
                     }
@@ -86,14 +86,22 @@ namespace DRAVATRO.Audio {
                         m_ModifiableAudioParameters[i].m_IsOver = true;
                         try
                         {
-                            float l_EndTime = m_ModifiableAudioParameters[i].m_Curve.keys[m_ModifiableAudioParameters[i].m_Curve.keys.Length - 1].time;
-                            if (!m_AudioMixer.audioMixer.SetFloat(m_ModifiableAudioParameters[i].m_Name, Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(l_EndTime)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue) + m_ModifiableAudioParameters[i].m_MinValue))
-                                Debug.LogWarning("Can't set mixer parameter : " + m_ModifiableAudioParameters[i].m_Name + ".");
+                            SetMixerValue(m_ModifiableAudioParameters[i], l_EndTime);
                         }
                         catch (Exception e) { Debug.LogException(e); }
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes the entry's curve value at the given time, scaled into its min..max range, and
+        /// warns when the mixer does not expose the parameter.
+        /// </summary>
+        private void SetMixerValue(ModifiableAudioParameter i_Parameter, float i_Time)
+        {
+            if (!m_AudioMixer.audioMixer.SetFloat(i_Parameter.m_Name, Mathf.Clamp01(i_Parameter.m_Curve.Evaluate(i_Time)) * (i_Parameter.m_MaxValue - i_Parameter.m_MinValue) + i_Parameter.m_MinValue))
+                Debug.LogWarning("Can't set mixer parameter : " + i_Parameter.m_Name + ".");
         }
 
         protected override void OnDestroy()
