@@ -2,8 +2,8 @@
  * Persistent singleton that owns the current language. Awake builds the list of configured
  * language codes and has LanguageLocalizer find which ones have text files. It then picks the
  * language mapped from the device's system language, or falls back to m_DefaultLanguage. Setting
- * CurrentLang loads that language's sheet, refreshes every active LocalizedAsset, and caches the
- * ticket and coupon words that GetString swaps when the operator menu selects coupons. GetAsset
+ * CurrentLang loads that language's sheet, caches the ticket and coupon words that GetString swaps
+ * when the operator menu selects coupons, and refreshes every active LocalizedAsset. GetAsset
  * and GetLanguageNewFontInfo resolve textures and fonts for the current language.
  */
 namespace DRAVATRO
@@ -172,8 +172,8 @@ namespace DRAVATRO
                 return this.m_CurLangCode;
             }
             // Ignores the code already set and codes missing from the configured list. The sheet
-            // is loaded before the assets refresh and before the ticket words are cached, so both
-            // read the new language's entries.
+            // is loaded and the ticket words are cached before the assets refresh, so the refresh
+            // swaps the new language's ticket words.
             set
             {
                 if ((this.m_CurLangCode != value) && this.IsLanguageExist(value))
@@ -181,11 +181,11 @@ namespace DRAVATRO
                     Debug.Log("[ LOCALIZATION ] set to " + value);
                     this.m_CurLangCode = value;
                     LanguageLocalizer.SwitchLanguage(value);
-                    this.UpdateLocalizedAssets();
                     this.m_TicketString = this.GetString(LocID.id_Operator_Tickets);
                     this.m_CouponString = this.GetString(LocID.id_Operator_Coupons);
                     this.m_TicketSingularString = this.GetString(LocID.id_Operator_Tickets_Singular);
                     this.m_CouponSingularString = this.GetString(LocID.id_Operator_Coupons_Singular);
+                    this.UpdateLocalizedAssets();
                 }
             }
         }
