@@ -400,15 +400,21 @@ public class GameRulesTests
 		Assert.Empty(l_Bundles.m_Bundles);
 	}
 
+	// Three missions of the first tier, then D of the second; each is completed by one point of its type.
+	static List<MissionInfo> Missions()
+	{
+		Func<string, MissionTypeID.ID, MissionTierID.ID, MissionInfo> l_Mission = (n, t, r) =>
+			new MissionInfo { m_Name = n, m_Type = t, m_Tier = r, m_FinalFalue = 1, m_OBJECTIVE = MissionInfo.OBJECTIVE.EQUAL_MORE };
+		return new List<MissionInfo> { l_Mission("A", MissionTypeID.ID.Type_01, MissionTierID.ID.Tier_01),
+			l_Mission("B", MissionTypeID.ID.Type_02, MissionTierID.ID.Tier_01), l_Mission("C", MissionTypeID.ID.Type_02, MissionTierID.ID.Tier_01),
+			l_Mission("D", MissionTypeID.ID.Type_02, MissionTierID.ID.Tier_02) };
+	}
+
 	static MissionManager BootWithMissions(string i_DataFolder)
 	{
 		Boot(i_DataFolder);
 		var l_Missions = new GameObject("Missions").AddComponent<MissionManager>();
-		Func<string, MissionTypeID.ID, MissionTierID.ID, MissionInfo> l_Mission = (n, t, r) =>
-			new MissionInfo { m_Name = n, m_Type = t, m_Tier = r, m_FinalFalue = 1, m_OBJECTIVE = MissionInfo.OBJECTIVE.EQUAL_MORE };
-		l_Missions.m_InitialMissions = new List<MissionInfo> { l_Mission("A", MissionTypeID.ID.Type_01, MissionTierID.ID.Tier_01),
-			l_Mission("B", MissionTypeID.ID.Type_02, MissionTierID.ID.Tier_01), l_Mission("C", MissionTypeID.ID.Type_02, MissionTierID.ID.Tier_01),
-			l_Mission("D", MissionTypeID.ID.Type_02, MissionTierID.ID.Tier_02) };
+		l_Missions.m_InitialMissions = Missions();
 		Host.Step();
 		return l_Missions;
 	}
@@ -429,6 +435,34 @@ public class GameRulesTests
 		l_Missions.Notify(MissionTypeID.ID.Type_01, 1);
 		l_Missions.RemoveCompletedMission();
 		l_Missions.UpdateCurrentMissions();
+		Assert.Equal(new[] { 1, 2, 3 }, l_Missions.m_CurrentMissions.OrderBy(i => i));
+	}
+
+	// Missions: a second reset draws only from the fresh list, so a completed mission is not drawn again; a save made before a
+	// mission was added loads it at its own index, so the slot refilled with it points at it.
+	[Fact]
+	public void MissionManagerAfterASecondResetAndFromAnOlderSaveDrawsEachMissionAtItsOwnIndex()
+	{
+		CoreTests.NewWorld();
+		var l_Missions = new GameObject("Missions").AddComponent<MissionManager>();
+		l_Missions.m_InitialMissions = Missions();
+		Action<MissionTypeID.ID> l_Complete = t => { l_Missions.Notify(t, 1); l_Missions.RemoveCompletedMission(); l_Missions.UpdateCurrentMissions(); };
+
+		l_Missions.ResetData();
+		l_Missions.ResetData();
+		l_Complete(MissionTypeID.ID.Type_01);
+		Assert.Equal(new[] { 1, 2, 3 }, l_Missions.m_CurrentMissions.OrderBy(i => i));
+		l_Complete(MissionTypeID.ID.Type_02);
+		Assert.Equal(new[] { -1, -1, -1 }, l_Missions.m_CurrentMissions);
+
+		l_Missions.m_InitialMissions.RemoveAt(3);
+		l_Missions.ResetData();
+		var l_Save = new MemoryStream();
+		l_Missions.SaveGame(new BinaryWriter(l_Save));
+		l_Missions.m_InitialMissions = Missions();
+		l_Save.Seek(0, SeekOrigin.Begin);
+		l_Missions.LoadGame(new BinaryReader(l_Save));
+		l_Complete(MissionTypeID.ID.Type_01);
 		Assert.Equal(new[] { 1, 2, 3 }, l_Missions.m_CurrentMissions.OrderBy(i => i));
 	}
 

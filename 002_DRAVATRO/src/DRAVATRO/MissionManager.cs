@@ -263,6 +263,7 @@ namespace DRAVATRO
             if (m_SaveMissions != null)
                 m_SaveMissions.Clear();
             m_SaveMissions = null;
+            m_TierMissions.Clear();
 
             m_SaveMissions = new List<Missions.MissionInfo>();
 
@@ -308,6 +309,7 @@ namespace DRAVATRO
             if (m_SaveMissions != null)
                 m_SaveMissions.Clear();
             m_SaveMissions = null;
+            m_TierMissions.Clear();
 
             Serialization.DravatroSerializerClass<List<Missions.MissionInfo>, Missions.MissionInfo>.Read(ao_InputStream, out m_SaveMissions);
 
@@ -318,7 +320,11 @@ namespace DRAVATRO
             if (m_SaveMissions.Count < m_InitialMissions.Count)
             {
                 for (int i = m_SaveMissions.Count; i < m_InitialMissions.Count; ++i)
-                    m_SaveMissions.Add(new Missions.MissionInfo(m_InitialMissions[i]));
+                {
+                    Missions.MissionInfo l_Mission = new Missions.MissionInfo(m_InitialMissions[i]);
+                    l_Mission.m_Index = i;
+                    m_SaveMissions.Add(l_Mission);
+                }
             }
 
             // Store available missions per tier
