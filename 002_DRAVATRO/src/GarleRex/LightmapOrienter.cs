@@ -62,15 +62,16 @@ namespace GarleRex
 
         private void Initialize()
         {
-            // A mesh assigned in the inspector wins; otherwise it is read from the filter before
-            // any copy replaces it.
+            // The filter receives the copies even when the mesh is assigned in the inspector. A
+            // mesh assigned in the inspector wins; otherwise it is read from the filter before any
+            // copy replaces it.
+            if (m_MeshFilter == null)
+            {
+                m_MeshFilter = GetComponent<MeshFilter>();
+            }
+
             if (m_SharedMesh == null)
             {
-                if (m_MeshFilter == null)
-                {
-                    m_MeshFilter = GetComponent<MeshFilter>();
-                }
-
                 m_SharedMesh = m_MeshFilter.sharedMesh;
             }
 
