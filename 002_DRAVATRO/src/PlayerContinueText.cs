@@ -29,8 +29,8 @@ public class PlayerContinueText : MonoBehaviour
     private string               m_TriggerBounce;          // Trigger used to play the bounce animation.
 
     /// <summary>
-    /// True once this player's own coins reach the operator's credits per game. It is only set when
-    /// credit sharing is off.
+    /// True once the coins this player can use reach the operator's credits per game: the pooled
+    /// total when credit sharing is on, the player's own coins otherwise.
     /// </summary>
     bool m_ReadyToPlay;
     /// <summary>
@@ -174,8 +174,8 @@ public class PlayerContinueText : MonoBehaviour
         else
         {
             _Coins = DRAVATRO.Singleton<ArcadeManager>.Instance.GetPlayerCoinAmount(m_PlayerID);
-            m_ReadyToPlay = _Coins >= DRAVATRO.Singleton<OperatorMenu>.Instance.CreditsPerGame;
         }
+        m_ReadyToPlay = _Coins >= DRAVATRO.Singleton<OperatorMenu>.Instance.CreditsPerGame;
 
         m_ContinueText.text = DRAVATRO.Singleton<DRAVATRO.LocalizationManager>.Instance.GetString(LocID.id_ResultWindow_GameOver);
         m_ContinueText.gameObject.SetActive(DRAVATRO.Singleton<OperatorMenu>.Instance.IsRedemptionMode()

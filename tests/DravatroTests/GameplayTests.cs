@@ -233,14 +233,27 @@ public class GameplayTests : IDisposable
 		l_Lizzie.Damage(100);
 		Assert.Equal(l_Lizzie.MaxHealth, l_Lizzie.Health);
 
-		// No credit left: the second countdown runs out.
+		// No credit on the next death, then credit sharing is turned on and a credit on seat two pays player one's continue.
+		l_Continue.gameObject.SetActive(false);
+		l_Lizzie.gameObject.SendMessage("OnAnimationDone", "Spawn");
+		Kill(l_Lizzie);
+		l_Continue.gameObject.SetActive(true);
+		Host.Step();
+		OperatorMenu.Instance.CanShareCredits = 1;
+		KaboomManager.Instance.AddCoinToPlayer(ID.Two, 1);
+		Host.PressKey(KeyCode.Keypad1);
+		Host.Step();
+		Assert.Equal("PlayerRespawn One", m_Events.Last());
+		Assert.Equal(0, ArcadeManager.Instance.GetTotalCoinCount());
+
+		// No credit left: the last countdown runs out.
 		l_Continue.gameObject.SetActive(false);
 		l_Lizzie.gameObject.SendMessage("OnAnimationDone", "Spawn");
 		Kill(l_Lizzie);
 		l_Continue.gameObject.SetActive(true);
 		Host.Run(6f, 0.1f);
 
-		Assert.Equal(new[] { "PlayerDeath One", "PlayerRespawn One", "PlayerDeath One", "PlayerQuit One" }, m_Events);
+		Assert.Equal(new[] { "PlayerDeath One", "PlayerRespawn One", "PlayerDeath One", "PlayerRespawn One", "PlayerDeath One", "PlayerQuit One" }, m_Events);
 		Assert.Contains("GIVE 3 TICKETS TO PLAYER One", m_Log.ToString());
 		Assert.Equal(ArcadeGameplayManager.State.ResultScreen, ArcadeGameplayManager.Instance.CurrentState);
 	}
