@@ -66,4 +66,12 @@ public class ObjectPool
 		if (m_Root != null)
 			m_Root.name = i_Name;
 	}
+
+	/// <summary>
+	/// The prefab's name, or the root's name (the pool's key) when the prefab failed to load.
+	/// </summary>
+	public string GetName()
+	{
+		return m_Prefab != null ? m_Prefab.name : m_Root.name;
+	}
 }

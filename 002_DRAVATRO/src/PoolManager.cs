@@ -690,22 +690,22 @@ public class PoolManager : DRAVATRO.Singleton<PoolManager>
 	}
 
 	/// <summary>
-	/// One line per pool: prefab name (the pool's key when its prefab failed to load), in use, free,
-	/// buffer size and overhead, which is in use plus free minus buffer; for example 4 in use and 3
-	/// free with a buffer of 5 gives 2. Lines end with a carriage return only.
+	/// One line per pool: name (ObjectPool.GetName), in use, free, buffer size and overhead, which is
+	/// in use plus free minus buffer; for example 4 in use and 3 free with a buffer of 5 gives 2.
+	/// Lines end with a carriage return only.
 	/// </summary>
 	public override string ToString()
 	{
 		string l_String = "PoolManagerStats\r";
 		foreach (ObjectPool pool in m_ObjectPool.Values)
 		{
-			l_String = l_String + (pool.m_Prefab != null ? pool.m_Prefab.name : pool.m_Root.name) + " " + pool.m_UsePooledObjects.Count + " " + pool.m_FreePooledObjects.Count + " " + pool.m_AmountToBuffer +
+			l_String = l_String + pool.GetName() + " " + pool.m_UsePooledObjects.Count + " " + pool.m_FreePooledObjects.Count + " " + pool.m_AmountToBuffer +
 				" " + (pool.m_UsePooledObjects.Count + pool.m_FreePooledObjects.Count - pool.m_AmountToBuffer) + "\r";
 		}
 
 		foreach (ObjectPool pool in m_StaticObjectPool.Values)
 		{
-			l_String = l_String + (pool.m_Prefab != null ? pool.m_Prefab.name : pool.m_Root.name) + " " + pool.m_UsePooledObjects.Count + " " + pool.m_FreePooledObjects.Count + " " + pool.m_AmountToBuffer +
+			l_String = l_String + pool.GetName() + " " + pool.m_UsePooledObjects.Count + " " + pool.m_FreePooledObjects.Count + " " + pool.m_AmountToBuffer +
 				" " + (pool.m_UsePooledObjects.Count + pool.m_FreePooledObjects.Count - pool.m_AmountToBuffer) + "\r";
 		}
 
@@ -746,7 +746,7 @@ public class PoolManager : DRAVATRO.Singleton<PoolManager>
 		foreach (var pool in m_ObjectPool.Values)
 		{
 			GUILayout.BeginHorizontal();
-			GUILayout.Label("    " + (pool.m_Prefab != null ? pool.m_Prefab.name : pool.m_Root.name), leftAlignBaseStyle);
+			GUILayout.Label("    " + pool.GetName(), leftAlignBaseStyle);
 			GUILayout.Label(pool.m_UsePooledObjects.Count.ToString(), valueLabelStyle);
 			GUILayout.Label(pool.m_FreePooledObjects.Count.ToString(), valueLabelStyle);
 			GUILayout.Label(pool.m_AmountToBuffer.ToString(), valueLabelStyle);
@@ -761,7 +761,7 @@ public class PoolManager : DRAVATRO.Singleton<PoolManager>
 		foreach (var pool in m_StaticObjectPool.Values)
 		{
 			GUILayout.BeginHorizontal();
-			GUILayout.Label("    " + (pool.m_Prefab != null ? pool.m_Prefab.name : pool.m_Root.name), leftAlignBaseStyle);
+			GUILayout.Label("    " + pool.GetName(), leftAlignBaseStyle);
 			GUILayout.Label(pool.m_UsePooledObjects.Count.ToString(), valueLabelStyle);
 			GUILayout.Label(pool.m_FreePooledObjects.Count.ToString(), valueLabelStyle);
 			GUILayout.Label(pool.m_AmountToBuffer.ToString(), valueLabelStyle);
