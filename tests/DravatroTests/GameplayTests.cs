@@ -233,11 +233,16 @@ public class GameplayTests : IDisposable
 		l_Lizzie.Damage(100);
 		Assert.Equal(l_Lizzie.MaxHealth, l_Lizzie.Health);
 
+		// The respawned monster walks again, dies, and its continue screen shows.
+		Action l_DieAgain = () => {
+			l_Continue.gameObject.SetActive(false);
+			l_Lizzie.gameObject.SendMessage("OnAnimationDone", "Spawn");
+			Kill(l_Lizzie);
+			l_Continue.gameObject.SetActive(true);
+		};
+
 		// No credit on the next death, then credit sharing is turned on and a credit on seat two pays player one's continue.
-		l_Continue.gameObject.SetActive(false);
-		l_Lizzie.gameObject.SendMessage("OnAnimationDone", "Spawn");
-		Kill(l_Lizzie);
-		l_Continue.gameObject.SetActive(true);
+		l_DieAgain();
 		Host.Step();
 		OperatorMenu.Instance.CanShareCredits = 1;
 		KaboomManager.Instance.AddCoinToPlayer(ID.Two, 1);
@@ -247,10 +252,7 @@ public class GameplayTests : IDisposable
 		Assert.Equal(0, ArcadeManager.Instance.GetTotalCoinCount());
 
 		// No credit left: the last countdown runs out.
-		l_Continue.gameObject.SetActive(false);
-		l_Lizzie.gameObject.SendMessage("OnAnimationDone", "Spawn");
-		Kill(l_Lizzie);
-		l_Continue.gameObject.SetActive(true);
+		l_DieAgain();
 		Host.Run(6f, 0.1f);
 
 		Assert.Equal(new[] { "PlayerDeath One", "PlayerRespawn One", "PlayerDeath One", "PlayerRespawn One", "PlayerDeath One", "PlayerQuit One" }, m_Events);
