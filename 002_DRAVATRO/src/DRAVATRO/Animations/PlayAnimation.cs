@@ -107,8 +107,7 @@ namespace DRAVATRO.Animations
         /// <summary>
         /// Plays each entry's intro clip by name. For entries with an idle clip, it also starts a
         /// coroutine on this component that switches to idle when the intro ends, unless PlayOut
-        /// stops it first. Entries with no
-        /// Animation are logged and skipped.
+        /// stops it first. Entries with no Animation are logged and skipped.
         /// </summary>
         public void PlayIn()
         {
@@ -177,7 +176,7 @@ namespace DRAVATRO.Animations
                     continue;
                 }
 
-                if( Info.m_GroupNumber == i_Group && Info.m_AnimOut != null )
+                if( Info.m_GroupNumber == i_Group && Info.m_Anim != null && Info.m_AnimOut != null )
                 {
                     Info.m_Anim.Play( Info.m_AnimOut.name );
                 }
