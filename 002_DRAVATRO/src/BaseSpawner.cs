@@ -1,6 +1,5 @@
 /*
- * Shared spawning logic for street spawners. Activate creates the Container child on its first call,
- * later calls reuse it, and filters
+ * Shared spawning logic for street spawners. Activate creates the Container child once and filters
  * the prefab list. While active, Update counts down a random timer and calls the subclass's Spawn,
  * which places objects through SpawnAt. SpawnAt enforces the per-spawner cap and an overlap check
  * and picks a prefab by weight, and spawned characters free a slot through SpawnedObjectDie.
@@ -96,7 +95,7 @@ public class BaseSpawner : MonoBehaviour
     public virtual void Activate()
     {
         m_IsActive = true;
-        // The first call creates the container and later calls reuse it; Deactivate empties it but does not remove it.
+        // Only the first call creates the container; Deactivate empties it but does not remove it.
         if (m_Container == null)
         {
             m_Container = new GameObject("Container").transform;

@@ -235,9 +235,9 @@ public class LEDAnimation
 
 	/// <summary>
 	/// The mask is a list of (start, length) pairs measured across all used channels laid end to
-	/// end. channelOffset holds where the current channel starts in that space, and each pair is clipped to
-	/// the channel and copied into the buffer slot at its write index. Returns false only for a
-	/// frame out of range or a null mask; channels with no buffer are skipped.
+	/// end. channelOffset holds where the current channel starts in that space, and each pair is
+	/// clipped to the channel and copied into the buffer slot at its write index. Returns false
+	/// only for a frame out of range or a null mask; channels with no buffer are skipped.
 	/// </summary>
 	public virtual bool CopyFrame(int ai_FrameIndex, List<LEDManager.LEDBuffer> ao_LEDBuffers, int[] ao_Mask)
 	{

@@ -3,8 +3,8 @@
  * the clock and clears each entry's finished flag; Update advances the clock by frame time,
  * evaluates every unfinished curve at that time, clamps the result to 0..1, scales it into the
  * entry's min..max range and writes it to the mixer by name. An entry is marked finished, and its
- * curve's end value written, once the clock reaches its curve's last key, and pausing freezes the clock because IsPlaying is false
- * while paused.
+ * curve's end value written, once the clock reaches its curve's last key, and pausing freezes the
+ * clock because IsPlaying is false while paused.
  */
 using System;
 using System.Collections.Generic;
