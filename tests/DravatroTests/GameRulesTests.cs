@@ -485,7 +485,9 @@ public class GameRulesTests
 			l_Process.BeginOutputReadLine();
 			l_Process.StandardInput.Write("299\nscreen\n5\nscreen\n");
 			l_Process.StandardInput.Flush();
-			for (int i = 0; i < 600 && l_Lines.Count(l => l.StartsWith("Windows:")) < 2 && !l_Process.HasExited; i++)
+			// Counted under the lock, as the output handler adds lines on its own thread.
+			Func<int> l_Screens = () => { lock (l_Lines) return l_Lines.Count(l => l.StartsWith("Windows:")); };
+			for (int i = 0; i < 600 && l_Screens() < 2 && !l_Process.HasExited; i++)
 				System.Threading.Thread.Sleep(500);
 			if (!l_Process.HasExited)
 				l_Process.Kill();
